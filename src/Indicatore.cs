@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// Tip of the pin: records the name of the territory it is touching and highlights that territory's
+/// child sprite while the contact lasts.
+/// </summary>
+public class Indicatore : MonoBehaviour
+{
+    public string territorio = "";
+
+    void OnCollisionEnter2D(Collision2D collision)
+    {
+        transform.GetChild(0).gameObject.SetActive(true);
+        collision.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = true;
+        territorio = collision.gameObject.name;
+        GetComponent<AudioSource>().Play();
+    }
+
+    /// <summary>
+    /// Leaving any collider clears the name, so with overlapping territories the last exit wins,
+    /// even if another contact is still active.
+    /// </summary>
+    void OnCollisionExit2D(Collision2D collision)
+    {
+
+        transform.GetChild(0).gameObject.SetActive(false);
+        collision.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = false;
+        territorio = "";
+    }
+}
