@@ -1,0 +1,231 @@
+// The user's side of the stand-in: typed commands tap the screen (click, type, pick, toggle, key,
+// call a handler that the inspector would wire, wait) and `show` prints what a user would read.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityStandIn
+{
+    public static class Commands
+    {
+        /// <summary>Simulated seconds that run after each input command.</summary>
+        public static float Settle = 1f;
+
+        public const string Help =
+@"click PATH            tap a button (or a toggle)
+type PATH TEXT        type TEXT into an input field (it is cleared first)
+pick PATH OPTION      choose a dropdown option, by its text or its index
+toggle PATH on|off    set a toggle
+key KEY               press a key (Escape, Return, A, ...)
+call METHOD [NAME] [ARG...]  call a handler that the scene's inspector wires, as if the object NAME was clicked
+wait SECONDS          let time pass
+show                  print the screen: texts, widgets, the last toast, speech, opened URLs
+help                  this list
+PATH is an object's name, then child names or indexes: popUpProfilo/2, contentStudenti/5, Toast/0/0";
+
+        public static string Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return "";
+            string[] words = Split(line);
+            string verb = words[0].ToLowerInvariant();
+            string result;
+            try
+            {
+                switch (verb)
+                {
+                    case "show": return Show.Screen();
+                    case "help": return Help;
+                    case "dump": return Engine.Dump();
+                    case "wait":
+                        Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        return "";
+                    case "click": result = Click(words[1]); break;
+                    case "type": result = TypeInto(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : ""); break;
+                    case "pick": result = Pick(words[1], string.Join(" ", words.Skip(2))); break;
+                    case "toggle": result = SetToggle(words[1], words.Length < 3 || words[2] == "on"); break;
+                    case "key": result = Key(words[1]); break;
+                    case "call": result = CallHandler(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); break;
+                    default: return "unknown command: " + verb + " (help lists them)";
+                }
+            }
+            catch (IndexOutOfRangeException)
+            {
+                return "missing argument (help lists the commands)";
+            }
+            Engine.Run(Settle);
+            return result;
+        }
+
+        private static string[] Split(string line) =>
+            Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToArray();
+
+        private static GameObject Find(string path, out string problem)
+        {
+            Transform t = Engine.Resolve(path, false);
+            problem = t == null ? "no such object: " + path : !t.gameObject.activeInHierarchy ? "not on screen: " + path : null;
+            return problem == null ? t.gameObject : null;
+        }
+
+        private static bool InputBlocked => EventSystem.current != null && !EventSystem.current.enabled;
+
+        private static T Widget<T>(string path, out string problem) where T : Selectable
+        {
+            GameObject go = Find(path, out problem);
+            if (go == null) return null;
+            var w = (T)go.transform.gameObject.components.FirstOrDefault(c => c is T);
+            if (w == null) problem = "not a " + typeof(T).Name.ToLowerInvariant() + ": " + path;
+            else if (!w.enabled || !w.interactable || InputBlocked) problem = "not interactable: " + path;
+            if (problem != null) return null;
+            EventSystem.current?.SetSelectedGameObject(go);
+            return w;
+        }
+
+        private static string Click(string path)
+        {
+            GameObject go = Find(path, out string problem);
+            if (go != null && go.components.Any(c => c is Toggle) && !go.components.Any(c => c is Button))
+                return SetToggle(path, !go.GetComponent<Toggle>().isOn);
+            Button b = Widget<Button>(path, out problem);
+            if (b == null) return problem;
+            b.onClick.Invoke();
+            return "";
+        }
+
+        private static string TypeInto(string path, string text)
+        {
+            InputField f = Widget<InputField>(path, out string problem);
+            if (f == null) return problem;
+            if (f.readOnly) return "read only: " + path;
+            f.Type(text);
+            return "";
+        }
+
+        private static string Pick(string path, string option)
+        {
+            Dropdown d = Widget<Dropdown>(path, out string problem);
+            if (d == null) return problem;
+            int index = d.options.FindIndex(o => o.text == option);
+            if (index < 0 && !int.TryParse(option, out index)) return "no option '" + option + "' in " + path;
+            d.value = index;
+            return "";
+        }
+
+        private static string SetToggle(string path, bool on)
+        {
+            Toggle t = Widget<Toggle>(path, out string problem);
+            if (t == null) return problem;
+            t.isOn = on;
+            return "";
+        }
+
+        private static string Key(string key)
+        {
+            if (!Enum.TryParse(key, true, out KeyCode code)) return "unknown key: " + key;
+            Input.Queue(code, true);
+            Engine.Step();
+            Input.Queue(code, false);
+            return "";
+        }
+
+        /// <summary>Calls a public handler of the scene (the manager first) with the clicked
+        /// object selected, as a button wired in the inspector would.</summary>
+        private static string CallHandler(string method, string objectName, string[] args)
+        {
+            MonoBehaviour target = new[] { Engine.Manager }.Concat(Engine.FindObjectsOfType<MonoBehaviour>())
+                .FirstOrDefault(mb => mb != null && mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Any(m => m.Name == method && m.DeclaringType != typeof(MonoBehaviour)));
+            if (target == null) return "no handler " + method + " in this scene";
+            if (objectName != null)
+            {
+                Transform t = Engine.Resolve(objectName, false);
+                GameObject selected = t != null ? t.gameObject : new GameObject(objectName, false);
+                EventSystem.current?.SetSelectedGameObject(selected);
+            }
+            MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .First(x => x.Name == method && x.GetParameters().Length == args.Length);
+            object[] values = m.GetParameters().Select((p, i) => Engine.Convert(args[i], p.ParameterType)).ToArray();
+            try
+            {
+                object r = m.Invoke(target, values);
+                if (r is System.Collections.IEnumerator e) target.StartCoroutine(e);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+            return "";
+        }
+    }
+
+    /// <summary>The screen as a user reads it.</summary>
+    public static class Show
+    {
+        private static string Plain(string s) => Regex.Replace(s ?? "", "<[^>]+>", "").Replace("\n", " / ").Trim();
+
+        internal static IEnumerable<string> Texts(GameObject root) =>
+            Engine.Walk(root, false).SelectMany(g => g.components).Select(TextOf).Where(t => !string.IsNullOrEmpty(t));
+
+        private static string TextOf(Component c) => c switch
+        {
+            Text t when t.enabled => Plain(t.text),
+            TMP_Text t when t.enabled => Plain(t.text),
+            _ => null
+        };
+
+        /// <summary>A short path: from the nearest ancestor whose name is unique and not a number.</summary>
+        public static string PathOf(GameObject go, ISet<string> unique)
+        {
+            var parts = new List<string>();
+            for (Transform t = go.transform; t != null; t = t.parentInternal)
+            {
+                parts.Insert(0, t.name);
+                if (unique.Contains(t.name) && !int.TryParse(t.name, out _) && !t.name.StartsWith("(")) break;
+            }
+            return string.Join("/", parts);
+        }
+
+        public static string Screen()
+        {
+            var all = Engine.AllObjects(false).ToList();
+            var unique = new HashSet<string>(all.GroupBy(g => g.name).Where(g => g.Count() == 1).Select(g => g.Key));
+            var sb = new StringBuilder("scene: " + Engine.SceneName + "\n");
+            foreach (GameObject go in all)
+            {
+                var bits = new List<string>();
+                foreach (Component c in go.components)
+                {
+                    switch (c)
+                    {
+                        case Button b: bits.Add(b.enabled && b.interactable ? "[button]" : "[button, not interactable]"); break;
+                        case Toggle t: bits.Add(t.isOn ? "[toggle on]" : "[toggle off]"); break;
+                        case InputField f:
+                            bits.Add("[input] " + (f.contentType == InputField.ContentType.Password ? new string('*', f.text.Length) : "\"" + f.text + "\""));
+                            break;
+                        case Dropdown d:
+                            bits.Add("[dropdown] " + (d.value >= 0 && d.value < d.options.Count ? "\"" + d.options[d.value].text + "\"" : "-")
+                                + " of " + string.Join("|", d.options.Select(o => o.text)));
+                            break;
+                        case Image i when i.sprite != null && i.enabled: bits.Add("[image " + i.sprite.name + "]"); break;
+                        default:
+                            string text = TextOf(c);
+                            if (!string.IsNullOrEmpty(text)) bits.Add("\"" + text + "\"");
+                            break;
+                    }
+                }
+                if (bits.Any(b => !b.StartsWith("[image"))) sb.Append("  ").Append(PathOf(go, unique)).Append(' ').Append(string.Join(" ", bits)).Append('\n');
+            }
+            if (Engine.Toast != "") sb.Append("toast: ").Append(Engine.Toast).Append('\n');
+            foreach (string s in Engine.Spoken) sb.Append("spoken: ").Append(s).Append('\n');
+            foreach (string u in Engine.Opened) sb.Append("opened: ").Append(u).Append('\n');
+            return sb.ToString().TrimEnd();
+        }
+    }
+}
