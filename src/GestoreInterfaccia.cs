@@ -1145,6 +1145,7 @@ public class GestoreInterfaccia : MonoBehaviour
                             }
                         }
                     }
+                    PlayerPrefs.SetString("listaStudenti", JsonConvert.SerializeObject(listaStudenti));
                     caricamento.SetActive(false);
                     // Goes back to the class list through the same path as the back button. That
                     // also resets the selection and both student-id lists.
@@ -1642,8 +1643,7 @@ public class GestoreInterfaccia : MonoBehaviour
             if (response.IsSuccessful)
             {
                 // Students of the deleted class become unassigned, so they appear again as
-                // selectable when a new class is created. Only the class list is written to
-                // storage here.
+                // selectable when a new class is created. Both lists are written to storage.
                 listaClassi.Remove(listaClassi.Find(x => x.Id == idClasseSelezionata));
                 foreach (Studente studente in listaStudenti)
                 {
@@ -1653,6 +1653,7 @@ public class GestoreInterfaccia : MonoBehaviour
                     }
                 }
                 PlayerPrefs.SetString("listaClassi", JsonConvert.SerializeObject(listaClassi));
+                PlayerPrefs.SetString("listaStudenti", JsonConvert.SerializeObject(listaStudenti));
                 // The card is destroyed after the data is updated. The id is then cleared so
                 // DeselezionaClasse does not look for a destroyed card.
                 Destroy(contentClassi.Find(idClasseSelezionata).gameObject);
@@ -1758,6 +1759,7 @@ public class GestoreInterfaccia : MonoBehaviour
                 }
             }
             PlayerPrefs.SetString("listaClassi", JsonConvert.SerializeObject(listaClassi));
+            PlayerPrefs.SetString("listaStudenti", JsonConvert.SerializeObject(listaStudenti));
             // The card is looked up before it is destroyed, in case it is no longer under the
             // content panel.
             if (contentClassi.Find(classe.Id) != null)
