@@ -18,6 +18,10 @@ public class GestoreInterfaccia : MonoBehaviour
 
     public static List<Studente> listaStudenti = new();
 
+    // The exercise service's URL prefix, and the x-app-ted header's value, empty as in every other call.
+    public static string baseURL = "https://apps.example/";
+    public static string keyServer = "";
+
     public Animation caricamentoEDUard;
     public Animation Toast;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BraniCantastorie;
+using static BraniCantastorie;
 using RestSharp;
 using TMPro;
 using UnityEngine;

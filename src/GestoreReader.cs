@@ -5,7 +5,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using BraniReader;
+using static BraniReader;
 using System.Linq;
 using TMPro;
 using UnityEngine.EventSystems;

@@ -1,5 +1,5 @@
 using System;
-using Sillabe;
+using static Sillabe;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using UnityEngine.EventSystems;

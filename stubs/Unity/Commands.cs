@@ -44,7 +44,6 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                 {
                     case "show": return Show.Screen();
                     case "help": return Help;
-                    case "dump": return Engine.Dump();
                     case "wait":
                         Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                         return "";

@@ -274,7 +274,7 @@ namespace UnityEngine
             if (current.speed >= 0 && current.time >= current.length) current.time = 0;
             if (!playing.Contains(this)) playing.Add(this);
             if (owner != null && owner.name.IndexOf("toast", StringComparison.OrdinalIgnoreCase) >= 0)
-                Engine.Toast = string.Join(" ", Show.Texts(owner));
+                Engine.Toasts.Add(Engine.Toast = string.Join(" ", Show.Texts(owner)));
             return true;
         }
         public void Stop()

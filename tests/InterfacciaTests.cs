@@ -1,0 +1,124 @@
+using System.Net;
+using System.Net.Http.Json;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+using static App;
+
+public class InterfacciaTests
+{
+    [Fact]
+    public void StudentsAreCreatedEditedSortedDeletedAndComeBackFromTheServer()
+    {
+        string mail = SignedIn();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        AddStudent("Giulia", "Verdi", "Femmina", "05112015");
+        Assert.Contains("\"Luca Bianchi\"", Screen);
+        Assert.Contains("\"Sesso Femmina\"", Screen);
+
+        Do("click contentStudenti/#0", "click modificaStudenteButton", "type campoNome Lucas", "click confermaCreaModificaStudenteButton");
+        Assert.Contains("\"Lucas Bianchi\"", Screen);
+        Do("click ordinaButton", "click popUpOrdina/1/1");
+        Assert.True(Screen.IndexOf("Lucas Bianchi") < Screen.IndexOf("Giulia Verdi"));
+        Do("click ordinaButton", "click popUpOrdina/1/0");
+        Assert.True(Screen.IndexOf("Giulia Verdi") < Screen.IndexOf("Lucas Bianchi"));
+
+        Do("click contentStudenti/#0");
+        Assert.Contains("popUpStudenteSelezionato/0 \"Giulia Verdi\"", Screen);
+        Do("click eliminaStudenteButton", "click popUpEliminazioneRimozione/2");
+        Assert.DoesNotContain("Giulia", Screen);
+
+        Launch();
+        SignIn(mail);
+        Assert.Contains("\"Lucas Bianchi\"", Screen);
+        Assert.DoesNotContain("Giulia", Screen);
+    }
+
+    [Fact]
+    public void ClassesAreMadeFromStudentsWithoutAClassEditedFilteredAndDeleted()
+    {
+        SignedIn();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        AddStudent("Giulia", "Verdi", "Femmina", "05112015");
+        AddStudent("Marco", "Neri", "Maschio", "01022016");
+        Do("click pannelloSfideButton", "click \"Nuova classe\"", "type campoScuola Manzoni", "pick campoAnno III",
+            "type campoSezione B", "pick campoOrdinamento Primaria", "click contentStudentiNuovaClasse/#0", "click confermaClasseButton");
+        Assert.Equal("È necessario selezionare almeno due studenti", Engine.Toast);
+        Do("click contentStudentiNuovaClasse/#1", "click confermaClasseButton");
+        Assert.Contains("\"Classe IIIB\"", Screen);
+        Assert.Contains("\"Studenti 2\"", Screen);
+
+        Do("click contentClassi/#0", "click modificaClasseButton", "type campoSezione C", "click confermaClasseButton");
+        Assert.Contains("\"Classe IIIC\"", Screen);
+        Do("call ApplicaFiltro Primaria");
+        Assert.DoesNotContain("Classe IIIC", Screen);
+        Do("call ApplicaFiltro Primaria");
+        Assert.Contains("\"Classe IIIC\"", Screen);
+
+        Do("click contentClassi/#0", "click eliminaClasseButton", "click popUpEliminazioneRimozione/2");
+        Assert.DoesNotContain("Classe IIIC", Screen);
+        Do("click \"Nuova classe\"");
+        Assert.Contains("contentStudentiNuovaClasse", Screen);
+        Assert.Contains("\"Giulia Verdi\"", Screen);
+    }
+
+    [Fact]
+    public void TeamsStartAChallengeAndTheClassKeepsItsStudentsAfterIt()
+    {
+        SignedIn();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        AddStudent("Giulia", "Verdi", "Femmina", "05112015");
+        Do("click pannelloSfideButton", "click \"Nuova classe\"", "type campoScuola Manzoni", "pick campoAnno II",
+            "type campoSezione A", "pick campoOrdinamento Secondaria", "click contentStudentiNuovaClasse/#0",
+            "click contentStudentiNuovaClasse/#1", "click confermaClasseButton");
+        Do("click contentClassi/#0", "click iniziaSfidaButton", "click confermaSquadreButton");
+        Assert.Equal("Ogni squadra deve contenere almeno uno studente", Engine.Toast);
+        Do("toggle pannelli/#3/1 on", "toggle pannelli/#4/2 on", "click confermaSquadreButton");
+        Assert.Equal("DisciplineScolasticheSfida", Engine.SceneName);
+        Assert.Equal("Secondaria", GestoreDisciplineScolasticheSfida.ordinamento);
+
+        Do("click indietroButton", "click popUpAnnullaSfida/2");
+        Assert.Equal("Interfaccia", Engine.SceneName);
+        Do("click pannelloSfideButton", "click contentClassi/#0", "click iniziaSfidaButton", "click assegnazioneCasualeButton");
+        Assert.Contains("\"Luca Bianchi\"", Screen);
+        Assert.Equal(1, GestoreInterfaccia.listaStudentiSquadraRossa.Count);
+        Assert.Equal(1, GestoreInterfaccia.listaStudentiSquadraAzzurra.Count);
+        Do("click confermaSquadreButton");
+        Assert.Equal("DisciplineScolasticheSfida", Engine.SceneName);
+    }
+
+    [Fact]
+    public void SigningOutReturnsToAccessoAndTheServerDropsTheToken()
+    {
+        SignedIn();
+        string token = PlayerPrefs.GetString("token"), id = PlayerPrefs.GetString("idUtente");
+        Assert.Equal(HttpStatusCode.OK, Get("https://apps.telridor.example/ted/user/" + id, token));
+        Do("click infoProfilo", "click popUpProfilo/2");
+        Assert.Equal("Accesso", Engine.SceneName);
+        Assert.Equal(HttpStatusCode.Unauthorized, Get("https://apps.telridor.example/ted/user/" + id, token));
+    }
+
+    [Fact]
+    public void AnExpiredSessionSignsOut()
+    {
+        SignedIn();
+        new HttpClient().PostAsJsonAsync("https://apps.school-app.example/ted/session/logout", new { token = PlayerPrefs.GetString("token") }).Wait();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        Assert.Equal("Sessione scaduta, Logout.", Engine.Toasts.Last());
+        Assert.Equal("Accesso", Engine.SceneName);
+    }
+
+    [Theory]
+    [InlineData("click pannelloToolsButton|click codiciQRButton", "CodiciQR")]
+    [InlineData("click pannelloToolsButton|click mappeConcettualiButton", "MappeConcettuali")]
+    [InlineData("click contentStudenti/#0|click popUpStudenteSelezionato/2", "DisciplineScolastiche")]
+    [InlineData("click contentStudenti/#0|click popUpStudenteSelezionato/3", "AbilitàStrumentali")]
+    [InlineData("click contentStudenti/#0|click valutaStileDiApprendimentoButton", "ValutazioneStileApprendimento")]
+    public void EveryOtherScreenButtonLoadsItsScene(string clicks, string scene)
+    {
+        SignedIn();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        Do(clicks.Split('|'));
+        Assert.Equal(scene, Engine.SceneName);
+    }
+}
