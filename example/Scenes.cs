@@ -2,6 +2,7 @@
 // names its manager; the lines say where an object sits in the scene's hierarchy ("A @ B/1"),
 // which objects start hidden, inspector values, dropdown options and clip lengths. A scene whose
 // scripts are not in the build yet has no manager: it loads, empty.
+using System.Linq;
 using UnityEngine;
 using UnityStandIn;
 
@@ -13,6 +14,15 @@ public static class Scenes
         "caricamento.active = false", "passwordSignIn.contentType = Password", "passReg.contentType = Password",
         "imageScheda.anim AnimazioneScheda = 3.5", "CaricamentoSfondo.anim CaricamentoSfondo = 0.5",
     };
+
+    /// <summary>What every timed game's scene holds besides its own lines: the results post's
+    /// retry popup and loading overlay start hidden, the hint button calls AttivaSuggerimento,
+    /// and the hidden exit (child 0 of the dimmer) leads back to the settings screen.</summary>
+    private static string[] Game(string settings, params string[] lines) => lines.Concat(new[]
+    {
+        "popUpRiprova.active = false", "caricamento.active = false", "animazioneSuggerimento:Button.onClick = AttivaSuggerimento",
+        "scurisci/#0:ComandoNascosto.enabled = true", "scurisci/#0.name = " + settings,
+    }).ToArray();
 
     public static void Register()
     {
@@ -48,7 +58,37 @@ public static class Scenes
             new SceneSpec("SchedeDidatticheSfida", typeof(GestoreSchedeDidatticheSfida)),
             new SceneSpec("SchedaSfida", typeof(GestoreSchedaSfide)),
             new SceneSpec("DisciplineScolastiche", null),
-            new SceneSpec("AbilitàStrumentali", null),
+            new SceneSpec("AbilitàStrumentali", typeof(GestoreAbilitàStrumentali),
+                "pannelloLetturaButton @ pannelli/0", "pannelloScritturaButton @ pannelli/1", "pannelloCalcoloButton @ pannelli/2",
+                "pannelloProblemSolvingButton @ pannelli/3", "pannelloMetacognizioneButton @ pannelli/4", "pannelloAutonomieButton @ pannelli/5",
+                "pannelloFunzioniEsecutiveButton @ pannelli/6", "pannelloRiassuntoButton @ pannelli/7",
+                "scenaLettura @ scene/0", "scenaScrittura @ scene/1", "scenaCalcolo @ scene/2", "scenaProblemSolving @ scene/3",
+                "scenaMetacognizione @ scene/4", "scenaAutonomie @ scene/5", "scenaFunzioniEsecutive @ scene/6", "scenaRiassunto @ scene/7",
+                "tachistoscopioButton @ scenaLettura/0", "comprensioneButton @ scenaLettura/1", "readerButton @ scenaLettura/2",
+                "impiccatoButton @ scenaScrittura/0", "scribisButton @ scenaScrittura/1", "sentenceCorrector @ scenaScrittura/2",
+                "preverbaleButton @ scenaCalcolo/0", "countingButton @ scenaCalcolo/1", "carsButton @ scenaProblemSolving/0",
+                "riordinaButton @ scenaAutonomie/0", "memoriaDiLavoroButton @ scenaFunzioniEsecutive/0", "attenzioneButton @ scenaFunzioniEsecutive/1",
+                "pannelloLetturaButton.interactable = false", "caricamento.active = false", "scenaScrittura.active = false",
+                "scenaCalcolo.active = false", "scenaProblemSolving.active = false", "scenaMetacognizione.active = false",
+                "scenaAutonomie.active = false", "scenaFunzioniEsecutive.active = false", "scenaRiassunto.active = false",
+                "pannelloLetturaButton.anim AnimazioneBottoniPannello = 0.3",
+                "pannelloLetturaButton.name = Lettura", "pannelloScritturaButton.name = Scrittura", "pannelloCalcoloButton.name = Calcolo",
+                "pannelloProblemSolvingButton.name = ProblemSolving", "pannelloMetacognizioneButton.name = Metacognizione",
+                "pannelloAutonomieButton.name = Autonomie", "pannelloFunzioniEsecutiveButton.name = FunzioniEsecutive",
+                "pannelloRiassuntoButton.name = Riassunto", "scenaLettura.name = ScenaLettura", "scenaScrittura.name = ScenaScrittura",
+                "scenaCalcolo.name = ScenaCalcolo", "scenaProblemSolving.name = ScenaProblemSolving", "scenaMetacognizione.name = ScenaMetacognizione",
+                "scenaAutonomie.name = ScenaAutonomie", "scenaFunzioniEsecutive.name = ScenaFunzioniEsecutive", "scenaRiassunto.name = ScenaRiassunto"),
+            new SceneSpec("FunzioneEsecutiva", typeof(GestoreFunzioneEsecutiva),
+                "dropdownLunghezzaDellaSequenza @ lunghezzaDellaSequenza/1", "dropDownSuggerimento.options = No|Sì", "valoreNumeroDiEsercizi.text = 5", "valoreNumeroDiEsercizi.contentType = IntegerNumber",
+                "valoreNumeroDiEsercizi.characterLimit = 3", "PopUp.active = false", "popUpGesture.active = false",
+                "numeroDiEserciziPiù.onClick = CambiaNumeroDiEsercizi", "numeroDiEserciziMeno.onClick = CambiaNumeroDiEsercizi",
+                "valoreNumeroDiEsercizi.onEndEdit = CambiaNumeroDiEsercizi", "numeroDiEserciziPiù.name = Più", "numeroDiEserciziMeno.name = Meno"),
+            new SceneSpec("Ninja", typeof(GestoreNinja), Game("FunzioneEsecutiva",
+                "rocce.length = 12", "rocce{0..9}.position = grid -6,-2 3,2.5 5", "rocce{0..9}.active = false",
+                "rocce{0..9}:CircleCollider2D.enabled = false", "rocce10.position = -8.5,-3.5", "rocce11.position = 8.5,-3.5",
+                "rocciaSupporto.position = -8.5,-3.5", "ninja.position = -8.5,-2.85", "rocce10:SpriteRenderer.sprite = RisorsaSx",
+                "rocce11:SpriteRenderer.sprite = RisorsaDx", "rocciaSupporto:SpriteRenderer.sprite = RisorsaSx",
+                "ninja:Ninja.gestore = @GestoreNinja", "ramen.active = false")),
             new SceneSpec("MappeConcettuali", null),
             new SceneSpec("CodiciQR", null),
             new SceneSpec("ValutazioneStileApprendimento", null));

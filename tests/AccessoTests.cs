@@ -39,19 +39,19 @@ public class AccessoTests
         NewDevice();
         Launch();
         Do("type emailSignIn " + mail, "type passwordSignIn " + Password);
-        Assert.Contains("passwordSignIn [input] ********", Screen);
+        Assert.Contains("passwordSignIn [input] ********", ScreenText);
         Do("click occhioPasswordSignIn");
-        Assert.Contains("passwordSignIn [input] \"segreta1\"", Screen);
+        Assert.Contains("passwordSignIn [input] \"segreta1\"", ScreenText);
         Do("click occhioPasswordSignIn", "toggle toggleMemorizzaCredenziali on", "click buttonAccedi");
 
         Assert.Equal("Interfaccia", Engine.SceneName);
-        Assert.Contains("infoProfilo/0/0 \"MB\"", Screen);
-        Assert.Contains("\"Maria Bruni\"", Screen);
-        Assert.Contains("\"" + mail + "\"", Screen);
+        Assert.Contains("infoProfilo/0/0 \"MB\"", ScreenText);
+        Assert.Contains("\"Maria Bruni\"", ScreenText);
+        Assert.Contains("\"" + mail + "\"", ScreenText);
 
         Launch();
-        Assert.Contains("emailSignIn [input] \"" + mail + "\"", Screen);
-        Assert.Contains("toggleMemorizzaCredenziali [toggle on]", Screen);
+        Assert.Contains("emailSignIn [input] \"" + mail + "\"", ScreenText);
+        Assert.Contains("toggleMemorizzaCredenziali [toggle on]", ScreenText);
         Do("click buttonAccedi");
         Assert.Equal("Interfaccia", Engine.SceneName);
     }
@@ -67,6 +67,6 @@ public class AccessoTests
         Assert.Equal("Password errata", Engine.Toast);
         SignIn(mail);
         Assert.Equal("Interfaccia", Engine.SceneName);
-        Assert.Contains("\"Paolo Conti\"", Screen);
+        Assert.Contains("\"Paolo Conti\"", ScreenText);
     }
 }

@@ -48,7 +48,7 @@ public static class App
         return output;
     }
 
-    public static string Screen => Show.Screen();
+    public static string ScreenText => Show.Screen();
 
     /// <summary>A new account signed in on a new device: the app shows Interfaccia.</summary>
     public static string SignedIn(string firstName = "Anna", string lastName = "Rossi")

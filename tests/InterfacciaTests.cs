@@ -13,25 +13,25 @@ public class InterfacciaTests
         string mail = SignedIn();
         AddStudent("Luca", "Bianchi", "Maschio", "10032016");
         AddStudent("Giulia", "Verdi", "Femmina", "05112015");
-        Assert.Contains("\"Luca Bianchi\"", Screen);
-        Assert.Contains("\"Sesso Femmina\"", Screen);
+        Assert.Contains("\"Luca Bianchi\"", ScreenText);
+        Assert.Contains("\"Sesso Femmina\"", ScreenText);
 
         Do("click contentStudenti/#0", "click modificaStudenteButton", "type campoNome Lucas", "click confermaCreaModificaStudenteButton");
-        Assert.Contains("\"Lucas Bianchi\"", Screen);
+        Assert.Contains("\"Lucas Bianchi\"", ScreenText);
         Do("click ordinaButton", "click popUpOrdina/1/1");
-        Assert.True(Screen.IndexOf("Lucas Bianchi") < Screen.IndexOf("Giulia Verdi"));
+        Assert.True(ScreenText.IndexOf("Lucas Bianchi") < ScreenText.IndexOf("Giulia Verdi"));
         Do("click ordinaButton", "click popUpOrdina/1/0");
-        Assert.True(Screen.IndexOf("Giulia Verdi") < Screen.IndexOf("Lucas Bianchi"));
+        Assert.True(ScreenText.IndexOf("Giulia Verdi") < ScreenText.IndexOf("Lucas Bianchi"));
 
         Do("click contentStudenti/#0");
-        Assert.Contains("popUpStudenteSelezionato/0 \"Giulia Verdi\"", Screen);
+        Assert.Contains("popUpStudenteSelezionato/0 \"Giulia Verdi\"", ScreenText);
         Do("click eliminaStudenteButton", "click popUpEliminazioneRimozione/2");
-        Assert.DoesNotContain("Giulia", Screen);
+        Assert.DoesNotContain("Giulia", ScreenText);
 
         Launch();
         SignIn(mail);
-        Assert.Contains("\"Lucas Bianchi\"", Screen);
-        Assert.DoesNotContain("Giulia", Screen);
+        Assert.Contains("\"Lucas Bianchi\"", ScreenText);
+        Assert.DoesNotContain("Giulia", ScreenText);
     }
 
     [Fact]
@@ -45,21 +45,21 @@ public class InterfacciaTests
             "type campoSezione B", "pick campoOrdinamento Primaria", "click contentStudentiNuovaClasse/#0", "click confermaClasseButton");
         Assert.Equal("È necessario selezionare almeno due studenti", Engine.Toast);
         Do("click contentStudentiNuovaClasse/#1", "click confermaClasseButton");
-        Assert.Contains("\"Classe IIIB\"", Screen);
-        Assert.Contains("\"Studenti 2\"", Screen);
+        Assert.Contains("\"Classe IIIB\"", ScreenText);
+        Assert.Contains("\"Studenti 2\"", ScreenText);
 
         Do("click contentClassi/#0", "click modificaClasseButton", "type campoSezione C", "click confermaClasseButton");
-        Assert.Contains("\"Classe IIIC\"", Screen);
+        Assert.Contains("\"Classe IIIC\"", ScreenText);
         Do("call ApplicaFiltro Primaria");
-        Assert.DoesNotContain("Classe IIIC", Screen);
+        Assert.DoesNotContain("Classe IIIC", ScreenText);
         Do("call ApplicaFiltro Primaria");
-        Assert.Contains("\"Classe IIIC\"", Screen);
+        Assert.Contains("\"Classe IIIC\"", ScreenText);
 
         Do("click contentClassi/#0", "click eliminaClasseButton", "click popUpEliminazioneRimozione/2");
-        Assert.DoesNotContain("Classe IIIC", Screen);
+        Assert.DoesNotContain("Classe IIIC", ScreenText);
         Do("click \"Nuova classe\"");
-        Assert.Contains("contentStudentiNuovaClasse", Screen);
-        Assert.Contains("\"Giulia Verdi\"", Screen);
+        Assert.Contains("contentStudentiNuovaClasse", ScreenText);
+        Assert.Contains("\"Giulia Verdi\"", ScreenText);
     }
 
     [Fact]
@@ -80,7 +80,7 @@ public class InterfacciaTests
         Do("click indietroButton", "click popUpAnnullaSfida/2");
         Assert.Equal("Interfaccia", Engine.SceneName);
         Do("click pannelloSfideButton", "click contentClassi/#0", "click iniziaSfidaButton", "click assegnazioneCasualeButton");
-        Assert.Contains("\"Luca Bianchi\"", Screen);
+        Assert.Contains("\"Luca Bianchi\"", ScreenText);
         Assert.Equal(1, GestoreInterfaccia.listaStudentiSquadraRossa.Count);
         Assert.Equal(1, GestoreInterfaccia.listaStudentiSquadraAzzurra.Count);
         Do("click confermaSquadreButton");

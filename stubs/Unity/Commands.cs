@@ -26,6 +26,8 @@ pick PATH OPTION      choose a dropdown option, by its text or its index
 toggle PATH on|off    set a toggle
 key KEY               press a key (Escape, Return, A, ...)
 call METHOD [NAME] [ARG...]  call a handler that the scene's inspector wires, as if the object NAME was clicked
+tap PATH|X,Y          tap a world object (or a point of the world)
+drag PATH PATH|X,Y    drag a world object onto another (or to a point)
 wait SECONDS          let time pass
 show                  print the screen: texts, widgets, the last toast, speech, opened URLs
 help                  this list
@@ -52,6 +54,8 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                     case "pick": result = Pick(words[1], string.Join(" ", words.Skip(2))); break;
                     case "toggle": result = SetToggle(words[1], words.Length < 3 || words[2] == "on"); break;
                     case "key": result = Key(words[1]); break;
+                    case "tap": result = Tap(words[1]); break;
+                    case "drag": result = Drag(words[1], words[2]); break;
                     case "call": result = CallHandler(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); break;
                     default: return "unknown command: " + verb + " (help lists them)";
                 }
@@ -126,6 +130,58 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             return "";
         }
 
+        /// <summary>A world point: "x,y", or the centre of a named object's collider.</summary>
+        private static string Point(string where, out Vector2 point, out Collider2D collider)
+        {
+            point = default;
+            collider = null;
+            string[] xy = where.Split(',');
+            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+            {
+                point = new Vector2(x, y);
+                return null;
+            }
+            GameObject go = Find(where, out string problem);
+            if (go == null) return problem;
+            collider = go.GetComponents<Collider2D>().FirstOrDefault(c => c.enabled);
+            point = collider != null ? collider.Box.center : (Vector2)go.transform.position;
+            return null;
+        }
+
+        private static string Tap(string where)
+        {
+            string problem = Point(where, out Vector2 p, out Collider2D c);
+            if (problem != null) return problem;
+            Pointer.MoveTo(p, c);
+            Engine.Step();
+            Pointer.Down(c);
+            Engine.Step();
+            Pointer.Up();
+            Engine.Step();
+            return "";
+        }
+
+        private static string Drag(string from, string to)
+        {
+            string problem = Point(from, out Vector2 a, out Collider2D c);
+            Vector2 b = default;
+            problem ??= Point(to, out b, out _);
+            if (problem != null) return problem;
+            Pointer.MoveTo(a, c);
+            Engine.Step();
+            Pointer.Down(c);
+            Engine.Step();
+            for (int i = 1; i <= 10; i++)
+            {
+                Pointer.MoveTo(a + (b - a) * (i / 10f), c);
+                Engine.Step();
+            }
+            Pointer.Up();
+            Engine.Step();
+            return "";
+        }
+
         private static string Key(string key)
         {
             if (!Enum.TryParse(key, true, out KeyCode code)) return "unknown key: " + key;
@@ -191,12 +247,15 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             return string.Join("/", parts);
         }
 
+        private static string At(GameObject go) =>
+            string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", go.transform.position.x, go.transform.position.y);
+
         public static string Screen()
         {
             var all = Engine.AllObjects(false).ToList();
             var unique = new HashSet<string>(all.GroupBy(g => g.name).Where(g => g.Count() == 1).Select(g => g.Key));
             var sb = new StringBuilder("scene: " + Engine.SceneName + "\n");
-            foreach (GameObject go in all)
+            foreach (GameObject go in all.Where(g => g.sceneMade))
             {
                 var bits = new List<string>();
                 foreach (Component c in go.components)
@@ -213,13 +272,21 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                                 + " of " + string.Join("|", d.options.Select(o => o.text)));
                             break;
                         case Image i when i.sprite != null && i.enabled: bits.Add("[image " + i.sprite.name + "]"); break;
+                        case SpriteRenderer r when r.sprite != null && r.enabled:
+                            Color32 k = r.color;
+                            bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : $" #{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : ""))
+                                + " at " + At(go) + "]");
+                            break;
+                        case Collider2D col when col.enabled && !go.components.Any(x => x is SpriteRenderer):
+                            bits.Add("[at " + At(go) + "]");
+                            break;
                         default:
                             string text = TextOf(c);
                             if (!string.IsNullOrEmpty(text)) bits.Add("\"" + text + "\"");
                             break;
                     }
                 }
-                if (bits.Any(b => !b.StartsWith("[image"))) sb.Append("  ").Append(PathOf(go, unique)).Append(' ').Append(string.Join(" ", bits)).Append('\n');
+                if (bits.Any(b => !b.StartsWith("[image") && !b.StartsWith("[at"))) sb.Append("  ").Append(PathOf(go, unique)).Append(' ').Append(string.Join(" ", bits)).Append('\n');
             }
             if (Engine.Toast != "") sb.Append("toast: ").Append(Engine.Toast).Append('\n');
             foreach (string s in Engine.Spoken) sb.Append("spoken: ").Append(s).Append('\n');

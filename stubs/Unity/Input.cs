@@ -52,8 +52,6 @@ namespace UnityEngine
             queuedUp.Clear();
         }
 
-        internal static void DeliverMouse() { }
-
         internal static void EndFrame()
         {
             down.Clear();

@@ -282,6 +282,10 @@ namespace UnityEngine
             playing.Remove(this);
             if (current != null) current.time = 0;
         }
+        public void Stop(string clipName)
+        {
+            if (current?.name == clipName) Stop();
+        }
         public void Rewind() { foreach (AnimationState s in states.Values) s.time = 0; }
 
         internal static void Tick(float dt)
@@ -310,6 +314,7 @@ namespace UnityEngine
         public float speed = 1f;
         public bool enabledAnimator = true;
         public void Play(string state) { }
+        public void Play(string state, int layer, float normalizedTime) { }
         public void SetTrigger(string name) { }
         public void SetBool(string name, bool value) { }
     }
