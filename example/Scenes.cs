@@ -6,8 +6,16 @@ using System.Linq;
 using UnityEngine;
 using UnityStandIn;
 
-public static class Scenes
+public static partial class Scenes
 {
+    // The scenes of each later part, in a file of its own (Scenes.<Part>.cs).
+    static partial void RegisterWordTools();
+    static partial void RegisterReadingTools();
+    static partial void RegisterLanguage();
+    static partial void RegisterSubjectExercises();
+    static partial void RegisterWorksheets();
+    static partial void RegisterMaps();
+
     private static readonly string[] accesso =
     {
         "popUpContattaci.active = false", "paginaRichiediReset.active = false", "paginaResetCompletato.active = false",
@@ -57,7 +65,47 @@ public static class Scenes
             new SceneSpec("DisciplineScolasticheSfida", typeof(GestoreDisciplineScolasticheSfida)),
             new SceneSpec("SchedeDidatticheSfida", typeof(GestoreSchedeDidatticheSfida)),
             new SceneSpec("SchedaSfida", typeof(GestoreSchedaSfide)),
-            new SceneSpec("DisciplineScolastiche", null),
+            new SceneSpec("DisciplineScolastiche", typeof(GestoreDisciplineScolastiche),
+                "pannelloArteButton @ pannelli/0", "scenaArte @ scene/0", "pannelloGeografiaButton @ pannelli/1",
+                "scenaGeografia @ scene/1", "pannelloItalianoButton @ pannelli/2", "scenaItaliano @ scene/2",
+                "pannelloFranceseButton @ pannelli/3", "scenaFrancese @ scene/3", "pannelloGeometriaButton @ pannelli/4",
+                "scenaGeometria @ scene/4", "pannelloSpagnoloButton @ pannelli/5", "scenaSpagnolo @ scene/5",
+                "pannelloIngleseButton @ pannelli/6", "scenaInglese @ scene/6", "pannelloMatematicaButton @ pannelli/7",
+                "scenaMatematica @ scene/7", "pannelloScienzeButton @ pannelli/8", "scenaScienze @ scene/8",
+                "pannelloStoriaButton @ pannelli/9", "scenaStoria @ scene/9", "RiconosciLeOpereDarte @ scenaArte/1/0/0/0/0",
+                "PixelArtButton @ scenaArte/1/0/0/0/1", "EsprimersiEComunicareButton @ scenaArte/1/0/0/0/2",
+                "RiconosciITerritoriButton @ scenaGeografia/1/0/0/0/0", "OrientamentoButton @ scenaGeografia/1/0/0/0/1",
+                "CantastorieButton @ scenaItaliano/1/0/0/0/0", "EpicaButton @ scenaItaliano/1/0/0/0/1",
+                "letteraturaButton @ scenaItaliano/1/0/0/0/2", "analisiLinguisticaButton @ scenaItaliano/1/0/0/0/3",
+                "LectureParlerButton @ scenaFrancese/1/0/0/0/0", "RiconosciLeFigureButton @ scenaGeometria/1/0/0/0/0",
+                "LecturaHablarButton @ scenaSpagnolo/1/0/0/0/0", "ReadingSpeakingButton @ scenaInglese/1/0/0/0/0",
+                "numeriButton @ scenaMatematica/1/0/0/0/0", "riordinaLaSequenzaButton @ scenaMatematica/1/0/0/0/1",
+                "ClassificaGliAnimaliButton @ scenaScienze/1/0/0/0/0", "LaLineaDelTempoButton @ scenaStoria/1/0/0/0/0",
+                "RiordinaLeFotoButton @ scenaStoria/1/0/0/0/1", "RiconosciLeOpereDarte/#2/#0:Text.text = 1",
+                "RiconosciLeOpereDarte/#3/#0:Text.text = 2", "PixelArtButton/#2/#0:Text.text = 1",
+                "EsprimersiEComunicareButton/#2/#0:Text.text = 1", "RiconosciITerritoriButton/#2/#0:Text.text = 1",
+                "RiconosciITerritoriButton/#3/#0:Text.text = 2", "OrientamentoButton/#2/#0:Text.text = 1",
+                "CantastorieButton/#2/#0:Text.text = 1", "EpicaButton/#2/#0:Text.text = 2", "letteraturaButton/#2/#0:Text.text = 2",
+                "analisiLinguisticaButton/#2/#0:Text.text = 1", "analisiLinguisticaButton/#3/#0:Text.text = 2",
+                "LectureParlerButton/#2/#0:Text.text = 2", "RiconosciLeFigureButton/#2/#0:Text.text = 1",
+                "LecturaHablarButton/#2/#0:Text.text = 2", "ReadingSpeakingButton/#2/#0:Text.text = 1",
+                "ReadingSpeakingButton/#3/#0:Text.text = 2", "numeriButton/#2/#0:Text.text = 1",
+                "riordinaLaSequenzaButton/#2/#0:Text.text = 1", "riordinaLaSequenzaButton/#3/#0:Text.text = 2",
+                "ClassificaGliAnimaliButton/#2/#0:Text.text = 1", "LaLineaDelTempoButton/#2/#0:Text.text = 1",
+                "LaLineaDelTempoButton/#3/#0:Text.text = 2", "RiordinaLeFotoButton/#2/#0:Text.text = 1",
+                "pannelloArteButton.interactable = false", "caricamento.active = false", "scenaGeografia.active = false",
+                "scenaItaliano.active = false", "scenaFrancese.active = false", "scenaGeometria.active = false",
+                "scenaSpagnolo.active = false", "scenaInglese.active = false", "scenaMatematica.active = false",
+                "scenaScienze.active = false", "scenaStoria.active = false", "pannelloArteButton.anim AnimazioneBottoniPannello = 0.3",
+                "primariaButton.name = Primaria", "secondariaButton.name = Secondaria", "pannelloArteButton.name = Arte",
+                "pannelloGeografiaButton.name = Geografia", "pannelloItalianoButton.name = Italiano",
+                "pannelloFranceseButton.name = Francese", "pannelloGeometriaButton.name = Geometria",
+                "pannelloSpagnoloButton.name = Spagnolo", "pannelloIngleseButton.name = Inglese",
+                "pannelloMatematicaButton.name = Matematica", "pannelloScienzeButton.name = Scienze", "pannelloStoriaButton.name = Storia",
+                "scenaArte.name = ScenaArte", "scenaGeografia.name = ScenaGeografia", "scenaItaliano.name = ScenaItaliano",
+                "scenaFrancese.name = ScenaFrancese", "scenaGeometria.name = ScenaGeometria", "scenaSpagnolo.name = ScenaSpagnolo",
+                "scenaInglese.name = ScenaInglese", "scenaMatematica.name = ScenaMatematica", "scenaScienze.name = ScenaScienze",
+                "scenaStoria.name = ScenaStoria"),
             new SceneSpec("AbilitàStrumentali", typeof(GestoreAbilitàStrumentali),
                 "pannelloLetturaButton @ pannelli/0", "pannelloScritturaButton @ pannelli/1", "pannelloCalcoloButton @ pannelli/2",
                 "pannelloProblemSolvingButton @ pannelli/3", "pannelloMetacognizioneButton @ pannelli/4", "pannelloAutonomieButton @ pannelli/5",
@@ -92,5 +140,11 @@ public static class Scenes
             new SceneSpec("MappeConcettuali", null),
             new SceneSpec("CodiciQR", null),
             new SceneSpec("ValutazioneStileApprendimento", null));
+        RegisterWordTools();
+        RegisterReadingTools();
+        RegisterLanguage();
+        RegisterSubjectExercises();
+        RegisterWorksheets();
+        RegisterMaps();
     }
 }
