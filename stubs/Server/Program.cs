@@ -2,6 +2,7 @@
 // It is not the real service: it stores what it is sent and answers from what it holds,
 // and everything is lost when it stops. Routes match by path only, whatever the Host header.
 // Accounts are created with the server's own POST /_register (see README.md).
+// Sign-in, students and classes are here; the rest of the app's calls are in AppRoutes.cs.
 using System.Globalization;
 using Server;
 
@@ -175,6 +176,7 @@ app.MapDelete("/ted/user/{id}", (string id, HttpContext ctx, Store store) =>
         if (!int.TryParse(id, out var n) || !store.Students.TryGetValue(n, out var s) || s.OperatorId != op.Id)
             return Text(404, "not found");
         store.Students.Remove(n);   // its class membership goes with it
+        store.ForgetStudent(n);     // and its word lists and questionnaire (AppData.cs)
         return Results.Json(new { });
     }
 });
@@ -259,5 +261,8 @@ app.MapDelete("/ted/classe/{operatorId}/{classId}", (string operatorId, string c
         return Results.Json(new { });
     }
 });
+
+// ---- exercise sessions, word lists, concept maps, QR codes, questionnaire, AI and print ------
+app.MapAppRoutes();   // AppRoutes.cs
 
 app.Run();

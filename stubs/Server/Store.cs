@@ -28,7 +28,7 @@ public sealed class Classe
     public string Scuola = "", Anno = "", Sezione = "", Ordinamento = "";
 }
 
-public sealed class Store
+public sealed partial class Store
 {
     public readonly object Gate = new();
     public readonly List<Operator> Operators = new();
@@ -78,26 +78,30 @@ public sealed class Store
 }
 
 /// A parsed JSON object body with case-insensitive keys. Read() returns null when the body
-/// is not a JSON object (the routes answer 400).
+/// is not a JSON object (the routes answer 400); the text is read leniently (see LenientJson).
 public sealed class Body
 {
     readonly Dictionary<string, JsonElement> f = new(StringComparer.OrdinalIgnoreCase);
 
-    public static async Task<Body?> Read(HttpRequest req)
+    public static async Task<Body?> Read(HttpRequest req) => From(LenientJson.Parse(await ReadText(req), out _));
+
+    public static async Task<string> ReadText(HttpRequest req)
     {
         using var reader = new StreamReader(req.Body, Encoding.UTF8);
-        var text = await reader.ReadToEndAsync();
-        try
-        {
-            using var doc = JsonDocument.Parse(text, new JsonDocumentOptions
-            { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip });
-            if (doc.RootElement.ValueKind != JsonValueKind.Object) return null;
-            var b = new Body();
-            foreach (var p in doc.RootElement.EnumerateObject()) b.f[p.Name] = p.Value.Clone();
-            return b;
-        }
-        catch (JsonException) { return null; }
+        return await reader.ReadToEndAsync();
     }
+
+    /// The object's fields, or null when the value is not a JSON object.
+    public static Body? From(JsonElement? e)
+    {
+        if (e is not { ValueKind: JsonValueKind.Object } o) return null;
+        var b = new Body();
+        foreach (var p in o.EnumerateObject()) b.f[p.Name] = p.Value;
+        return b;
+    }
+
+    /// Every field as sent (the last of repeated keys wins), in the order first met.
+    public IReadOnlyDictionary<string, JsonElement> All => f;
 
     public bool Has(string k) => f.TryGetValue(k, out var e) && e.ValueKind != JsonValueKind.Null;
 
