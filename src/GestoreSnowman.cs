@@ -374,7 +374,7 @@ public class GestoreSnowman : MonoBehaviour
         gestore = oggetto;
 
         //Vai in posizione
-        while(Vector2.Distance(oggetto.transform.position, new Vector2(7.08f, -2)) > 0.1f)
+        while(Vector2.Distance(oggetto.transform.position, new Vector2(7.08f, -1.9f)) > 0.1f)
         {
             oggetto.transform.position = Vector2.MoveTowards(oggetto.transform.position, new Vector2(7.08f, -1.9f), Time.deltaTime * 5);
             yield return new WaitForSeconds(0.01f);
