@@ -15,6 +15,7 @@ public static partial class Scenes
     static partial void RegisterSubjectExercises();
     static partial void RegisterWorksheets();
     static partial void RegisterMaps();
+    static partial void RegisterCalculationGames();
 
     private static readonly string[] accesso =
     {
@@ -146,5 +147,6 @@ public static partial class Scenes
         RegisterSubjectExercises();
         RegisterWorksheets();
         RegisterMaps();
+        RegisterCalculationGames();
     }
 }

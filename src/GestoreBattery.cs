@@ -58,7 +58,7 @@ public class GestoreBattery : MonoBehaviour
         popUpRiprova.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(delegate {
             // Summary used when leaving through the popup; divides by listaTreazione.Count, so it
             // needs at least one recorded reaction time.
-            GestorePreverbale.risultati = "Esercizi corretti: " + corretti + "/" + (corretti + errati) + "ms" +
+            GestorePreverbale.risultati = "Esercizi corretti: " + corretti + "/" + (corretti + errati) +
             "\nTempo di reazione medio: " + listaTreazione.Sum()/ listaTreazione.Count + "ms";
             SceneManager.LoadScene("Preverbale");
         });
@@ -185,7 +185,9 @@ public class GestoreBattery : MonoBehaviour
             }
 
             // The reaction timer starts only after the intro animation, so that wait is not
-            // counted.
+            // counted. The groups' colliders, disabled by the last answer, take taps again.
+            Batteria[0].enabled = true;
+            Batteria[1].enabled = true;
             treazioneattivo = true;
         }
         else // Fine del set di esercizi
@@ -413,7 +415,7 @@ public class GestoreBattery : MonoBehaviour
         Debug.Log(response.Content);
         if (response.IsSuccessful)
         {
-            GestorePreverbale.risultati = "Esercizi corretti: " + corretti + "/" + (corretti + errati) + "ms" +
+            GestorePreverbale.risultati = "Esercizi corretti: " + corretti + "/" + (corretti + errati) +
             "\nTempo di reazione medio: " + listaTreazione.Sum()/ listaTreazione.Count + "ms";
             SceneManager.LoadScene("Preverbale");
         }

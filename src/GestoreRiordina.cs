@@ -1465,9 +1465,11 @@ public class GestoreRiordina : MonoBehaviour
                 // This loop assumes stanze has at least four entries.
                 if (stanze[i].GetComponent<BoxCollider2D>().OverlapPoint(maincamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)))
                 {
+                    // Onset is stored in milliseconds, for example 0.8 s becomes 800, once per
+                    // round: at the first sign chosen.
+                    if (onsetattivo)
+                        listaOnset.Add((int)(onset * 1000));
                     onsetattivo = false;
-                    // Onset is stored in milliseconds, for example 0.8 s becomes 800.
-                    listaOnset.Add((int)(onset * 1000));
                     treazioneattivo = true;
                     // All signs are turned off so one click cannot register two rooms.
                     stanze[0].GetComponent<BoxCollider2D>().enabled = false;

@@ -193,7 +193,12 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName);
+            // A coroutine is the IEnumerator method of that name (a void overload is not one).
+            MethodInfo m = null;
+            for (Type t = GetType(); t != null && m == null; t = t.BaseType)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == methodName && x.ReturnType == typeof(IEnumerator));
+            m ??= Engine.FindMethod(GetType(), methodName);
             object[] args = m.GetParameters().Length == 0 ? new object[0] : new[] { value };
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
         }
