@@ -46,7 +46,7 @@ public static partial class Scenes
             new SceneSpec("Cards", typeof(GestoreCards), Game("Preverbale",
                 "maincamera.position = 0,0,-10", "maincamera:Camera.orthographicSize = 5",
                 "imgSemi.length = 3", "imgEmoticon.length = 2", "Mazzo.position = 7,0", "Mazzo/#{0..4}.localPosition = 0,0", "Emoticons.active = false",
-                "Carta/#{0..4}.active = false", "Mano/#{0..4}/#{0..4}.active = false", "Avversario/#{0..4}/#0/#{0..4}.active = false",
+                "Carta/#{0..4}.active = false", "Mano/#{0..4}/#{0..4}.active = false", "Avversario/#{0..4}/#0/#{0..4}.active = false", "Avversario/#{0..4}/#0.active = false",
                 "Mano/#{0..4}:BoxCollider2D.size = 1.5,2", "Mano/#{0..4}:BoxCollider2D.enabled = false",
                 "Mano/#{0..4}:Carta.Emoticons = @Emoticons", "Avversario/#{0..4}/#0:Carta.Emoticons = @Emoticons")),
             new SceneSpec("Counting", typeof(GestoreCounting), Concat(settings,
