@@ -7,28 +7,13 @@ using UnityStandIn;
 
 public static partial class Scenes
 {
-    /// <summary>A settings screen's exercise count: its +/− buttons and field, and the popups that start hidden.</summary>
-    private static readonly string[] settings =
-    {
-        "valoreNumeroDiEsercizi.text = 5", "valoreNumeroDiEsercizi.contentType = IntegerNumber", "dropDownSuggerimento.options = No|Sì",
-        "numeroDiEserciziPiù.onClick = CambiaNumeroDiEsercizi", "numeroDiEserciziMeno.onClick = CambiaNumeroDiEsercizi",
-        "valoreNumeroDiEsercizi.onEndEdit = CambiaNumeroDiEsercizi", "PopUp.active = false", "popUpGesture.active = false",
-    };
-
-    /// <summary>A "from / to" counter: the + button, the value and the − button side by side.</summary>
-    private static string[] Range(string box, string plus, string minus, string value, string method) => new[]
-    {
-        plus + " @ " + box + "/0", minus + " @ " + box + "/2", box + "/#1:Text.text = " + value,
-        plus + ".onClick = " + method, minus + ".onClick = " + method,
-    };
-
     static partial void RegisterCalculationGames()
     {
         Engine.Register(
-            new SceneSpec("Preverbale", typeof(GestorePreverbale), Concat(settings,
-                Range("rangeDa", "valoreDaPiù", "valoreDaMeno", "6", "CambiaNumeroStimoli"),
-                Range("rangeA", "valoreAPiù", "valoreAMeno", "10", "CambiaNumeroStimoli"),
-                Lines("rangeDa @ rangeStimoli/0", "rangeA @ rangeStimoli/1", "valoreDaMeno.interactable = false", "valoreAPiù.interactable = false",
+            new SceneSpec("Preverbale", typeof(GestorePreverbale), Calculation.Join(Calculation.Settings,
+                Calculation.Counter("rangeDa", "valoreDaPiù", "valoreDaMeno", "6", "CambiaNumeroStimoli"),
+                Calculation.Counter("rangeA", "valoreAPiù", "valoreAMeno", "10", "CambiaNumeroStimoli"),
+                Calculation.Lines("rangeDa @ rangeStimoli/0", "rangeA @ rangeStimoli/1", "valoreDaMeno.interactable = false", "valoreAPiù.interactable = false",
                     "dropDownListaGiochi.options = Battery|Cards", "dropDownDifferenza.options = 4|3|2|1", "dropDownDifficoltà.options = 2|3|4|5",
                     "dropDownDimensioneStimoli.options = Uguale|Diversa",
                     "tempoPiù @ campoTempo/0", "tempoMeno @ campoTempo/2", "campoTempo/#1:InputField.text = 3000",
@@ -49,12 +34,12 @@ public static partial class Scenes
                 "Carta/#{0..4}.active = false", "Mano/#{0..4}/#{0..4}.active = false", "Avversario/#{0..4}/#0/#{0..4}.active = false", "Avversario/#{0..4}/#0.active = false",
                 "Mano/#{0..4}:BoxCollider2D.size = 1.5,2", "Mano/#{0..4}:BoxCollider2D.enabled = false",
                 "Mano/#{0..4}:Carta.Emoticons = @Emoticons", "Avversario/#{0..4}/#0:Carta.Emoticons = @Emoticons")),
-            new SceneSpec("Counting", typeof(GestoreCounting), Concat(settings,
-                Range("partenzaDa", "valorePartenzaDaPiù", "valorePartenzaDaMeno", "0", "CambiaNumeroStimoliPartenza"),
-                Range("partenzaA", "valorePartenzaAPiù", "valorePartenzaAMeno", "2", "CambiaNumeroStimoliPartenza"),
-                Range("stimoliDa", "valoreDaPiù", "valoreDaMeno", "3", "CambiaNumeroStimoli"),
-                Range("stimoliA", "valoreAPiù", "valoreAMeno", "10", "CambiaNumeroStimoli"),
-                Lines("dropDownListaGiochi.options = Token|Balloons", "valorePartenzaDaMeno.interactable = false",
+            new SceneSpec("Counting", typeof(GestoreCounting), Calculation.Join(Calculation.Settings,
+                Calculation.Counter("partenzaDa", "valorePartenzaDaPiù", "valorePartenzaDaMeno", "0", "CambiaNumeroStimoliPartenza"),
+                Calculation.Counter("partenzaA", "valorePartenzaAPiù", "valorePartenzaAMeno", "2", "CambiaNumeroStimoliPartenza"),
+                Calculation.Counter("stimoliDa", "valoreDaPiù", "valoreDaMeno", "3", "CambiaNumeroStimoli"),
+                Calculation.Counter("stimoliA", "valoreAPiù", "valoreAMeno", "10", "CambiaNumeroStimoli"),
+                Calculation.Lines("dropDownListaGiochi.options = Token|Balloons", "valorePartenzaDaMeno.interactable = false",
                     "valorePartenzaAPiù.interactable = false", "valoreDaMeno.interactable = false",
                     "numeroDiEserciziPiù.name = Più", "numeroDiEserciziMeno.name = Meno",
                     "valorePartenzaDaPiù.name = PiùDa", "valorePartenzaDaMeno.name = MenoDa", "valorePartenzaAPiù.name = PiùA",
@@ -67,8 +52,8 @@ public static partial class Scenes
                 "grigliaSx/#{0..24}.active = false", "grigliaSx/#{0..24}:SpriteRenderer.sprite = Gettone",
                 "grigliaDx/#{0..24}.active = false", "grigliaDx/#{0..24}:SpriteRenderer.sprite = Gettone",
                 "grigliaSx.position = -4,0", "grigliaDx.position = 4,0")),
-            new SceneSpec("Pianificazione", typeof(GestorePianificazione), Concat(settings,
-                Lines("dropdownLunghezzaDellaSequenza.options = 1|2|3|4", "numeroDiEserciziPiù.name = Più", "numeroDiEserciziMeno.name = Meno"))),
+            new SceneSpec("Pianificazione", typeof(GestorePianificazione), Calculation.Join(Calculation.Settings,
+                Calculation.Lines("dropdownLunghezzaDellaSequenza.options = 1|2|3|4", "numeroDiEserciziPiù.name = Più", "numeroDiEserciziMeno.name = Meno"))),
             new SceneSpec("Cars", typeof(GestoreCars), Game("Pianificazione",
                 "maincamera.position = 0,0,-10", "maincamera:Camera.orthographicSize = 5",
                 "bottoni.length = 2", "Step.length = 4", "boxFreccia.length = 4",
@@ -89,8 +74,8 @@ public static partial class Scenes
                 "macchina:Collisione.GestoreCars = @GestoreCars", "macchina:Collisione.carburante = @carburante",
                 "carburante.active = false", "carburante:SpriteRenderer.sprite = Carburante", "carburante:CircleCollider2D.radius = 0.3",
                 "carburante:CircleCollider2D.isTrigger = true", "bottoni0.name = TastoSx", "bottoni1.name = TastoDx")),
-            new SceneSpec("Autonomie", typeof(GestoreAutonomie), Concat(settings,
-                Lines("dropdownLunghezzaDellaSequenza.options = 8|9|12|18", "numeroDiEserciziPiù.name = Più", "numeroDiEserciziMeno.name = Meno"))),
+            new SceneSpec("Autonomie", typeof(GestoreAutonomie), Calculation.Join(Calculation.Settings,
+                Calculation.Lines("dropdownLunghezzaDellaSequenza.options = 8|9|12|18", "numeroDiEserciziPiù.name = Più", "numeroDiEserciziMeno.name = Meno"))),
             new SceneSpec("Riordina", typeof(GestoreRiordina), Game("Autonomie",
                 "maincamera.position = 0,0,-10", "maincamera:Camera.orthographicSize = 5",
                 "stanze.length = 4", "target.length = 8", "distra.length = 10", "scenari.length = 3",
@@ -106,6 +91,25 @@ public static partial class Scenes
                 "target{0..7}.name = Target", "distra{0..9}.name = Distrattore")));
     }
 
-    private static string[] Lines(params string[] lines) => lines;
-    private static string[] Concat(params string[][] parts) => parts.SelectMany(p => p).ToArray();
+    /// <summary>The lines that these screens share.</summary>
+    private static class Calculation
+    {
+        /// <summary>A settings screen's exercise count: its +/− buttons and field, and the popups that start hidden.</summary>
+        public static readonly string[] Settings =
+        {
+            "valoreNumeroDiEsercizi.text = 5", "valoreNumeroDiEsercizi.contentType = IntegerNumber", "dropDownSuggerimento.options = No|Sì",
+            "numeroDiEserciziPiù.onClick = CambiaNumeroDiEsercizi", "numeroDiEserciziMeno.onClick = CambiaNumeroDiEsercizi",
+            "valoreNumeroDiEsercizi.onEndEdit = CambiaNumeroDiEsercizi", "PopUp.active = false", "popUpGesture.active = false",
+        };
+
+        /// <summary>A "from / to" counter: the + button, the value and the − button side by side.</summary>
+        public static string[] Counter(string box, string plus, string minus, string value, string method) => new[]
+        {
+            plus + " @ " + box + "/0", minus + " @ " + box + "/2", box + "/#1:Text.text = " + value,
+            plus + ".onClick = " + method, minus + ".onClick = " + method,
+        };
+
+        public static string[] Lines(params string[] lines) => lines;
+        public static string[] Join(params string[][] parts) => parts.SelectMany(p => p).ToArray();
+    }
 }
