@@ -15,6 +15,7 @@ public static partial class Scenes
     static partial void RegisterSubjectExercises();
     static partial void RegisterWorksheets();
     static partial void RegisterMaps();
+    static partial void RegisterCalculationGames();
 
     private static readonly string[] accesso =
     {
@@ -168,7 +169,7 @@ public static partial class Scenes
                 "step0/#{0..24}:Caramella.freccia = @freccia", "step1/#{0..31}:Caramella.freccia = @freccia",
                 "step2/#{0..49}:Caramella.freccia = @freccia", "step3/#{0..69}:Caramella.freccia = @freccia",
                 "satellite.position = 7.5,3", "satellite:SatelliteDetector.target = @bambino/#0",
-                "satellite:SatelliteDetector.step = @step0,@step1,@step2,@step3")),
+                "satellite:SatelliteDetector.step = @step0|@step1|@step2|@step3")),
             new SceneSpec("MappeConcettuali", null),
             new SceneSpec("CodiciQR", null),
             new SceneSpec("ValutazioneStileApprendimento", null));
@@ -178,5 +179,6 @@ public static partial class Scenes
         RegisterSubjectExercises();
         RegisterWorksheets();
         RegisterMaps();
+        RegisterCalculationGames();
     }
 }

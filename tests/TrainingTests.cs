@@ -105,7 +105,7 @@ public class TrainingTests
             else Do("tap " + seen[0]);
             Engine.Run(6);
         }
-        Until(() => Engine.SceneName == "FunzioneEsecutiva");
+        Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
         JToken session = Stored("ninja").Single();
         Assert.Equal("2", session["esercizio"]["lunghezzaSequenza"].ToString());
@@ -131,7 +131,7 @@ public class TrainingTests
             Do("tap " + house.Groups[1].Value);
             Engine.Run(5);
         }
-        Until(() => Engine.SceneName == "FunzioneEsecutiva");
+        Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
         Assert.Equal(new[] { "True", "False" }, Stored("plane").Single()["dati"].Select(r => r["corretto"].ToString()));
     }
@@ -146,7 +146,7 @@ public class TrainingTests
         Do("wait 1", "click animazioneSuggerimento");
         Assert.True(10 == Sprites("Toys0").Count(m => m.Groups[2].Value == "#FFFFFF00"), ScreenText);
         Do("drag " + Sprites("Toys0").First(m => m.Groups[2].Value == "").Groups[1].Value + " coperchio");
-        Until(() => Engine.SceneName == "FunzioneEsecutiva");
+        Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
         Assert.Equal(new[] { "False", "True" }, Stored("snowman").Single()["dati"].Select(r => r["suggerimentoUsato"].ToString()));
     }
@@ -165,7 +165,7 @@ public class TrainingTests
         Until(() => Sprites("\\S+").Any(m => m.Groups[1].Value == "bambino/0") && Sprites(Sample()).Count(m => m.Groups[1].Value.StartsWith("step0/")) == 7);
         string sample = Sample();
         Do("drag " + Sprites("caramelle\\d+").First(m => m.Groups[1].Value.StartsWith("step0/") && !m.Value.Contains(sample + " ")).Groups[1].Value + " bambino");
-        Until(() => Engine.SceneName == "FunzioneEsecutiva");
+        Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
         Assert.Equal(2, Stored("sweets").Single()["dati"].Count());
     }
@@ -182,7 +182,7 @@ public class TrainingTests
         PlayerPrefs.SetString("token", token);
         Assert.Empty(Stored("snowman"));
         Do("click popUpRiprova/2");
-        Until(() => Engine.SceneName == "FunzioneEsecutiva");
+        Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/1", Results);
         Assert.Single(Stored("snowman"));
     }
