@@ -63,9 +63,10 @@ public class GestoreSchedeDidattiche : MonoBehaviour
         {
             // Restores the last school level before the year, because setting campoOrdinamento
             // fires AggiornaCampoOrdinamento, which rebuilds the year options and resets the year
-            // to 0.
+            // (and the saved valoreAnno) to 0; the saved year is read first.
+            string annoSalvato = valoreAnno;
             campoOrdinamento.value = int.Parse(valoreOrdinamento);
-            campoAnno.value = int.Parse(valoreAnno);
+            campoAnno.value = int.Parse(annoSalvato);
             // Setting a Dropdown to the value it already holds fires no onValueChanged, so a
             // restored year 0 would leave the topic list empty; the call here fills it by hand.
             if (campoAnno.value == 0)

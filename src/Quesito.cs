@@ -56,7 +56,8 @@ public class Quesito : MonoBehaviour
 	}
 
 	
-	// Verifica se i quesiti sono corretti
+	// Verifica se i quesiti sono corretti. It runs on every question of the sheet, most of them
+	// hidden, so the toggles are searched among inactive objects too.
 	public void VerificaRisposte(ref int corretta)
 	{
 		if (tipo == Tipologia.VF)
@@ -72,12 +73,12 @@ public class Quesito : MonoBehaviour
 		{
 			// Child 1's name holds the 1-based number of the correct option, so "3" checks option
 			// index 2.
-			if (transform.GetChild(2).GetChild(int.Parse(transform.GetChild(1).name) - 1).GetChild(0).GetComponentInChildren<Toggle>().isOn)
+			if (transform.GetChild(2).GetChild(int.Parse(transform.GetChild(1).name) - 1).GetChild(0).GetComponentInChildren<Toggle>(true).isOn)
 				corretta++;
 		}
 		else if (tipo.ToString().Contains("SM"))
 		{
-			if (transform.GetChild(2).GetChild(int.Parse(transform.GetChild(1).name) - 1).GetComponentInChildren<Toggle>().isOn)
+			if (transform.GetChild(2).GetChild(int.Parse(transform.GetChild(1).name) - 1).GetComponentInChildren<Toggle>(true).isOn)
 				corretta++;
 		}
 		else if (tipo == Tipologia.RMTT)
@@ -87,9 +88,9 @@ public class Quesito : MonoBehaviour
 			string[] risposta = transform.GetChild(1).name.Split(";");
 			bool sbagliato = false;
 			foreach (Transform t in transform.GetChild(2))
-				if ((t.GetComponentInChildren<Toggle>().isOn &&
+				if ((t.GetComponentInChildren<Toggle>(true).isOn &&
 					!risposta.Contains((t.GetSiblingIndex() + 1).ToString())) ||
-					(!t.GetComponentInChildren<Toggle>().isOn && risposta.Contains((t.GetSiblingIndex() + 1).ToString())))
+					(!t.GetComponentInChildren<Toggle>(true).isOn && risposta.Contains((t.GetSiblingIndex() + 1).ToString())))
 				{
 					sbagliato = true;
 					break;

@@ -183,7 +183,7 @@ namespace UnityEngine
             string name = path.Split('/').Last();
             if (type == typeof(GameObject))
             {
-                var prefab = new GameObject(name, false) { sceneMade = true };
+                var prefab = Engine.prefabs.LastOrDefault(p => p.name == name && !p.destroyed) ?? new GameObject(name, false) { sceneMade = true };
                 return prefab;
             }
             var placeholder = (Object)Activator.CreateInstance(type, true);

@@ -118,6 +118,7 @@ namespace UnityEngine.UI
     {
         public bool allowSwitchOff;
         public bool AnyTogglesOn() => FindObjectsOfType<Toggle>().Any(t => t.group == this && t.isOn);
+        public Toggle GetFirstActiveToggle() => FindObjectsOfType<Toggle>().FirstOrDefault(t => t.group == this && t.isOn);
         public void SetAllTogglesOff()
         {
             foreach (Toggle t in FindObjectsOfType<Toggle>().Where(t => t.group == this)) t.isOn = false;

@@ -85,6 +85,8 @@ namespace UnityEngine
         public int positionCount;
         public float startWidth, endWidth;
         public Color startColor, endColor;
+        public Material material;
+        public LineTextureMode textureMode;
         public void SetPosition(int index, Vector3 position) { }
     }
 
