@@ -224,9 +224,8 @@ public class GestoreSchedeDidatticheSfida : MonoBehaviour
         int index = random.Next(domandeCopiaRossa.Count);
 
         //cambia la domanda attualmente utilizzata con quella estratta in maniera random
-        domandeRossa.Add(domandeCopiaRossa[index]);
-        // Only the first entry with that id is removed.
-        domandeRossa.Remove(domandeRossa.FirstOrDefault(d => d.Split('|')[0] == idDomanda));
+        // The new question takes the old one's place, so the list stays in the order of the cards.
+        domandeRossa[domandeRossa.FindIndex(d => d.Split('|')[0] == idDomanda)] = domandeCopiaRossa[index];
         string[] parti = domandeCopiaRossa[index].Split('|');
         string domanda = parti.Length >= 3 ? parti[1] : "";
         domandeCopiaRossa.RemoveAt(index);
@@ -257,8 +256,7 @@ public class GestoreSchedeDidatticheSfida : MonoBehaviour
         int index = random.Next(domandeCopiaAzzurra.Count);
 
         //cambia la domanda attualmente utilizzata con quella estratta in maniera random
-        domandeAzzurra.Add(domandeCopiaAzzurra[index]);
-        domandeAzzurra.Remove(domandeAzzurra.FirstOrDefault(d => d.Split('|')[0] == idDomanda));
+        domandeAzzurra[domandeAzzurra.FindIndex(d => d.Split('|')[0] == idDomanda)] = domandeCopiaAzzurra[index];
         string[] parti = domandeCopiaAzzurra[index].Split('|');
         string domanda = parti.Length >= 3 ? parti[1] : "";
         domandeCopiaAzzurra.RemoveAt(index);
@@ -431,12 +429,13 @@ public class GestoreSchedeDidatticheSfida : MonoBehaviour
         }
         else
         {
-            // A typed value is clamped into the range from minimo to massimo, both ends included.
+            // A typed value is clamped into the range from minimo to massimo, both ends included;
+            // the selected object is the field here, so the button to turn off is named.
             if (int.Parse(EventSystem.current.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text) + quantità >= massimo)
             {
                 EventSystem.current.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text = massimo.ToString();
                 valoreNumeroDiDomande = int.Parse(EventSystem.current.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text);
-                EventSystem.current.currentSelectedGameObject.GetComponent<Button>().interactable = false;
+                numeroDiDomandePiù.GetComponent<Button>().interactable = false;
                 tocco = false;
                 raggiunto = false;
             }
@@ -444,7 +443,7 @@ public class GestoreSchedeDidatticheSfida : MonoBehaviour
             {
                 EventSystem.current.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text = minimo.ToString();
                 valoreNumeroDiDomande = int.Parse(EventSystem.current.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text);
-                EventSystem.current.currentSelectedGameObject.GetComponent<Button>().interactable = false;
+                numeroDiDomandeMeno.GetComponent<Button>().interactable = false;
                 tocco = false;
                 raggiunto = false;
             }

@@ -64,6 +64,12 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             {
                 return "missing argument (help lists the commands)";
             }
+            catch (Exception e)
+            {
+                // An exception in a handler is logged by the event system, and the app goes on.
+                Debug.LogException(e);
+                result = "";
+            }
             Engine.Run(Settle);
             return result;
         }
