@@ -54,7 +54,7 @@ public static partial class Scenes
             new SceneSpec("Scheda", typeof(GestoreScheda), new[]
                 {
                     "PopUpAnnullaConferma.active = false", "FeedbackCorretto.active = false", "FeedbackErrato.active = false",
-                    "indietroQuesitoButton.active = false", "avantiQuesitoButton/0:Text.text = Avanti",
+                    "indietroQuesitoButton.active = false", "avantiQuesitoButton/0:Text.text = Avanti", "Zoom:Button.onClick = DisattivaZoom",
                 }
                 .Concat(Quesito("VF", "VF/#{1..6}.active = false", "VF/#{1..6}/1/#{0..1}:Toggle.group = @VF/#{i}/1"))
                 .Concat(SceltaSingola("SMTT")).Concat(SceltaSingola("SMTI", "SMTI/2/#{0..3}/0/1:Button.interactable = true"))

@@ -86,7 +86,13 @@ public class SfidaTests
     public void TheCountStaysBetweenTheTeamSizeAndFiftyAndASwappedCardKeepsItsPlace()
     {
         Squadre();
-        Do("click Storia", "click contenitoreBottoni/#0", "click Più", "click Più");
+        // Held for a second, plus goes up by ten every half second.
+        Do("click Matematica", "click contenitoreBottoni/#0", "call PointerDownPiù Più", "call PointerUpPiù Più");
+        Assert.Contains("ValoreNumeroDiDomande [input] \"21\"", ScreenText);
+        Do("type ValoreNumeroDiDomande 60");
+        Assert.Contains("ValoreNumeroDiDomande [input] \"50\"", ScreenText);
+        Assert.Contains("Più [button, not interactable]", ScreenText);
+        Assert.Equal(50, GestoreSchedeDidatticheSfida.domandeAzzurra.Count);
         Do("type ValoreNumeroDiDomande 0");
         Assert.Contains("ValoreNumeroDiDomande [input] \"1\"", ScreenText);
         Assert.Contains("Meno [button, not interactable]", ScreenText);
