@@ -1,4 +1,5 @@
 using System.Collections;
+using RestSharp;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -29,7 +29,7 @@ call METHOD [NAME] [ARG...]  call a handler that the scene's inspector wires, as
 tap PATH|X,Y          tap a world object (or a point of the world)
 drag PATH PATH|X,Y    drag a world object onto another (or to a point)
 wait SECONDS          let time pass
-show                  print the screen: texts, widgets, the last toast, speech, opened URLs
+show                  print the screen: texts, widgets, the last toast, speech, clips played, opened URLs
 help                  this list
 PATH is an object's name, then child names or indexes: popUpProfilo/2, contentStudenti/5, Toast/0/0";
 
@@ -232,6 +232,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
         {
             Text t when t.enabled => Plain(t.text),
             TMP_Text t when t.enabled => Plain(t.text),
+            TextMesh t => Plain(t.text),
             _ => null
         };
 
@@ -290,6 +291,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             }
             if (Engine.Toast != "") sb.Append("toast: ").Append(Engine.Toast).Append('\n');
             foreach (string s in Engine.Spoken) sb.Append("spoken: ").Append(s).Append('\n');
+            foreach (string c in Engine.Played) sb.Append("played: ").Append(c).Append('\n');
             foreach (string u in Engine.Opened) sb.Append("opened: ").Append(u).Append('\n');
             return sb.ToString().TrimEnd();
         }

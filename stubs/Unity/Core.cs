@@ -320,6 +320,7 @@ namespace UnityEngine
         public void Translate(float x, float y, float z) => localPosition += new Vector3(x, y, z);
         public void Rotate(Vector3 euler) => eulerAngles += euler;
         public void Rotate(float x, float y, float z) => eulerAngles += new Vector3(x, y, z);
+        public void Rotate(Vector3 axis, float angle) => eulerAngles += axis.normalized * angle;
         public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
         {

@@ -156,10 +156,18 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
         public bool loop, mute, playOnAwake;
-        public bool isPlaying => false;
-        public void Play() { }
-        public void Stop() { }
-        public void Pause() { }
+        [NonSerialized] private float endsAt = -1;
+        /// <summary>A clip plays for its length on the simulated clock (a looping one until stopped).</summary>
+        public bool isPlaying => clip != null && endsAt >= 0 && (loop || Engine.Time < endsAt);
+        /// <summary>Plays the clip (no sound here): what was played is recorded for the screen listing.</summary>
+        public void Play()
+        {
+            if (clip == null) return;
+            endsAt = Engine.Time + clip.length;
+            Engine.Played.Add(clip.name);
+        }
+        public void Stop() => endsAt = -1;
+        public void Pause() => endsAt = -1;
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
         /// <summary>No sound is played here, so the output is silence.</summary>

@@ -80,6 +80,12 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles => new Vector3(Wrap(euler.x), Wrap(euler.y), Wrap(euler.z));
         private static float Wrap(float a) => (a % 360 + 360) % 360;
+        // The components, from the Euler angles in the engine's order (z, then x, then y).
+        private float C(Func<float, float> f, float a) => f(a * Mathf.Deg2Rad / 2);
+        public float x => C(MathF.Sin, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Cos, euler.z) + C(MathF.Cos, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Sin, euler.z);
+        public float y => C(MathF.Cos, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Cos, euler.z) - C(MathF.Sin, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Sin, euler.z);
+        public float z => C(MathF.Cos, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Sin, euler.z) - C(MathF.Sin, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Cos, euler.z);
+        public float w => C(MathF.Cos, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Cos, euler.z) + C(MathF.Sin, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Sin, euler.z);
     }
 
     public struct Color

@@ -79,7 +79,7 @@ namespace UnityEngine.UI
         public Sprite sprite, overrideSprite;
         public float fillAmount = 1f;
         public Type type;
-        public bool preserveAspect;
+        public bool preserveAspect, fillCenter = true;
         public void SetNativeSize() { }
     }
 
@@ -95,6 +95,7 @@ namespace UnityEngine.UI
         public TextAnchor alignment;
         public FontStyle fontStyle;
         public bool resizeTextForBestFit;
+        public float lineSpacing = 1f;
     }
 
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
