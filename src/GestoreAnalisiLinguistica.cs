@@ -53,7 +53,7 @@ public class GestoreAnalisiLinguistica : MonoBehaviour
     string[] codificaSupportoPeriodo = new string[] { "", "pp", "sc", "sn", "sz", "so", "sr", "ss", "st" };
     string[][] fraseConsegna = { new string[] { "", "i gli aggettivi", "i gli articoli", "i gli avverbi", "e le congiunzioni", "i i nomi", "e le preposizioni", "i i pronomi", "i i verbi" },
         new string[] { "", "i i complementi di causa", "i i complementi di compagnia/unione", "i i complementi di fine", "i i complementi di luogo", "i i complementi di mezzo", "i i complementi di modo", "i i complementi di specificazione", "i i complementi di tempo", "i i complementi di termine", "i i complementi oggetto", "i i predicati", "i i soggetti" },
-        new string[] { "", "e le preposizioni principali", "e le subordinate causali", "e le subordinate concessive", "e le subordinate condizionali", "e le subordinate oggettive", "e le subordinate relative", "e le subordinate soggettive", "e le subordinate temporali" }};
+        new string[] { "", "e le proposizioni principali", "e le subordinate causali", "e le subordinate concessive", "e le subordinate condizionali", "e le subordinate oggettive", "e le subordinate relative", "e le subordinate soggettive", "e le subordinate temporali" }};
     private List<string> listaDaMostrare;
     private List<int> listaTreazione = new List<int>();
     private List<int> listaOnset = new List<int>();
@@ -437,7 +437,7 @@ public class GestoreAnalisiLinguistica : MonoBehaviour
         }
         else if(DropdownTipoAnalisi.value == 2)
         {
-            DropdownElementoTestuale.AddOptions(new List<string>() { "Tutti", "Preposizione principale", "Subordinata causale", "Subordinata concessiva", "Subordinata condizionale", "Subordinata oggettiva", "Subordinata relativa", "Subordinata soggettiva", "Subordinata temporale" });
+            DropdownElementoTestuale.AddOptions(new List<string>() { "Tutti", "Proposizione principale", "Subordinata causale", "Subordinata concessiva", "Subordinata condizionale", "Subordinata oggettiva", "Subordinata relativa", "Subordinata soggettiva", "Subordinata temporale" });
         }
 
         GeneraLista();

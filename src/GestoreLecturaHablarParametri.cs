@@ -113,13 +113,13 @@ public class GestoreLecturaHablarParametri : MonoBehaviour
 
     /// <summary>
     /// A class change resets the category to "0" and shows only the category group whose child name
-    /// equals the class index; children 1 and 2 are hidden first.
+    /// equals the class index; children 1 to 3 are hidden first.
     /// </summary>
     public void CambiaCategorie()
     {
         buttonCategoria.name = "0";
         buttonCategoria.GetComponentInChildren<Text>().text = "Colori";
-        for (int i = 1; i <= 2; i++)
+        for (int i = 1; i <= 3; i++)
         {
             popupCategoria.transform.GetChild(i).gameObject.SetActive(false);
         }

@@ -81,9 +81,9 @@ public class GestoreLectureParlerParametri : MonoBehaviour
         // user is stored separately.
         buttonCategoria.name = "0";
         buttonCategoria.GetComponentInChildren<Text>().text = "Colori";
-        // Children 1 and 2 are the per-class category lists; only the one whose name matches the
+        // Children 1 to 3 are the per-class category lists; only the one whose name matches the
         // class index is shown.
-        for (int i = 1; i <= 2; i++)
+        for (int i = 1; i <= 3; i++)
             popupCategoria.transform.GetChild(i).gameObject.SetActive(false);
 
         popupCategoria.transform.Find(dropDownClasse.value.ToString()).gameObject.SetActive(true);

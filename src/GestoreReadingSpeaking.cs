@@ -144,8 +144,9 @@ public class GestoreReadingSpeaking : MonoBehaviour
         // Both categoria and classe are numeric positions into the arrays above. A value outside
         // their range throws when the array is indexed.
         categoria = categorie[int.Parse(esercizio["categoria"].ToString())];
-        // This value is compared only with "Primaria", and only by the food category.
-        ordinamento = esercizio["ordinamento"].ToString(); //Primaria e Media
+        // The settings screen sends the ordering's dropdown index; this value is compared only with
+        // "Primaria", and only by the food category.
+        ordinamento = new[] { "Primaria", "Media" }[int.Parse(esercizio["ordinamento"].ToString())]; //Primaria e Media
         classe = classi[int.Parse(esercizio["classe"].ToString())];
 
         //Avvia il gioco
@@ -1003,8 +1004,8 @@ public class GestoreReadingSpeaking : MonoBehaviour
                 List<int> indici = new List<int>();
                 List<int> indiciScelti = new List<int>();
 
-                // This pool draws ten of the first 13 entries.
-                for (int i = 0; i < 13; i++)
+                // This pool draws ten of the 14 entries.
+                for (int i = 0; i < 14; i++)
                 {
                     indici.Add(i);
                 }

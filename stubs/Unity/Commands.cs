@@ -248,6 +248,11 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             return string.Join("/", parts);
         }
 
+        private static string Hex(Color32 k) => $"#{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : "");
+
+        /// <summary>A colour that shows: neither plain white nor transparent.</summary>
+        private static bool Tinted(Color c) => c != Color.white && c.a > 0;
+
         private static string At(GameObject go) =>
             string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", go.transform.position.x, go.transform.position.y);
 
@@ -272,11 +277,11 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                             bits.Add("[dropdown] " + (d.value >= 0 && d.value < d.options.Count ? "\"" + d.options[d.value].text + "\"" : "-")
                                 + " of " + string.Join("|", d.options.Select(o => o.text)));
                             break;
-                        case Image i when i.sprite != null && i.enabled: bits.Add("[image " + i.sprite.name + "]"); break;
+                        case Image i when i.enabled && (i.sprite != null || Tinted(i.color)):
+                            bits.Add("[image" + (i.sprite != null ? " " + i.sprite.name : "") + (Tinted(i.color) ? " " + Hex(i.color) : "") + "]");
+                            break;
                         case SpriteRenderer r when r.sprite != null && r.enabled:
-                            Color32 k = r.color;
-                            bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : $" #{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : ""))
-                                + " at " + At(go) + "]");
+                            bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : " " + Hex(r.color)) + " at " + At(go) + "]");
                             break;
                         case Collider2D col when col.enabled && !go.components.Any(x => x is SpriteRenderer):
                             bits.Add("[at " + At(go) + "]");
