@@ -74,4 +74,13 @@ public static class App
         request.Headers.TryAddWithoutValidation("authorization", token);
         return http.Send(request).StatusCode;
     }
+
+    /// <summary>A new account with one student, at that student's school subjects.</summary>
+    public static void AtSubjects()
+    {
+        SignedIn();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        Do("click contentStudenti/#0", "click popUpStudenteSelezionato/2");
+        Assert.Equal("DisciplineScolastiche", Engine.SceneName);
+    }
 }
