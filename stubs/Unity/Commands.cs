@@ -281,7 +281,9 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                             bits.Add("[image" + (i.sprite != null ? " " + i.sprite.name : "") + (Tinted(i.color) ? " " + Hex(i.color) : "") + "]");
                             break;
                         case SpriteRenderer r when r.sprite != null && r.enabled:
-                            bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : " " + Hex(r.color)) + " at " + At(go) + "]");
+                            Color32 k = r.color;
+                            bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : $" #{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : ""))
+                                + " at " + At(go) + "]");
                             break;
                         case Collider2D col when col.enabled && !go.components.Any(x => x is SpriteRenderer):
                             bits.Add("[at " + At(go) + "]");
