@@ -29,7 +29,7 @@ call METHOD [NAME] [ARG...]  call a handler that the scene's inspector wires, as
 tap PATH|X,Y          tap a world object (or a point of the world)
 drag PATH PATH|X,Y    drag a world object onto another (or to a point)
 wait SECONDS          let time pass
-show                  print the screen: texts, widgets, the last toast, speech, opened URLs
+show                  print the screen: texts, widgets, the last toast, speech, clips played, opened URLs
 help                  this list
 PATH is an object's name, then child names or indexes: popUpProfilo/2, contentStudenti/5, Toast/0/0";
 
@@ -238,6 +238,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
         {
             Text t when t.enabled => Plain(t.text),
             TMP_Text t when t.enabled => Plain(t.text),
+            TextMesh t => Plain(t.text),
             _ => null
         };
 
@@ -252,6 +253,11 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             }
             return string.Join("/", parts);
         }
+
+        private static string Hex(Color32 k) => $"#{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : "");
+
+        /// <summary>A colour that shows: neither plain white nor transparent.</summary>
+        private static bool Tinted(Color c) => c != Color.white && c.a > 0;
 
         private static string At(GameObject go) =>
             string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", go.transform.position.x, go.transform.position.y);
@@ -277,7 +283,9 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                             bits.Add("[dropdown] " + (d.value >= 0 && d.value < d.options.Count ? "\"" + d.options[d.value].text + "\"" : "-")
                                 + " of " + string.Join("|", d.options.Select(o => o.text)));
                             break;
-                        case Image i when i.sprite != null && i.enabled: bits.Add("[image " + i.sprite.name + "]"); break;
+                        case Image i when i.enabled && (i.sprite != null || Tinted(i.color)):
+                            bits.Add("[image" + (i.sprite != null ? " " + i.sprite.name : "") + (Tinted(i.color) ? " " + Hex(i.color) : "") + "]");
+                            break;
                         case SpriteRenderer r when r.sprite != null && r.enabled:
                             Color32 k = r.color;
                             bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : $" #{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : ""))
@@ -296,6 +304,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             }
             if (Engine.Toast != "") sb.Append("toast: ").Append(Engine.Toast).Append('\n');
             foreach (string s in Engine.Spoken) sb.Append("spoken: ").Append(s).Append('\n');
+            foreach (string c in Engine.Played) sb.Append("played: ").Append(c).Append('\n');
             foreach (string u in Engine.Opened) sb.Append("opened: ").Append(u).Append('\n');
             return sb.ToString().TrimEnd();
         }

@@ -96,16 +96,12 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles => new Vector3(Wrap(euler.x), Wrap(euler.y), Wrap(euler.z));
         private static float Wrap(float a) => (a % 360 + 360) % 360;
-        /// <summary>The z component of the unit quaternion (Unity composes Euler angles as z, then x, then y).</summary>
-        public float z
-        {
-            get
-            {
-                float h = Mathf.Deg2Rad / 2;
-                float cx = Mathf.Cos(euler.x * h), sx = Mathf.Sin(euler.x * h), cy = Mathf.Cos(euler.y * h), sy = Mathf.Sin(euler.y * h);
-                return cx * cy * Mathf.Sin(euler.z * h) - sx * sy * Mathf.Cos(euler.z * h);
-            }
-        }
+        // The components, from the Euler angles in the engine's order (z, then x, then y).
+        private float C(Func<float, float> f, float a) => f(a * Mathf.Deg2Rad / 2);
+        public float x => C(MathF.Sin, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Cos, euler.z) + C(MathF.Cos, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Sin, euler.z);
+        public float y => C(MathF.Cos, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Cos, euler.z) - C(MathF.Sin, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Sin, euler.z);
+        public float z => C(MathF.Cos, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Sin, euler.z) - C(MathF.Sin, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Cos, euler.z);
+        public float w => C(MathF.Cos, euler.x) * C(MathF.Cos, euler.y) * C(MathF.Cos, euler.z) + C(MathF.Sin, euler.x) * C(MathF.Sin, euler.y) * C(MathF.Sin, euler.z);
         private static float DeltaAngle(float a, float b) { float d = Wrap(b - a); return d > 180 ? d - 360 : d; }
         private static Vector3 Delta(Quaternion a, Quaternion b) =>
             new Vector3(DeltaAngle(a.euler.x, b.euler.x), DeltaAngle(a.euler.y, b.euler.y), DeltaAngle(a.euler.z, b.euler.z));
