@@ -9,3 +9,5 @@ namespace Unity.Mathematics
 }
 namespace Unity.VisualScripting { internal static class Placeholder { } }
 namespace Unity.Collections.LowLevel.Unsafe { internal static class Placeholder { } }
+namespace UnityEngine.Rendering { internal static class Placeholder { } }
+namespace UnityEngine.Profiling { internal static class Placeholder { } }

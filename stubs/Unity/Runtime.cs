@@ -133,6 +133,8 @@ namespace UnityEngine
         public Rect rect;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
+        /// <summary>The sprite's extent in world units (100 pixels a unit; a placeholder is one unit square).</summary>
+        public Bounds bounds => new Bounds(Vector3.zero, rect.width > 0 ? new Vector3(rect.width / 100f, rect.height / 100f, 0) : Vector3.one);
     }
 
     public class Texture : Object
@@ -140,7 +142,7 @@ namespace UnityEngine
         public int width, height;
     }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
@@ -264,6 +266,7 @@ namespace UnityEngine
 
         public bool isPlaying => current != null && playing.Contains(this);
         public bool IsPlaying(string clipName) => isPlaying && current.name == clipName;
+        public AnimationClip GetClip(string clipName) => new AnimationClip { name = clipName, length = this[clipName].length };
 
         public bool Play() => Play(current?.name ?? states.Keys.FirstOrDefault() ?? clip?.name ?? name);
         public bool Play(string clipName)

@@ -24,5 +24,8 @@ namespace TMPro
 
     public class TextMeshProUGUI : TMP_Text { }
 
-    public class TextMeshPro : TMP_Text { }
+    public class TextMeshPro : TMP_Text
+    {
+        public int sortingOrder;
+    }
 }

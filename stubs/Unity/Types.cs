@@ -20,6 +20,22 @@ namespace UnityEngine
         public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+        /// <summary>Unity's critically damped spring toward the target over smoothTime seconds.</summary>
+        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 velocity, float smoothTime)
+        {
+            float dt = Time.deltaTime;
+            smoothTime = Math.Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime, x = omega * dt, exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            Vector2 change = current - target, temp = (velocity + omega * change) * dt;
+            velocity = (velocity - omega * temp) * exp;
+            Vector2 output = target + (change + temp) * exp;
+            if (Dot(target - current, output - target) > 0)
+            {
+                output = target;
+                velocity = (output - target) / dt;
+            }
+            return output;
+        }
         public static Vector2 MoveTowards(Vector2 a, Vector2 b, float d) { Vector2 v = b - a; float m = v.magnitude; return m <= d || m == 0 ? b : a + v / m * d; }
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
@@ -80,6 +96,28 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles => new Vector3(Wrap(euler.x), Wrap(euler.y), Wrap(euler.z));
         private static float Wrap(float a) => (a % 360 + 360) % 360;
+        /// <summary>The z component of the unit quaternion (Unity composes Euler angles as z, then x, then y).</summary>
+        public float z
+        {
+            get
+            {
+                float h = Mathf.Deg2Rad / 2;
+                float cx = Mathf.Cos(euler.x * h), sx = Mathf.Sin(euler.x * h), cy = Mathf.Cos(euler.y * h), sy = Mathf.Sin(euler.y * h);
+                return cx * cy * Mathf.Sin(euler.z * h) - sx * sy * Mathf.Cos(euler.z * h);
+            }
+        }
+        private static float DeltaAngle(float a, float b) { float d = Wrap(b - a); return d > 180 ? d - 360 : d; }
+        private static Vector3 Delta(Quaternion a, Quaternion b) =>
+            new Vector3(DeltaAngle(a.euler.x, b.euler.x), DeltaAngle(a.euler.y, b.euler.y), DeltaAngle(a.euler.z, b.euler.z));
+        /// <summary>Interpolates along the shorter way round each axis (exact for turns about one axis).</summary>
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Euler(a.euler + Delta(a, b) * Mathf.Clamp01(t));
+        /// <summary>Turns a toward b by at most maxDegrees.</summary>
+        public static Quaternion RotateTowards(Quaternion a, Quaternion b, float maxDegrees)
+        {
+            Vector3 d = Delta(a, b);
+            float angle = d.magnitude;
+            return angle <= maxDegrees ? b : Euler(a.euler + d * (maxDegrees / angle));
+        }
     }
 
     public struct Color
