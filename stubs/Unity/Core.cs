@@ -250,7 +250,7 @@ namespace UnityEngine
             while (children.Count <= index)
             {
                 GameObject made = Engine.MakeSceneObject(children.Count.ToString());
-                made.transform.SetParent(this);
+                made.transform.SetParent(this, false);
             }
             return children[index];
         }
