@@ -194,6 +194,8 @@ public class GestoreEsprimersiEComunicare : MonoBehaviour
             for (int i = 0; i < 2; i++)
             {
                 bottoni[i].GetComponent<Animation>().Play("LoopButton");
+                // Verifica turned the colliders off for the previous answer; the new item takes taps again.
+                bottoni[i].GetComponent<BoxCollider2D>().enabled = true;
             }
             if (prompt)
             {
@@ -512,6 +514,7 @@ public class GestoreEsprimersiEComunicare : MonoBehaviour
         for (int i = 0; i < 2; i++)
         {
             bottoni[i].GetComponent<Animation>().Play("LoopButton");
+            bottoni[i].GetComponent<BoxCollider2D>().enabled = true;
         }
         // The hint button comes back only if the hint has not been used yet in this round.
         if (prompt && !suggerimentoUsatoBody[corretti + errati])

@@ -80,6 +80,9 @@ public class GestoreEsprimersiEComunicareParametri : MonoBehaviour
 
         List<string> opzioni = new List<string>();
 
+        // The category list must exist before the user interacts, whether or not saved parameters
+        // were found; it is built before they are restored, so that the restored category stays.
+        GestioneCambioClasse();
 
         GameObject p = GameObject.Find("JsonParametri(Clone)");
 
@@ -92,10 +95,10 @@ public class GestoreEsprimersiEComunicareParametri : MonoBehaviour
             // Fields are stored as quoted strings, so each one is parsed back to int; a missing or
             // non-numeric field throws here.
             dropDownSuggerimento.value = int.Parse(parser["prompt"].ToString());
-            dropDownCategoria.value = int.Parse(parser["categoria"].ToString());
-            // This assignment can fire onValueChanged, rebuilding the categories; the explicit
-            // GestioneCambioClasse call after the block does that rebuild in every case.
+            // This assignment can fire onValueChanged, rebuilding the categories (ClearOptions
+            // resets the category to 0), so the category is restored after it.
             dropDownClasse.value = int.Parse(parser["classe"].ToString());
+            dropDownCategoria.value = int.Parse(parser["categoria"].ToString());
             valoreNumeroDiEsercizi.text = parser["quantità"].ToString();
             if (int.Parse(valoreNumeroDiEsercizi.text) > 1)
             {
@@ -110,9 +113,6 @@ public class GestoreEsprimersiEComunicareParametri : MonoBehaviour
             }
             risultati = null;
         }
-        // The category list must exist before the user interacts, whether or not saved parameters
-        // were found.
-        GestioneCambioClasse();
 
 
     }

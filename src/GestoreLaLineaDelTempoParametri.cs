@@ -46,17 +46,20 @@ public class GestoreLaLineaDelTempoParametri : MonoBehaviour
 
         if (JsonParametri != null)
         {
-            titoloEventiSelezionati.text = "Seleziona 4 eventi (4/4)";
             // Reads the text written by IniziaRunButtonClick, so the key names here must match the
             // ones written there.
             JObject parameter = JObject.Parse(JsonParametri.GetComponent<Text>().text);
 
             dropDownSuggerimento.value = Int32.Parse((parameter["prompt"]).ToString());
             dropDownClasse.value = Int32.Parse((parameter["classe"]).ToString());
+            // The listeners are not added yet: the eras of the restored class are put in the list
+            // here, before the era is restored.
+            CambiaClasse();
             dropDownEpoca.value = Int32.Parse((parameter["epoca"]).ToString());
             // An empty "eventi" value yields a list with one empty string, so the count would read
             // 1.
             eventiSelezionati = (parameter["eventi"]).ToString().Split(',').ToList();
+            titoloEventiSelezionati.text = "Seleziona 4 eventi (4/4)";
 
             // risultati is static, so it survives the scene load; clearing it afterwards keeps the
             // results popup from reappearing on a later visit.
@@ -127,6 +130,9 @@ public class GestoreLaLineaDelTempoParametri : MonoBehaviour
 
             // The name is the event id so that the restore loop below can find the item with Find.
             nuovoEvento.name = evento.id;
+            // A chosen event is marked as it is made: a list rebuilt in the frame that destroys
+            // the old one would have Find reach the old item of the same name.
+            nuovoEvento.transform.GetChild(2).GetComponent<Image>().enabled = eventiSelezionati.Contains(evento.id);
 
             nuovoEvento.GetComponent<Button>().onClick.AddListener(() =>
             {

@@ -232,6 +232,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
         {
             Text t when t.enabled => Plain(t.text),
             TMP_Text t when t.enabled => Plain(t.text),
+            TextMesh t => Plain(t.text),
             _ => null
         };
 
@@ -272,6 +273,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                                 + " of " + string.Join("|", d.options.Select(o => o.text)));
                             break;
                         case Image i when i.sprite != null && i.enabled: bits.Add("[image " + i.sprite.name + "]"); break;
+                        case UnityEngine.Video.VideoPlayer v when v.enabled: bits.Add("[video " + System.IO.Path.GetFileName(v.url ?? v.clip?.name) + "]"); break;
                         case SpriteRenderer r when r.sprite != null && r.enabled:
                             Color32 k = r.color;
                             bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : $" #{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : ""))

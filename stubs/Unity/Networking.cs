@@ -86,6 +86,11 @@ namespace UnityEngine.Networking
 
         private async Task Send()
         {
+            if (url != null && (url.StartsWith("file://") || System.IO.Path.IsPathRooted(url)))
+            {
+                ReadFile(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
+                return;
+            }
             try
             {
                 using var message = new HttpRequestMessage(new HttpMethod(method), url);
@@ -119,6 +124,23 @@ namespace UnityEngine.Networking
             {
                 result = Result.ConnectionError;
                 error = "Cannot connect to destination host";
+            }
+        }
+
+        /// <summary>A local file (a path or file:// URL, as StreamingAssets gives on a desktop) is read from disk.</summary>
+        private void ReadFile(string path)
+        {
+            if (System.IO.File.Exists(path))
+            {
+                responseCode = 200;
+                downloadHandler?.Receive(System.IO.File.ReadAllBytes(path));
+                result = Result.Success;
+            }
+            else
+            {
+                responseCode = 404;
+                result = Result.ProtocolError;
+                error = "HTTP/1.1 404 Not Found";
             }
         }
 

@@ -195,7 +195,8 @@ namespace UnityEngine
         private static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         private static readonly string[] messages = { "OnTriggerEnter2D", "OnTriggerExit2D", "OnCollisionEnter2D", "OnCollisionExit2D", "OnTriggerStay2D" };
 
-        /// <summary>Sends the contact messages for pairs that began or stopped overlapping.</summary>
+        /// <summary>Sends the contact messages for pairs that stopped, then began overlapping (a
+        /// collider that moves from one neighbour onto the next in a frame ends on the next).</summary>
         internal static void Step()
         {
             var listening = Colliders().Where(c => c.GetComponents<MonoBehaviour>().Any(m => messages.Any(n => Engine.FindMethod(m.GetType(), n) != null))).ToList();
@@ -205,8 +206,8 @@ namespace UnityEngine
             foreach (Collider2D a in listening)
                 foreach (Collider2D b in all)
                     if (a != b && Overlap(a, b)) now.Add((a, b));
-            foreach (var pair in now.Where(p => !touching.Contains(p))) Send(pair.Item1, pair.Item2, "Enter");
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Send(pair.Item1, pair.Item2, "Exit");
+            foreach (var pair in now.Where(p => !touching.Contains(p))) Send(pair.Item1, pair.Item2, "Enter");
             touching.Clear();
             touching.UnionWith(now);
         }
