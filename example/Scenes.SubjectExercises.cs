@@ -213,7 +213,7 @@ public static partial class Scenes
                 "Cornice{0..3}:SpriteRenderer.sprite = Cornice", "Cornice{0..3}.active = false", "Foto{0..3}.active = false",
                 "Foto{0..3}:BoxCollider2D.size = 2,2", "Foto{0..3}:TrailRenderer.enabled = false", "Foto{0..3}:Foto.gestore = @GestoreRiordinaLeFoto",
                 "Foto{0..3}:Foto.Cornice = @Cornice0,@Cornice1,@Cornice2,@Cornice3", "Foto{0..3}/#0.active = false",
-                "bambina.position = 6.5,-2", "Foto{0..3}/#0.name = Posto",
+                "bambina.position = 6.5,-2", "album.anim AnimazioneSuggerimento = 2", "Foto{0..3}/#0.name = Posto",
             }.Concat(Exit("RiordinaLeFotoParametri")).ToArray()),
 
             new SceneSpec("NumeriParametri", typeof(GestoreNumeriParametri), new[]
@@ -244,6 +244,7 @@ public static partial class Scenes
                 "bilancia.position = -2.03,0", "astaBilancia/#0.position = -5.5,-0.5", "astaBilancia/#1.position = 1.5,-0.5",
                 "astaBilancia/#0/#0.active = false", "astaBilancia/#1/#0.active = false",
                 "astaBilancia/#2.position = -2.03,0.74", "astaBilancia/#2:SpriteRenderer.sprite = Cerchietto",
+                "bilancia.anim AnimazioneBilanciaPromptSx = 1.5", "bilancia.anim AnimazioneBilanciaPromptDx = 1.5",
                 "simboliMatematici/#{0..2}.position = grid 6.5,2 0,-2 1", "simboliMatematici/#{0..2}:CircleCollider2D.radius = 0.7",
                 "simboliMatematici/#{0..2}:TrailRenderer.enabled = false", "simboliMatematici/#{0..2}:SimboloMatematico.gestore = @GestoreNumeri",
                 "simboliMatematici/#0:SpriteRenderer.sprite = Maggiore", "simboliMatematici/#1:SpriteRenderer.sprite = Minore",
