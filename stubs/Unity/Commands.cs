@@ -286,6 +286,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                         case Image i when i.enabled && (i.sprite != null || Tinted(i.color)):
                             bits.Add("[image" + (i.sprite != null ? " " + i.sprite.name : "") + (Tinted(i.color) ? " " + Hex(i.color) : "") + "]");
                             break;
+                        case UnityEngine.Video.VideoPlayer v when v.enabled: bits.Add("[video " + System.IO.Path.GetFileName(v.url ?? v.clip?.name) + "]"); break;
                         case SpriteRenderer r when r.sprite != null && r.enabled:
                             Color32 k = r.color;
                             bits.Add("[sprite " + r.sprite.name + (r.color == Color.white ? "" : $" #{k.r:X2}{k.g:X2}{k.b:X2}" + (k.a < 255 ? $"{k.a:X2}" : ""))
