@@ -28,6 +28,7 @@ key KEY               press a key (Escape, Return, A, ...)
 call METHOD [NAME] [ARG...]  call a handler that the scene's inspector wires, as if the object NAME was clicked
 tap PATH|X,Y          tap a world object (or a point of the world)
 drag PATH PATH|X,Y    drag a world object onto another (or to a point)
+scroll AMOUNT         turn the mouse wheel (positive: away from the user)
 wait SECONDS          let time pass
 show                  print the screen: texts, widgets, the last toast, speech, opened URLs
 help                  this list
@@ -56,6 +57,10 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                     case "key": result = Key(words[1]); break;
                     case "tap": result = Tap(words[1]); break;
                     case "drag": result = Drag(words[1], words[2]); break;
+                    case "scroll":
+                        Input.QueueScroll(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        result = "";
+                        break;
                     case "call": result = CallHandler(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); break;
                     default: return "unknown command: " + verb + " (help lists them)";
                 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position;
+        public Vector2 position, deltaPosition;
         public TouchPhase phase;
         public int fingerId;
     }
@@ -34,7 +34,10 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axis) => 0f;
+        private static float scrollQueued, scroll;
+        /// <summary>The scroll wheel turns for one frame (the `scroll` command); other axes rest.</summary>
+        public static float GetAxis(string axis) => axis == "Mouse ScrollWheel" ? scroll : 0f;
+        public static void QueueScroll(float amount) => scrollQueued += amount;
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => new Touch { position = mousePosition };
 
@@ -50,12 +53,15 @@ namespace UnityEngine
             foreach (KeyCode k in queuedUp) { up.Add(k); held.Remove(k); }
             queuedDown.Clear();
             queuedUp.Clear();
+            scroll = scrollQueued;
+            scrollQueued = 0;
         }
 
         internal static void EndFrame()
         {
             down.Clear();
             up.Clear();
+            scroll = 0;
         }
     }
 }

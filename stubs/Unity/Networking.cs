@@ -52,6 +52,8 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
         public static UnityWebRequest Post(string uri, string postData, string contentType) =>
             new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = contentType });
+        public static UnityWebRequest Post(string uri, WWWForm form) =>
+            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(form.Data) { contentType = "application/x-www-form-urlencoded" });
         public static UnityWebRequest Put(string uri, string bodyData) =>
             new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(bodyData)));
         public static string EscapeURL(string s) => Uri.EscapeDataString(s);

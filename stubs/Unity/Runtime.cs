@@ -142,8 +142,28 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        public TextureFormat format = TextureFormat.RGBA32;
+        [NonSerialized] private Color32[] pixels;
+        /// <summary>Rows from the bottom, as the engine keeps them.</summary>
+        internal Color32[] Pixels => pixels ??= new Color32[width * height];
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
+        public void SetPixels32(Color32[] colors) => Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length));
+        public void Apply() { }
+        /// <summary>Copies a block of the active render texture (from its bottom-left) into this one.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            RenderTexture from = RenderTexture.active;
+            if (from == null) return;
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
+                    if (sx < from.width && sy < from.height && dx < width && dy < height)
+                        Pixels[dy * width + dx] = from.Pixels[sy * from.width + sx];
+                }
+        }
     }
 
     public class AudioClip : Object

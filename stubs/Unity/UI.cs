@@ -80,6 +80,7 @@ namespace UnityEngine.UI
         public float fillAmount = 1f;
         public Type type;
         public bool preserveAspect;
+        public float pixelsPerUnitMultiplier = 1f;
         public void SetNativeSize() { }
     }
 
@@ -178,6 +179,7 @@ namespace UnityEngine.UI
         }
         public void SetTextWithoutNotify(string v) => value = v ?? "";
         public void ForceLabelUpdate() { }
+        public void MoveTextEnd(bool shift) => caretPosition = value.Length;
         public void ActivateInputField() => Select();
         public void DeactivateInputField() { }
 
@@ -212,7 +214,10 @@ namespace UnityEngine.UI
         public class DropdownEvent : UnityEvent<int> { }
         public DropdownEvent onValueChanged = new DropdownEvent();
         public List<OptionData> options = new List<OptionData>();
-        public Text captionText, itemText;
+        public Text itemText;
+        private Text caption;
+        /// <summary>Setting the caption shows the selected option in it, as the engine does.</summary>
+        public Text captionText { get => caption; set { caption = value; RefreshShownValue(); } }
         public Image captionImage;
         public RectTransform template;
         [NonSerialized] private int selected;
@@ -234,13 +239,14 @@ namespace UnityEngine.UI
             selected = v;
             RefreshShownValue();
         }
-        public void AddOptions(List<string> list) => options.AddRange(list.Select(s => new OptionData(s)));
-        public void AddOptions(List<OptionData> list) => options.AddRange(list);
-        public void AddOptions(List<Sprite> list) => options.AddRange(list.Select(s => new OptionData(s)));
+        public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
+        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
+        public void AddOptions(List<Sprite> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
         public void ClearOptions()
         {
             options.Clear();
             selected = 0;
+            RefreshShownValue();
         }
         public void RefreshShownValue()
         {

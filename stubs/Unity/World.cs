@@ -39,6 +39,10 @@ namespace UnityEngine
         public float orthographicSize = 5f, fieldOfView = 60f;
         public bool orthographic = true;
         public Color backgroundColor;
+        public float nearClipPlane = 0.3f;
+        public RenderTexture targetTexture;
+        /// <summary>Renders into the target texture: this stand-in draws no scene, only the background colour.</summary>
+        public void Render() => targetTexture?.Fill(backgroundColor);
         public float aspect => (float)Screen.width / Screen.height;
         private float UnitsPerPixel => 2 * orthographicSize / Screen.height;
 
@@ -85,7 +89,13 @@ namespace UnityEngine
         public int positionCount;
         public float startWidth, endWidth;
         public Color startColor, endColor;
-        public void SetPosition(int index, Vector3 position) { }
+        [NonSerialized] private Vector3[] points = new Vector3[2];
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index >= points.Length) Array.Resize(ref points, index + 1);
+            points[index] = position;
+        }
+        public Vector3 GetPosition(int index) => points[index];
     }
 
     public struct Bounds
@@ -253,6 +263,7 @@ namespace UnityStandIn
         public static void Down(Collider2D prefer)
         {
             Input.Queue(KeyCode.Mouse0, true);
+            UnityEngine.EventSystems.EventSystem.current?.SetSelectedGameObject(null);   // a press on no UI element deselects
             pressed = prefer != null && prefer == over ? prefer : over;
             pending = "down";
         }

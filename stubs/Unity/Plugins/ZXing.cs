@@ -1,0 +1,30 @@
+// Stand-in for ZXing's Unity binding (zxing.unity.dll, which no registry serves): its BarcodeWriter
+// writes Unity's Color32[] (rows from the bottom, as Texture2D.SetPixels32 takes them). The
+// encoding is the real ZXing.Net package's (BarcodeWriter<T>); only this rendering is the stand-in's.
+using UnityEngine;
+using ZXing.Common;
+using ZXing.Rendering;
+
+namespace ZXing
+{
+    public class BarcodeWriter : BarcodeWriter<Color32[]>
+    {
+        public BarcodeWriter() { Renderer = new Color32Renderer(); }
+    }
+
+    public class Color32Renderer : IBarcodeRenderer<Color32[]>
+    {
+        public Color32 Foreground = new Color32(0, 0, 0, 255), Background = new Color32(255, 255, 255, 255);
+
+        public Color32[] Render(BitMatrix matrix, BarcodeFormat format, string content) => Render(matrix, format, content, null);
+
+        public Color32[] Render(BitMatrix matrix, BarcodeFormat format, string content, EncodingOptions options)
+        {
+            var pixels = new Color32[matrix.Width * matrix.Height];
+            for (int y = 0; y < matrix.Height; y++)
+                for (int x = 0; x < matrix.Width; x++)
+                    pixels[y * matrix.Width + x] = matrix[x, matrix.Height - 1 - y] ? Foreground : Background;
+            return pixels;
+        }
+    }
+}
