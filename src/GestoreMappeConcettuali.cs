@@ -1634,9 +1634,9 @@ public class GestoreMappeConcettuali : MonoBehaviour
             InitializeCamera();
             stileNodo = testo[5].Replace("\n", "");
             coloreCollegamenti = HexToColor(testo[6].Replace("\n", ""));
-            // The node line always ends with ';'. The last character is dropped before splitting
-            // so that no empty record is produced.
-            string[] nodi = testo[8].Substring(0, testo[8].Length - 1).Split(';');
+            // The node line ends with ';', or is empty for a map saved with no nodes; empty records
+            // are dropped, so neither gives a record.
+            string[] nodi = testo[8].Split(';', StringSplitOptions.RemoveEmptyEntries);
             foreach(string nodo in nodi){
                 string[] parametri = nodo.Split('|');
                 // Records with fewer than six fields have no stored size and fall back to the

@@ -75,3 +75,18 @@ public static class App
         return http.Send(request).StatusCode;
     }
 }
+
+public static class Server
+{
+    private static readonly HttpClient http = new HttpClient();
+
+    /// <summary>Sends a call to the local server with the app's authorization header (and a JSON
+    /// body if given); returns the answer's text.</summary>
+    public static string Send(HttpMethod method, string url, object body = null)
+    {
+        var request = new HttpRequestMessage(method, url);
+        request.Headers.TryAddWithoutValidation("authorization", PlayerPrefs.GetString("token"));
+        if (body != null) request.Content = JsonContent.Create(body);
+        return http.Send(request).Content.ReadAsStringAsync().Result;
+    }
+}
