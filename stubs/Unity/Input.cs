@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input: keys and the mouse are driven by the typed commands (a key press
-// lasts one frame; the pointer has a position and a button).
+// lasts one frame; the pointer has a position, a button and a wheel).
 using System.Collections.Generic;
 
 namespace UnityEngine
