@@ -54,7 +54,7 @@ public static partial class Scenes
                 "PrefabNodo:BoxCollider2D.offset = 200,-150", "PrefabNodo:Nodo.gestoreMappeConcettuali = @GestoreMappeConcettuali",
                 "PrefabNodo:Nodo.InputFieldNodo = @PrefabNodo/0", "PrefabNodo:Nodo.Illuminazione = @PrefabNodo/1",
                 "PrefabNodo:Nodo.ModificaTestoNodoButton = @PrefabNodo/2", "PrefabNodo:Nodo.CambiaColoreSfondoButton = @PrefabNodo/3",
-                "PrefabNodo:Nodo.PaletteColori = @PrefabNodo/4/0,@PrefabNodo/4/1,@PrefabNodo/4/2,@PrefabNodo/4/3,@PrefabNodo/4/4",
+                "PrefabNodo:Nodo.PaletteColori = @PrefabNodo/4/0|@PrefabNodo/4/1|@PrefabNodo/4/2|@PrefabNodo/4/3|@PrefabNodo/4/4",
                 "PrefabNodo:Nodo.RidimensionaNodoButton = @PrefabNodo/6", "PrefabNodo/0:TMP_InputField.placeholder = @PrefabNodo/0/0",
                 "PrefabNodo/0:TMP_InputField.interactable = false", "PrefabNodo/1:Image.enabled = false",
                 "PrefabNodo/4/0:Image.color = #FFFFFF", "PrefabNodo/4/1:Image.color = #FF9203", "PrefabNodo/4/2:Image.color = #72A98F",
