@@ -79,18 +79,17 @@ namespace UnityEngine
         public static Quaternion Euler(Vector3 e) => new Quaternion { euler = e };
         public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles => new Vector3(Wrap(euler.x), Wrap(euler.y), Wrap(euler.z));
-        /// <summary>The z component of the rotation (Unity's Euler order: z, then x, then y).</summary>
+        private static float Wrap(float a) => (a % 360 + 360) % 360;
+        /// <summary>The z component of the unit quaternion (Unity composes Euler angles as z, then x, then y).</summary>
         public float z
         {
             get
             {
-                double h = Math.PI / 360;
-                double cx = Math.Cos(euler.x * h), sx = Math.Sin(euler.x * h), cy = Math.Cos(euler.y * h), sy = Math.Sin(euler.y * h);
-                double cz = Math.Cos(euler.z * h), sz = Math.Sin(euler.z * h);
-                return (float)(cy * cx * sz - sy * sx * cz);
+                float h = Mathf.Deg2Rad / 2;
+                float cx = Mathf.Cos(euler.x * h), sx = Mathf.Sin(euler.x * h), cy = Mathf.Cos(euler.y * h), sy = Mathf.Sin(euler.y * h);
+                return cx * cy * Mathf.Sin(euler.z * h) - sx * sy * Mathf.Cos(euler.z * h);
             }
         }
-        private static float Wrap(float a) => (a % 360 + 360) % 360;
     }
 
     public struct Color
