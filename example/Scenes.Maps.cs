@@ -39,8 +39,10 @@ public static partial class Scenes
                 "dropdownColoreCollegamenti.onValueChanged = SetColoreCollegamenti",
                 // the preview's link shows the first colour of the dropdown (Inizia reads it from there)
                 "OrientamentoOrizzontaleAnteprima/0:Image.color = #246EB9", "OrientamentoVerticaleAnteprima/0:Image.color = #246EB9",
+                // the error and hint bubbles carry their animations; the print camera draws on white
                 "MessaggioErrore:Animation.enabled = true", "MessaggioSuggerimento:Animation.enabled = true",
                 "CameraSave.backgroundColor = #FFFFFF",
+                // references left empty in the inspector (the code tests them against null)
                 "GestoreMappeConcettuali.ElementoSelezionato = null", "GestoreMappeConcettuali.Nodo1Collegamento = null",
                 "GestoreMappeConcettuali.Nodo2Collegamento = null",
                 "ScenaNuovaMappa.active = false", "ScenaStile.active = false", "ScenaModificaMappa.active = false", "TopBar.active = false",
