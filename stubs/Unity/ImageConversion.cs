@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public partial class Texture2D
     {
-        private Color32[] pixels;
-
         public Color GetPixel(int x, int y)
         {
             if (pixels == null || width == 0 || height == 0) return Color.white;
@@ -34,7 +32,7 @@ namespace UnityEngine
         }
     }
 
-    public static class ImageConversion
+    public static partial class ImageConversion
     {
         /// <summary>Replaces the texture's size and pixels with the image's; false if the data is no image.</summary>
         public static bool LoadImage(this Texture2D tex, byte[] data) => data != null && tex.Load(data);
