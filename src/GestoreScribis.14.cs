@@ -316,7 +316,7 @@ public partial class GestoreScribis : MonoBehaviour
         return x.sillaba.StartsWith(campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower());
     }
 
-    private IEnumerator ModificaParola(int posizione)
+    private IEnumerator CambiaElemento(int posizione)
     {
         bottoni.Play();
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static MovimentoBoschi;
 using System;
 using TMPro;
 using System.Threading.Tasks;

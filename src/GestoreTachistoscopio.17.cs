@@ -8,9 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;      // Required when Using UI elements.
 using UnityEngine.Video;
-using static GestoreFile;
 using static GestoreInterfaccia;
-using static PulsanteScegliCliccato;
 
 public partial class GestoreTachistoscopio : MonoBehaviour
 {
@@ -18,7 +16,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
     /// Runs once per shown slot: after a short pause it replaces the item at posizione with a fresh
     /// one of the type chosen in the list dropdown (0 words, 2 syllables, 3 non-words).
     /// </summary>
-    IEnumerator ShowAndHide(float delay, int posizione)
+    IEnumerator CambiaElemento(int posizione)
     {
         bottoni.Play();
 

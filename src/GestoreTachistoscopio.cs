@@ -135,16 +135,6 @@ public partial class GestoreTachistoscopio : MonoBehaviour
     private JObject listaCaricata;
     public Scurisci ScurisciSfondo;
 
-    private List<bool> listaAccuratezza;
-
-    private List<Tabella.Coppia> listaDoppie;
-
-    string modalità;
-
-    private float timer = 0.02f;
-    private Vector2 posizioneBarraMostraLista = new Vector2(1,1);
-    private float vecchiaposizione = 0;
-
     private void Awake()
     {
         // Unity caps mobile builds at 30 fps by default, so this is raised to keep the flash

@@ -80,13 +80,21 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
 
         private static bool InputBlocked => EventSystem.current != null && !EventSystem.current.enabled;
 
+        /// <summary>A disabled GraphicRaycaster on the widget's canvas (an ancestor) stops taps on it.</summary>
+        private static bool RaycasterOff(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parentInternal)
+                if (t.gameObject.components.OfType<GraphicRaycaster>().Any(r => !r.enabled)) return true;
+            return false;
+        }
+
         private static T Widget<T>(string path, out string problem) where T : Selectable
         {
             GameObject go = Find(path, out problem);
             if (go == null) return null;
             var w = (T)go.transform.gameObject.components.FirstOrDefault(c => c is T);
             if (w == null) problem = "not a " + typeof(T).Name.ToLowerInvariant() + ": " + path;
-            else if (!w.enabled || !w.interactable || InputBlocked) problem = "not interactable: " + path;
+            else if (!w.enabled || !w.interactable || InputBlocked || RaycasterOff(go)) problem = "not interactable: " + path;
             if (problem != null) return null;
             EventSystem.current?.SetSelectedGameObject(go);
             return w;
@@ -232,6 +240,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
         {
             Text t when t.enabled => Plain(t.text),
             TMP_Text t when t.enabled => Plain(t.text),
+            TextMesh t => Plain(t.text),
             _ => null
         };
 

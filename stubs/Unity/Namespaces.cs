@@ -9,3 +9,6 @@ namespace Unity.Mathematics
 }
 namespace Unity.VisualScripting { internal static class Placeholder { } }
 namespace Unity.Collections.LowLevel.Unsafe { internal static class Placeholder { } }
+namespace UnityEngine.Android { internal static class Placeholder { } }
+namespace UnityEngine.Audio { internal static class Placeholder { } }
+namespace UnityEngine.Scripting { internal static class Placeholder { } }
