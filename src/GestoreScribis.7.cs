@@ -358,7 +358,8 @@ public partial class GestoreScribis : MonoBehaviour
                 string[] arrayStrutturaOrtrograficaNonParola = new string[8] { strutturaOrtograficaNonParole.GetChild(2).GetChild(1).GetChild(2).GetComponent<Text>().text, strutturaOrtograficaNonParole.GetChild(3).GetChild(1).GetChild(2).GetComponent<Text>().text, strutturaOrtograficaNonParole.GetChild(4).GetChild(1).GetChild(2).GetComponent<Text>().text, strutturaOrtograficaNonParole.GetChild(5).GetChild(1).GetChild(2).GetComponent<Text>().text, strutturaOrtograficaNonParole.GetChild(6).GetChild(1).GetChild(2).GetComponent<Text>().text, strutturaOrtograficaNonParole.GetChild(7).GetChild(1).GetChild(2).GetComponent<Text>().text, strutturaOrtograficaNonParole.GetChild(8).GetChild(1).GetChild(2).GetComponent<Text>().text, strutturaOrtograficaNonParole.GetChild(9).GetChild(1).GetChild(2).GetComponent<Text>().text};
 
                 // Words are built on a thread-pool task and the coroutine waits for them. The task
-                // also calls UnityEngine.Random and writes to listaNonParole.
+                // draws from rnd (UnityEngine.Random works only on the main thread) and writes to
+                // listaNonParole.
                 Task t = Task.Run(() =>
                 {
                     for (int j = 0; j < int.Parse(valoreNumeroDiNonParole); j++)
@@ -368,11 +369,11 @@ public partial class GestoreScribis : MonoBehaviour
 
                         if ((struttura_ortografica_non_parola = arrayStrutturaOrtrograficaNonParola[0]) != "Tutte")
                         {
-                            NonParola += listaSupportoIniziaCon.Where(x => x.struttura_ortografica == struttura_ortografica_non_parola).Select(x => x.sillaba).ToList()[UnityEngine.Random.Range(0, listaSupportoIniziaCon.FindAll(x => x.struttura_ortografica == struttura_ortografica_non_parola).Count)];
+                            NonParola += listaSupportoIniziaCon.Where(x => x.struttura_ortografica == struttura_ortografica_non_parola).Select(x => x.sillaba).ToList()[rnd.Next(0, listaSupportoIniziaCon.FindAll(x => x.struttura_ortografica == struttura_ortografica_non_parola).Count)];
                         }
                         else
                         {
-                            NonParola += listaSupportoIniziaCon[UnityEngine.Random.Range(0, listaSupportoIniziaCon.Count)].sillaba;
+                            NonParola += listaSupportoIniziaCon[rnd.Next(0, listaSupportoIniziaCon.Count)].sillaba;
                         }
 
                         // Slots after the first draw from the unfiltered table, constrained only
@@ -387,11 +388,11 @@ public partial class GestoreScribis : MonoBehaviour
 
                                 listaSupportoTemporanea = listaSupporto.FindAll(x => x.struttura_ortografica == struttura_ortografica_non_parola).Select(x => x.sillaba).ToList();
 
-                                NonParola += listaSupportoTemporanea[UnityEngine.Random.Range(0, listaSupportoTemporanea.Count)];
+                                NonParola += listaSupportoTemporanea[rnd.Next(0, listaSupportoTemporanea.Count)];
                             }
                             else
                             {
-                                NonParola += listaSupporto[UnityEngine.Random.Range(0, listaSupporto.Count)].sillaba;
+                                NonParola += listaSupporto[rnd.Next(0, listaSupporto.Count)].sillaba;
                             }
                         }
 
@@ -401,15 +402,15 @@ public partial class GestoreScribis : MonoBehaviour
                         {
                             NonParola = "";
 
-                            lunghezza = UnityEngine.Random.Range(lunghezzaMinima, lunghezzaMassima);
+                            lunghezza = rnd.Next(lunghezzaMinima, lunghezzaMassima);
 
                             if ((struttura_ortografica_non_parola = arrayStrutturaOrtrograficaNonParola[0]) != "Tutte")
                             {
-                                NonParola += listaSupportoIniziaCon.Where(x => x.struttura_ortografica == struttura_ortografica_non_parola).Select(x => x.sillaba).ToList()[UnityEngine.Random.Range(0, listaSupportoIniziaCon.FindAll(x => x.struttura_ortografica == struttura_ortografica_non_parola).Count)];
+                                NonParola += listaSupportoIniziaCon.Where(x => x.struttura_ortografica == struttura_ortografica_non_parola).Select(x => x.sillaba).ToList()[rnd.Next(0, listaSupportoIniziaCon.FindAll(x => x.struttura_ortografica == struttura_ortografica_non_parola).Count)];
                             }
                             else
                             {
-                                NonParola += listaSupportoIniziaCon[UnityEngine.Random.Range(0, listaSupportoIniziaCon.Count)].sillaba;
+                                NonParola += listaSupportoIniziaCon[rnd.Next(0, listaSupportoIniziaCon.Count)].sillaba;
                             }
 
                             for (int k = 1; k < lunghezza; k++)
@@ -421,11 +422,11 @@ public partial class GestoreScribis : MonoBehaviour
 
                                     listaSupportoTemporanea = listaSupporto.FindAll(x => x.struttura_ortografica == struttura_ortografica_non_parola).Select(x => x.sillaba).ToList();
 
-                                    NonParola += listaSupportoTemporanea[UnityEngine.Random.Range(0, listaSupportoTemporanea.Count)];
+                                    NonParola += listaSupportoTemporanea[rnd.Next(0, listaSupportoTemporanea.Count)];
                                 }
                                 else
                                 {
-                                    NonParola += listaSupporto[UnityEngine.Random.Range(0, listaSupporto.Count)].sillaba;
+                                    NonParola += listaSupporto[rnd.Next(0, listaSupporto.Count)].sillaba;
                                 }
                             }
 

@@ -112,6 +112,7 @@ public partial class GestoreScribis : MonoBehaviour
         // Loading must come after every listener is attached, because GeneraLista reads the
         // dropdowns and fields wired above.
         CaricaDatabase();
+        CaricaListe();
     }
 
     private void CaricaDatabase()

@@ -363,9 +363,9 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 };
 
                 // The whole generation loop runs on a thread-pool task, and the coroutine polls it
-                // once per frame until it finishes. Inside the task, every structure choice except
-                // the one at line 331 is read from the array snapshot taken before the task
-                // starts, so keep any new UI reads outside this lambda.
+                // once per frame until it finishes. Inside the task, every structure choice is read
+                // from the array snapshot taken before the task starts and the draws come from rnd,
+                // since Unity objects and UnityEngine.Random work only on the main thread.
                 Task t = Task.Run(() => {
                     for(int i = 0; i < int.Parse(valoreNumeroDiNonParole); i++)
                     {
@@ -374,29 +374,26 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                         string strutturaOrtograficaNonParola;
                         if((strutturaOrtograficaNonParola = arrayStrutturaOrtrograficaNonParola[0]) != "Tutte")
                         {
-                            NonParola += listaSupportoIniziaCon.Where(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList()[UnityEngine.Random.Range(0, listaSupportoIniziaCon.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Count)];
+                            NonParola += listaSupportoIniziaCon.Where(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList()[rnd.Next(0, listaSupportoIniziaCon.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Count)];
                             
                         }
                         else
                         {
-                            NonParola += listaSupportoIniziaCon[UnityEngine.Random.Range(0, listaSupportoIniziaCon.Count)].sillaba;
+                            NonParola += listaSupportoIniziaCon[rnd.Next(0, listaSupportoIniziaCon.Count)].sillaba;
                         }
                         
 
                         for(int a = 1; a < lunghezza; a++)
                         {
-                            // This step reads the Unity hierarchy from the background task instead
-                            // of using arrayStrutturaOrtrograficaNonParola[a], which holds the
-                            // same text.
-                            if((strutturaOrtograficaNonParola = strutturaOrtograficaNonParole.GetChild(a+2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")
+                            if((strutturaOrtograficaNonParola = arrayStrutturaOrtrograficaNonParola[a]) != "Tutte")
                             {
                                 //Concatenazione delle altre sillabe con le strutture ortografiche scelte
                                 List<String> listaSillabe = listaSupporto.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
-                                NonParola += listaSillabe[UnityEngine.Random.Range(0, listaSillabe.Count)];
+                                NonParola += listaSillabe[rnd.Next(0, listaSillabe.Count)];
                             }
                             else
                             {
-                                NonParola += listaSupporto[UnityEngine.Random.Range(0, listaSupporto.Count)].sillaba;
+                                NonParola += listaSupporto[rnd.Next(0, listaSupporto.Count)].sillaba;
                             }
                             
 
@@ -410,11 +407,11 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                                 {
                                     //Concatenazione delle altre sillabe con le strutture ortografiche scelte
                                     List<String> listaSillabe = listaSupporto.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
-                                    NonParola = listaSillabe[UnityEngine.Random.Range(0, listaSillabe.Count)];
+                                    NonParola = listaSillabe[rnd.Next(0, listaSillabe.Count)];
                                 }
                                 else
                                 {
-                                    NonParola = listaSupporto[UnityEngine.Random.Range(0, listaSupporto.Count)].sillaba;
+                                    NonParola = listaSupporto[rnd.Next(0, listaSupporto.Count)].sillaba;
                                 }
                             }
                         }

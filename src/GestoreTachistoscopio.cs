@@ -213,6 +213,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
         popUpRiprova.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(() => { popUpRiprova.SetActive(false); StartCoroutine(MostraRisultati()); });
 
         CaricaDatabase();
+        CaricaListe();
     }
 
     #region Carica database - Carica doppie

@@ -124,6 +124,8 @@ namespace UnityEngine
                 Component c = go.Find(typeof(T));
                 if (c != null) return (T)(object)c;
             }
+            // Below an inactive object the one that the scene holds is found before one is made.
+            if (!includeInactive && !activeInHierarchy) return GetComponentInChildren<T>(true);
             return GetComponent<T>();
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);

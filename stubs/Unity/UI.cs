@@ -173,10 +173,16 @@ namespace UnityEngine.UI
                 string v = value ?? "";
                 if (this.value == v) return;
                 this.value = v;
+                if (textComponent != null) textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public void SetTextWithoutNotify(string v) => value = v ?? "";
+        /// <summary>The text component shows the field's text.</summary>
+        public void SetTextWithoutNotify(string v)
+        {
+            value = v ?? "";
+            if (textComponent != null) textComponent.text = value;
+        }
         public void ForceLabelUpdate() { }
         public void ActivateInputField() => Select();
         public void DeactivateInputField() { }

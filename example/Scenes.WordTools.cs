@@ -1,0 +1,225 @@
+// The word tools' scenes: Tachistoscopio, Scribis and Impiccato (the training tools hub loads them).
+// The managers reach most of their screen by child index, so the lines put each object where the
+// code looks for it: the list builder's filter rows in the order AdattaContenutoDellaLista shows
+// and hides them, the +/- buttons around their value, the popups' title, grid and buttons. They
+// also wire what the inspector wires (dropdowns, +/- buttons as a press and a release, the grids
+// of the structure popups) and say what starts hidden.
+using System.Collections.Generic;
+using System.Linq;
+using UnityStandIn;
+
+public static partial class Scenes
+{
+    /// <summary>A dropdown with its options, its caption (the child Text that shows the chosen
+    /// option, as the code reads it) and, if given, the handler the inspector wires.</summary>
+    private static IEnumerable<string> Choice(string path, string options, string handler = null)
+    {
+        yield return path + ".options = " + options;
+        yield return path + ":Dropdown.captionText = @" + path + "/0";
+        yield return path + "/0:Text.text = " + options.Split('|')[0];
+        if (handler != null) yield return path + ".onValueChanged = " + handler;
+    }
+
+    /// <summary>An input field that shows its text in a child Text (the code reads either).</summary>
+    private static IEnumerable<string> Field(string path, string text, bool number = false)
+    {
+        yield return path + ":InputField.textComponent = @" + path + "/0";
+        if (number) yield return path + ".contentType = IntegerNumber";
+        if (number) yield return path + ".characterLimit = 5";
+        yield return path + ".text = " + text;
+    }
+
+    /// <summary>A "- value +" group: the buttons at children 0 and 2 (named Meno and Più, as the
+    /// handlers tell them apart), the value at child 1; each button is a press and a release.</summary>
+    private static IEnumerable<string> Counter(string group, string meno, string più, string value, string down, string downPiù, string up)
+    {
+        yield return meno + " @ " + group + "/0";
+        yield return più + " @ " + group + "/2";
+        foreach (string l in Field(group + "/1", value, true)) yield return l;
+        yield return meno + ".onClick = " + down;
+        yield return meno + ".onClick = " + up.Replace("*", "Meno");
+        yield return più + ".onClick = " + downPiù;
+        yield return più + ".onClick = " + up.Replace("*", "Più");
+    }
+
+    /// <summary>A popup's grid of choices: column c, row r, each a button showing its label and
+    /// wired to the handler; a label is also the button's name.</summary>
+    private static IEnumerable<string> Grid(string grid, string handler, params string[] columns)
+    {
+        for (int c = 0; c < columns.Length; c++)
+        {
+            string[] labels = columns[c].Split('|');
+            for (int r = 0; r < labels.Length; r++)
+            {
+                yield return $"{grid}/#{c}/#{r}:Text.text = {labels[r]}";
+                yield return $"{grid}/#{c}/#{r}:Button.onClick = {handler}";
+            }
+        }
+    }
+
+    private static IEnumerable<string> GridNames(string grid, params string[] columns) =>
+        columns.SelectMany((col, c) => col.Split('|').Select((label, r) => $"{grid}/#{c}/#{r}.name = {label}"));
+
+    /// <summary>The spelling structures offered by the structure popups (those of the word and
+    /// syllable tables).</summary>
+    private static readonly string[] Strutture = { "TUTTE|V|CV|VC", "CVC|CCV|CCVC|CCCV" };
+
+    /// <summary>The rows of a per-syllable structure field: row i+2 is the i-th syllable (its name
+    /// starts with the number, the popup's title is made from it), its button at child 1 and the
+    /// chosen structure at child 1/2; they show only when the syllable bounds are equal.</summary>
+    private static IEnumerable<string> SyllableRows(string field)
+    {
+        yield return field + "/0:Text.text = Struttura ortografica";
+        yield return field + "/1:Button.interactable = true";
+        for (int i = 1; i <= 8; i++)
+        {
+            yield return $"{field}/#{i + 1}/#1/#2:Text.text = Tutte";
+            yield return $"{field}/#{i + 1}/#1:Button.interactable = {(i == 1 ? "true" : "false")}";
+            yield return $"{field}/#{i + 1}.active = false";
+        }
+    }
+
+    private static IEnumerable<string> SyllableRowNames(string field) =>
+        Enumerable.Range(1, 8).Select(i => $"{field}/#{i + 1}.name = {i}ª");
+
+    /// <summary>The list builder, the saved lists and the popups that Tachistoscopio and Scribis
+    /// share (their pieces were written from the same screen).</summary>
+    private static IEnumerable<string> ListBuilder()
+    {
+        const string f = "ScenaFiltri/0/0";
+        var lines = new List<string>
+        {
+            // saved lists: the list of the student's lists, the preview and its actions
+            "contentListePaziente @ ScenaListePaziente/0/0", "titoloListaSelezionata @ ScenaListePaziente/1/0",
+            "anteprimaListaSelezionata @ ScenaListePaziente/1/1", "buttonEliminaLista @ ScenaListePaziente/1/2/0",
+            "buttonUsaQuestaLista @ ScenaListePaziente/1/2/1", "messaggioNessunaLista @ ScenaListePaziente/1/3",
+            // the filter rows, in the order that AdattaContenutoDellaLista shows them
+            "contenutoDellaLista @ " + f + "/0", "numeroDiParole @ " + f + "/1", "numeroDiCoppieMinime @ " + f + "/2",
+            "numeroDiSillabe @ " + f + "/3", "numeroDiNonParole @ " + f + "/4",
+            "valoreDaMeno @ " + f + "/5/0/0", "valoreDaPiù @ " + f + "/5/0/2", "valoreAPiù @ " + f + "/5/1/0", "valoreAMeno @ " + f + "/5/1/2",
+            "campoClasseGrammaticale @ " + f + "/6", "strutturaOrtograficaSillaba @ " + f + "/9",
+            "strutturaOrtograficaNonParole @ " + f + "/10", "campoStrutturaOrtografica @ " + f + "/11",
+            "campoInizialeDelleParole @ " + f + "/12/1", "campoDoppieFonemi @ " + f + "/13/1",
+            "ButtonSalva @ ScenaFiltri/1", "listaDiParole @ ScenaFiltri/2/0", "contenitoreParole @ ScenaFiltri/2/1/0",
+            "ScenaListePaziente/2:Button.onClick = CambiaScenaAvanti", "ScenaListePaziente/2:Text.text = Nuova lista",
+            "messaggioNessunaLista:Text.text = Seleziona una lista", "ScenaListePaziente/1/2.active = false",
+            "PrefabLista/1/0:TextMeshProUGUI.text = ", "PrefabLista/2:Image.enabled = false", "PrefabLista:Button.enabled = true",
+            "PrefabParola/0:Text.text = ", "PrefabParola/1:Button.interactable = true", "PrefabParola/2:Button.interactable = true",
+            "ButtonAvanti:Button.onClick = CambiaScenaAvanti", "ButtonAvanti:Text.text = Avanti",
+            "Indietro:Button.onClick = CambiaScenaIndietro", "Indietro:Text.text = Indietro",
+            "ButtonSalva:Text.text = Salva lista", "ScenaFiltri/2/2:Text.text = Rimescola",
+            "listaDiParole/0:Text.text = ", "numeroDiParole/0:Text.text = Numero di Parole",
+            f + "/5/0/1:Text.text = 1", f + "/5/1/1:Text.text = 4", "valoreDaMeno.interactable = false",
+            f + "/12/0:Text.text = Iniziale delle parole", f + "/13/2:Button.interactable = true", f + "/13/2/0:Text.text = Tutte",
+            f + "/13/3/3/0:Button.interactable = true", f + "/13/3.active = false",
+            "strutturaOrtograficaSillaba/1:Button.interactable = true", "strutturaOrtograficaSillaba/1/2:Text.text = Tutte",
+            "valoreDaMeno.onClick = CambiaNumeroDiSillabe", "valoreDaPiù.onClick = CambiaNumeroDiSillabe",
+            "valoreAMeno.onClick = CambiaNumeroDiSillabe", "valoreAPiù.onClick = CambiaNumeroDiSillabe",
+            // popups: title, grid or text, buttons
+            "PopUp/0/0:Text.text = ", "PopUp/0/1:Button.interactable = true", "PopUp/1:Text.text = ",
+            "PopUpSalvaLista/0:Text.text = Salva lista", "PopUpSalvaLista/2:Button.interactable = true",
+            "PopUpSalvaLista/4:Button.interactable = true", "PopUpSalvaLista/4:Text.text = Salva",
+            "PopUpEliminaLista/0:Text.text = ", "PopUpEliminaLista/1:Button.interactable = true", "PopUpEliminaLista/2:Button.interactable = true",
+            "PopUpNSillaba/0:Text.text = ", "PopUpNSillaba/2:Button.interactable = true",
+            "PopUpNonParole/0:Text.text = ", "PopUpNonParole/2:Button.interactable = true",
+            "PopUpSillaba/0:Text.text = ", "PopUpSillaba/2:Button.interactable = true",
+            "PopUpStrutturaSillabicaDoppie/0:Text.text = Doppia", "PopUpStrutturaSillabicaDoppie/2:Button.interactable = true",
+            "popUpGesture/0/1:Button.interactable = true", "popUpGesture/1:Text.text = Per uscire: scorri in alto da sinistra a destra, poi tocca lo schermo",
+            "popUpRiprova/0/1:Button.interactable = true", "popUpRiprova/1:Text.text = Invio dei risultati non riuscito", "popUpRiprova/2:Button.interactable = true",
+            "Toast/0/0:Text.text = ",
+            "ScenaFiltri.active = false", "ButtonAvanti.active = false", "caricamento.active = false",
+            "PopUp.active = false", "PopUpNSillaba.active = false", "PopUpSillaba.active = false", "PopUpNonParole.active = false",
+            "PopUpSalvaLista.active = false", "PopUpEliminaLista.active = false", "PopUpStrutturaSillabicaDoppie.active = false",
+            "popUpGesture.active = false", "popUpRiprova.active = false",
+            "numeroDiCoppieMinime.active = false", "numeroDiSillabe.active = false", "numeroDiNonParole.active = false",
+            "strutturaOrtograficaSillaba.active = false", "strutturaOrtograficaNonParole.active = false", f + "/13.active = false",
+        };
+        lines.AddRange(Choice("contenutoDellaLista/1", "Parole|Coppie minime|Sillabe|Non parole", "AdattaContenutoDellaLista"));
+        lines.AddRange(Choice("campoClasseGrammaticale", "Tutte|Nome|Verbo|Aggettivo|Avverbio"));
+        lines.AddRange(Choice("campoDoppieFonemi", "Doppie|Fonemi", "GestioneCampoDoppieFonemi"));
+        lines.AddRange(Field("campoInizialeDelleParole", ""));
+        lines.AddRange(Field(f + "/13/3/0", ""));
+        lines.AddRange(Field(f + "/13/3/2", ""));
+        lines.AddRange(Field("PopUpSalvaLista/3", ""));
+        foreach (var (group, name) in new[] { ("numeroDiParole", "Parole"), ("numeroDiCoppieMinime", "CoppieMinime"), ("numeroDiSillabe", "Sillabe"), ("numeroDiNonParole", "NonParole") })
+            lines.AddRange(Counter(group + "/1", "numeroDi" + name + "Meno", "numeroDi" + name + "Più", "10", "PointerDownMeno", "PointerDownPiù", "PointerUp*"));
+        lines.AddRange(SyllableRows("campoStrutturaOrtografica"));
+        lines.AddRange(SyllableRows("strutturaOrtograficaNonParole"));
+        lines.AddRange(Grid("PopUpNSillaba/1", "GestioneStrutturaOrtografica", Strutture));
+        lines.AddRange(Grid("PopUpNonParole/1", "GestioneStrutturaOrtograficaNonParole", Strutture));
+        lines.AddRange(Grid("PopUpSillaba/1", "GestioneStrutturaOrtograficaSillaba", Strutture));
+        lines.AddRange(Grid("PopUpStrutturaSillabicaDoppie/1", "StrutturaSillabicaDoppie", "Tutte|B|C|D|F", "G|L|M|N|P", "R|S|T|V|Z"));
+        // names, last (the lines above find objects by their first names)
+        lines.AddRange(SyllableRowNames("campoStrutturaOrtografica"));
+        lines.AddRange(SyllableRowNames("strutturaOrtograficaNonParole"));
+        lines.AddRange(GridNames("PopUpNSillaba/1", Strutture));
+        lines.AddRange(GridNames("PopUpNonParole/1", Strutture));
+        lines.AddRange(GridNames("PopUpSillaba/1", Strutture));
+        lines.AddRange(GridNames("PopUpStrutturaSillabicaDoppie/1", "Tutte|B|C|D|F", "G|L|M|N|P", "R|S|T|V|Z"));
+        lines.AddRange(new[]
+        {
+            "numeroDiParoleMeno.name = Meno", "numeroDiParolePiù.name = Più", "numeroDiCoppieMinimeMeno.name = Meno",
+            "numeroDiCoppieMinimePiù.name = Più", "numeroDiSillabeMeno.name = Meno", "numeroDiSillabePiù.name = Più",
+            "numeroDiNonParoleMeno.name = Meno", "numeroDiNonParolePiù.name = Più",
+            "valoreDaMeno.name = MenoDa", "valoreDaPiù.name = PiùDa", "valoreAMeno.name = MenoA", "valoreAPiù.name = PiùA",
+            "ScenaListePaziente/2.name = nuovaListaButton", "ScenaFiltri/2/2.name = rimescolaButton",
+            "PopUpSalvaLista/2.name = annulla", "PopUpSalvaLista/4.name = salva", "PopUpEliminaLista/1.name = annulla",
+            "PopUpEliminaLista/2.name = elimina", "PopUp/0/1.name = chiudi", "popUpGesture/0/1.name = chiudi",
+            "popUpRiprova/0/1.name = chiudi", "popUpRiprova/2.name = riprova", "PopUpNSillaba/2.name = chiudi",
+            "PopUpNonParole/2.name = chiudi", "PopUpSillaba/2.name = chiudi", "PopUpStrutturaSillabicaDoppie/2.name = chiudi",
+            "PrefabParola/1.name = cambia", "PrefabParola/2.name = elimina", "PrefabParola.prefab = true", "PrefabLista.prefab = true",
+        });
+        return lines;
+    }
+
+    private static string[] Tachistoscopio()
+    {
+        var lines = new List<string>(ListBuilder())
+        {
+            "GestoreTachistoscopio:Image.color = #FFFFFF00", "GestoreTachistoscopio:Image.raycastTarget = false",
+            "campoFrequenza @ ScenaFiltri/0/0/7", "campoSillabaAccentata @ ScenaFiltri/0/0/8",
+            "DropdownPrestimolo @ ScenaImpostazioni/1", "DropdownShuffle @ ScenaImpostazioni/2",
+            "DropdownModalitàPresentazione @ ScenaImpostazioni/3/1", "DropdownMetronomo @ ScenaImpostazioni/4/1",
+            "campoTempo @ ScenaImpostazioni/5", "campoIntertempo @ ScenaImpostazioni/6", "DropdownTempoManuale @ ScenaImpostazioni/7",
+            "campoTempoManuale @ ScenaImpostazioni/8", "campoModalitàVerifica @ ScenaImpostazioni/9",
+            "AnteprimaImpostazioni @ ScenaImpostazioni/10", "TouchSx @ ScenaImpostazioni/11", "TouchDx @ ScenaImpostazioni/12",
+            "campoGrafia @ ScenaStile/0", "campoDimensione @ ScenaStile/1", "campoColoreTesto @ ScenaStile/2",
+            "campoColoreSfondo @ ScenaStile/3", "AnteprimaStile @ ScenaStile/4",
+            "ScenaImpostazioni/3/2/0:Button.interactable = true", "ScenaImpostazioni/4/0:Text.text = Metronomo: -",
+            "AnteprimaImpostazioni/1:Text.text = Esempio", "AnteprimaStile/1:Text.text = Esempio", "AnteprimaStile/1:Text.fontSize = 54",
+            "MostraLista/0:Text.text = ", "MostraLista/1:Image.enabled = true", "MostraLista/1.localScale = 0,1,1",
+            "ButtonSalva:Button.onClick = ApriPopUpSalvaLista", "ScenaImpostazioni.active = false", "ScenaStile.active = false",
+            "MostraLista.active = false", "campoTempoManuale.active = false", "Toast.anim AnimazioneToast = 2",
+            "ScenaImpostazioni/3/2/0.name = infoPresentazione",
+        };
+        lines.AddRange(Choice("campoFrequenza", "Tutte|Alta|Media|Bassa"));
+        lines.AddRange(Choice("campoSillabaAccentata", "Tutte|Ultima|Penultima|Terzultima"));
+        lines.AddRange(Choice("DropdownPrestimolo", "No|Sì"));
+        lines.AddRange(Choice("DropdownShuffle", "No|Sì"));
+        lines.AddRange(Choice("DropdownModalitàPresentazione", "Tradizionale|Manuale"));
+        lines.AddRange(Choice("DropdownMetronomo", "No|Sì"));
+        lines.AddRange(Choice("DropdownTempoManuale", "No|Sì", "AggiornaDropdownTempoInModalitàManuale"));
+        lines.AddRange(Choice("campoModalitàVerifica", "No|Sì"));
+        lines.AddRange(Choice("campoGrafia", "Iniziale maiuscola|Maiuscolo|Minuscolo", "GestioneGrafia"));
+        lines.AddRange(Choice("campoDimensione", "Media|Piccola|Grande", "GestioneDimensione"));
+        lines.AddRange(Choice("campoColoreTesto", "Nero|Bianco|Grigio|Rosso|Verde|Blu", "GestioneColoreTesto"));
+        lines.AddRange(Choice("campoColoreSfondo", "Bianco|Nero|Grigio|Rosso|Verde|Blu", "GestioneColoreSfondo"));
+        lines.AddRange(Counter("campoTempo", "tempoMeno", "tempoPiù", "1000", "PointerDownMeno", "PointerDownPiù", "PointerUp*"));
+        lines.AddRange(Counter("campoIntertempo", "intertempoMeno", "intertempoPiù", "500", "PointerDownIntertempoMeno", "PointerDownIntertempoPiù", "PointerUp*"));
+        lines.AddRange(Counter("campoTempoManuale", "tempoManualeMeno", "tempoManualePiù", "1000", "PointerDownTempoManualeMeno", "PointerDownTempoManualePiù", "PointerUp*"));
+        lines.Add("campoTempo/1.onEndEdit = AggiornaTempoDaInputField");
+        lines.Add("campoIntertempo/1.onEndEdit = AggiornaIntertempoDaInputField");
+        lines.Add("campoTempoManuale/1.onEndEdit = AggiornaTempoManualeDaInputField");
+        lines.AddRange(new[]
+        {
+            "tempoMeno.name = Meno", "tempoPiù.name = Più", "intertempoMeno.name = Meno", "intertempoPiù.name = Più",
+            "tempoManualeMeno.name = Meno", "tempoManualePiù.name = Più",
+        });
+        return lines.ToArray();
+    }
+
+    static partial void RegisterWordTools()
+    {
+        Engine.Register(new SceneSpec("Tachistoscopio", typeof(GestoreTachistoscopio), Tachistoscopio()));
+    }
+}
