@@ -96,18 +96,17 @@ public partial class GestoreScribis : MonoBehaviour
                         seconda = listaCoppia.Select((x, y) => x.seconda).ToList();
                         listaDaMostrare.Clear();
 
-                        // In created minimal-pair lists the count of pairs is read from the pairs
-                        // field, not from the list, so it must equal the number of entries in
-                        // listaCoppia or the index lookups below go out of range. Shuffling pair
-                        // indices rather than words keeps each pair's two words adjacent.
-                        int[] numberList = new int[int.Parse(numeroDiCoppieMinime.GetChild(1).GetComponentInChildren<InputField>().text)];
-                        for (int i = 0; i < int.Parse(numeroDiCoppieMinime.GetChild(1).GetComponentInChildren<InputField>().text); i++)
+                        // In created minimal-pair lists the count of pairs is the number of pairs
+                        // on screen. Shuffling pair indices rather than words keeps each pair's
+                        // two words adjacent.
+                        int[] numberList = new int[contenitoreParole.childCount];
+                        for (int i = 0; i < contenitoreParole.childCount; i++)
                         {
                             numberList[i] = i;
                         }
                         numberList = RandomizzaArray(numberList);
 
-                        for (int i = 0; i < int.Parse(numeroDiCoppieMinime.GetChild(1).GetComponentInChildren<InputField>().text); i++)
+                        for (int i = 0; i < contenitoreParole.childCount; i++)
                         {
                             listaDaMostrare.Add(prima[numberList[i]]); //listaDaMostrare è la listaSupporto
                             listaDaMostrare.Add(seconda[numberList[i]]); //listaDaMostrare è la listaSupporto

@@ -102,7 +102,7 @@ public partial class GestoreScribis : MonoBehaviour
                     {
                         for (int i = 0; i < 10 && contenitoreParole.childCount + 1 < 100; i++)
                         {
-                            CreaBottoneParola(lista[contenitoreParole.childCount + 1].parola, contenitoreParole.childCount, "Parola");
+                            CreaBottoneParola(lista[contenitoreParole.childCount].parola, contenitoreParole.childCount, "Parola");
                         }
                     }
                     else

@@ -70,7 +70,7 @@ public partial class GestoreScribis : MonoBehaviour
                         // Also stops at 100 children, matching the 99 limit on the count.
                         for (int i = 0; i < 10 && contenitoreParole.childCount + 1 < 100; i++)
                         {
-                            CreaBottoneParola(listaSillabe[contenitoreParole.childCount + 1].sillaba, 
+                            CreaBottoneParola(listaSillabe[contenitoreParole.childCount].sillaba, 
                                 contenitoreParole.childCount, "Sillaba");
                         }
                     }

@@ -107,8 +107,8 @@ public partial class GestoreScribis : MonoBehaviour
                         for (int i = 0; i < 10 && contenitoreParole.childCount + 1 < 100; i++)
                         {
                             // vado a far vedere le coppie minime valutando di volta in volta quelle successive
-                            CreaBottoneCoppiaMinima(listaCoppia[contenitoreParole.childCount + 1].prima,
-                            listaCoppia[contenitoreParole.childCount + 1].seconda,
+                            CreaBottoneCoppiaMinima(listaCoppia[contenitoreParole.childCount].prima,
+                            listaCoppia[contenitoreParole.childCount].seconda,
                             contenitoreParole.childCount);
                         }
                     }

@@ -74,7 +74,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                         // of the field.
                         for (int i = 0; i < 10 && contenitoreParole.childCount + 1 < 100; i++)
                         {
-                            CreaBottoneCoppiaMinima(listaCoppia[contenitoreParole.childCount + 1].prima, listaCoppia[contenitoreParole.childCount + 1].seconda, contenitoreParole.childCount);
+                            CreaBottoneCoppiaMinima(listaCoppia[contenitoreParole.childCount].prima, listaCoppia[contenitoreParole.childCount].seconda, contenitoreParole.childCount);
                         }
                     }
                     else

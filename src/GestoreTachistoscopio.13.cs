@@ -221,13 +221,13 @@ public partial class GestoreTachistoscopio : MonoBehaviour
 
                         // Pairs are shuffled as units by permuting pair indices: for 3 pairs the
                         // order [2,0,1] gives p2a,p2b,p0a,p0b,p1a,p1b.
-                        int[] interi = new int[int.Parse(numeroDiCoppieMinime.GetChild(1).GetComponentInChildren<InputField>().text)];
-                        for (int i = 0; i < int.Parse(numeroDiCoppieMinime.GetChild(1).GetComponentInChildren<InputField>().text); i++)
+                        int[] interi = new int[contenitoreParole.childCount];
+                        for (int i = 0; i < contenitoreParole.childCount; i++)
                             interi[i] = i;
                         // shuffle coppie
                         interi = RandomizzaArray(interi);
 
-                        for (int j = 0; j < int.Parse(numeroDiCoppieMinime.GetChild(1).GetComponentInChildren<InputField>().text); j++)
+                        for (int j = 0; j < contenitoreParole.childCount; j++)
                         {
                             listaDaMostrare.Add(listaPrima[interi[j]]);
                             listaDaMostrare.Add(listaSeconda[interi[j]]);

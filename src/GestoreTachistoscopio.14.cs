@@ -187,11 +187,12 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 }
                 else if (contenutoDellaLista.GetComponentInChildren<Dropdown>().value == 1)
                 {
-                    // For the doubles/phonemes content, even indices are looked up by the word
-                    // without the double and odd indices by the full word, so the list is taken to
-                    // alternate the two forms of each pair. A failed Find returns null, and
-                    // reading numero_sillabe would then throw.
-                    postData += "    \"numSillabe\": \"" + ((i % 2 == 0) ? GestoreInterfaccia.tabella.GetRowList().Find(x => (x.senza_doppia == listaDaMostrare[i])).numero_sillabe : GestoreInterfaccia.tabella.GetRowList().Find(x => (x.parola == listaDaMostrare[i])).numero_sillabe) + "\",\n";
+                    // For double-consonant pairs, even indices are looked up by the word without
+                    // the double and odd indices by the full word, so the list is taken to
+                    // alternate the two forms of each pair; both words of a phoneme pair are
+                    // words of the table. A failed Find returns null, and reading numero_sillabe
+                    // would then throw.
+                    postData += "    \"numSillabe\": \"" + ((i % 2 == 0 && campoDoppieFonemi.value == 0) ? GestoreInterfaccia.tabella.GetRowList().Find(x => (x.senza_doppia == listaDaMostrare[i])).numero_sillabe : GestoreInterfaccia.tabella.GetRowList().Find(x => (x.parola == listaDaMostrare[i])).numero_sillabe) + "\",\n";
                 }
                 else if (contenutoDellaLista.GetComponentInChildren<Dropdown>().value == 2)
                 {
@@ -204,7 +205,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 {
                     postData += "    \"numSillabe\": \"1\",\n";
                 }
-                else if (listaCaricata["contenuto"].ToString() == "Non parole")
+                else if (listaCaricata["contenuto"].ToString() == "Parole")
                 {
                     postData += "    \"numSillabe\": \"" + GestoreInterfaccia.tabella.GetRowList().Find(x => (x.parola == listaDaMostrare[i])).numero_sillabe + "\",\n";
                 }

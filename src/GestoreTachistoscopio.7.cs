@@ -65,7 +65,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                         {
                             // childCount rises after each CreaBottoneParola, so both the index and
                             // the position move forward on every pass.
-                            CreaBottoneParola(lista[contenitoreParole.childCount + 1].parola, contenitoreParole.childCount, "Parola");
+                            CreaBottoneParola(lista[contenitoreParole.childCount].parola, contenitoreParole.childCount, "Parola");
                         }
                     }
                     else

@@ -23,8 +23,7 @@ public class Tabella {
 	}
 
 	/// <summary>
-	/// These lists are static and CoppieMinimeDoppieTutte only adds to them, so calling it again on
-	/// the same rows puts every pair in twice.
+	/// These lists are static; CoppieMinimeDoppieTutte empties them before it fills them again.
 	/// </summary>
 	public static List<Coppia> listB = new List<Coppia>();
 	public static List<Coppia> listC = new List<Coppia>();
@@ -140,6 +139,7 @@ public class Tabella {
 	public List<Coppia> CoppieMinimeDoppieTutte(List<Riga> lista){
 
 		List<Coppia> list = new List<Coppia>();
+		foreach (List<Coppia> lettera in listaCoppieMinimeDoppie) lettera.Clear();
 
 
 		// Only rows with a non-empty senza_doppia can form a pair.
