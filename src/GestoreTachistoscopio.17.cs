@@ -100,9 +100,8 @@ public partial class GestoreTachistoscopio : MonoBehaviour
 
                         if (strutturaDaUsareNonParole != "Tutte")
                         {
-                            // Later syllables compare only the part before the first '('; a
-                            // structure with no '(' gives IndexOf -1 and Substring throws.
-                            List<string> listaPossibiliS1 = listaSillabeTutte.Where(x => x.struttura_ortografica.Substring(0, x.struttura_ortografica.IndexOf('(')) == strutturaDaUsareNonParole).Select(x => x.sillaba).ToList();
+                            // Later syllables compare the whole structure, as the list generator does.
+                            List<string> listaPossibiliS1 = listaSillabeTutte.Where(x => x.struttura_ortografica == strutturaDaUsareNonParole).Select(x => x.sillaba).ToList();
                             output += listaPossibiliS1[UnityEngine.Random.Range(0, listaPossibiliS1.Count)];
                         }
                         else
