@@ -83,23 +83,25 @@ public static partial class Scenes
         Enumerable.Range(1, 8).Select(i => $"{field}/#{i + 1}.name = {i}ª");
 
     /// <summary>The list builder, the saved lists and the popups that Tachistoscopio and Scribis
-    /// share (their pieces were written from the same screen).</summary>
-    private static IEnumerable<string> ListBuilder()
+    /// share (their pieces were written from the same screen): the filter rows from 5 on are the
+    /// syllable bounds, then the tool's own filters, the syllable, non-word and word structure
+    /// fields, the initials and the minimal pairs.</summary>
+    private static IEnumerable<string> ListBuilder(string lists, int sillaba, int nonParole, int struttura, int iniziale, int coppie)
     {
         const string f = "ScenaFiltri/0/0";
         var lines = new List<string>
         {
             // saved lists: the list of the student's lists, the preview and its actions
-            "contentListePaziente @ ScenaListePaziente/0/0", "titoloListaSelezionata @ ScenaListePaziente/1/0",
+            lists + " @ ScenaListePaziente/0/0", "titoloListaSelezionata @ ScenaListePaziente/1/0",
             "anteprimaListaSelezionata @ ScenaListePaziente/1/1", "buttonEliminaLista @ ScenaListePaziente/1/2/0",
             "buttonUsaQuestaLista @ ScenaListePaziente/1/2/1", "messaggioNessunaLista @ ScenaListePaziente/1/3",
             // the filter rows, in the order that AdattaContenutoDellaLista shows them
             "contenutoDellaLista @ " + f + "/0", "numeroDiParole @ " + f + "/1", "numeroDiCoppieMinime @ " + f + "/2",
             "numeroDiSillabe @ " + f + "/3", "numeroDiNonParole @ " + f + "/4",
             "valoreDaMeno @ " + f + "/5/0/0", "valoreDaPiù @ " + f + "/5/0/2", "valoreAPiù @ " + f + "/5/1/0", "valoreAMeno @ " + f + "/5/1/2",
-            "campoClasseGrammaticale @ " + f + "/6", "strutturaOrtograficaSillaba @ " + f + "/9",
-            "strutturaOrtograficaNonParole @ " + f + "/10", "campoStrutturaOrtografica @ " + f + "/11",
-            "campoInizialeDelleParole @ " + f + "/12/1", "campoDoppieFonemi @ " + f + "/13/1",
+            "campoClasseGrammaticale @ " + f + "/6", $"strutturaOrtograficaSillaba @ {f}/{sillaba}",
+            $"strutturaOrtograficaNonParole @ {f}/{nonParole}", $"campoStrutturaOrtografica @ {f}/{struttura}",
+            $"campoInizialeDelleParole @ {f}/{iniziale}/1", $"campoDoppieFonemi @ {f}/{coppie}/1",
             "ButtonSalva @ ScenaFiltri/1", "listaDiParole @ ScenaFiltri/2/0", "contenitoreParole @ ScenaFiltri/2/1/0",
             "ScenaListePaziente/2:Button.onClick = CambiaScenaAvanti", "ScenaListePaziente/2:Text.text = Nuova lista",
             "messaggioNessunaLista:Text.text = Seleziona una lista", "ScenaListePaziente/1/2.active = false",
@@ -110,8 +112,8 @@ public static partial class Scenes
             "ButtonSalva:Text.text = Salva lista", "ScenaFiltri/2/2:Text.text = Rimescola",
             "listaDiParole/0:Text.text = ", "numeroDiParole/0:Text.text = Numero di Parole",
             f + "/5/0/1:Text.text = 1", f + "/5/1/1:Text.text = 4", "valoreDaMeno.interactable = false",
-            f + "/12/0:Text.text = Iniziale delle parole", f + "/13/2:Button.interactable = true", f + "/13/2/0:Text.text = Tutte",
-            f + "/13/3/3/0:Button.interactable = true", f + "/13/3.active = false",
+            $"{f}/{iniziale}/0:Text.text = Iniziale delle parole", $"{f}/{coppie}/2:Button.interactable = true", $"{f}/{coppie}/2/0:Text.text = Tutte",
+            $"{f}/{coppie}/3/3/0:Button.interactable = true", $"{f}/{coppie}/3.active = false",
             "strutturaOrtograficaSillaba/1:Button.interactable = true", "strutturaOrtograficaSillaba/1/2:Text.text = Tutte",
             "valoreDaMeno.onClick = CambiaNumeroDiSillabe", "valoreDaPiù.onClick = CambiaNumeroDiSillabe",
             "valoreAMeno.onClick = CambiaNumeroDiSillabe", "valoreAPiù.onClick = CambiaNumeroDiSillabe",
@@ -132,14 +134,14 @@ public static partial class Scenes
             "PopUpSalvaLista.active = false", "PopUpEliminaLista.active = false", "PopUpStrutturaSillabicaDoppie.active = false",
             "popUpGesture.active = false", "popUpRiprova.active = false",
             "numeroDiCoppieMinime.active = false", "numeroDiSillabe.active = false", "numeroDiNonParole.active = false",
-            "strutturaOrtograficaSillaba.active = false", "strutturaOrtograficaNonParole.active = false", f + "/13.active = false",
+            "strutturaOrtograficaSillaba.active = false", "strutturaOrtograficaNonParole.active = false", $"{f}/{coppie}.active = false",
         };
         lines.AddRange(Choice("contenutoDellaLista/1", "Parole|Coppie minime|Sillabe|Non parole", "AdattaContenutoDellaLista"));
         lines.AddRange(Choice("campoClasseGrammaticale", "Tutte|Nome|Verbo|Aggettivo|Avverbio"));
         lines.AddRange(Choice("campoDoppieFonemi", "Doppie|Fonemi", "GestioneCampoDoppieFonemi"));
         lines.AddRange(Field("campoInizialeDelleParole", ""));
-        lines.AddRange(Field(f + "/13/3/0", ""));
-        lines.AddRange(Field(f + "/13/3/2", ""));
+        lines.AddRange(Field($"{f}/{coppie}/3/0", ""));
+        lines.AddRange(Field($"{f}/{coppie}/3/2", ""));
         lines.AddRange(Field("PopUpSalvaLista/3", ""));
         foreach (var (group, name) in new[] { ("numeroDiParole", "Parole"), ("numeroDiCoppieMinime", "CoppieMinime"), ("numeroDiSillabe", "Sillabe"), ("numeroDiNonParole", "NonParole") })
             lines.AddRange(Counter(group + "/1", "numeroDi" + name + "Meno", "numeroDi" + name + "Più", "10", "PointerDownMeno", "PointerDownPiù", "PointerUp*"));
@@ -174,7 +176,7 @@ public static partial class Scenes
 
     private static string[] Tachistoscopio()
     {
-        var lines = new List<string>(ListBuilder())
+        var lines = new List<string>(ListBuilder("contentListePaziente", 9, 10, 11, 12, 13))
         {
             "GestoreTachistoscopio:Image.color = #FFFFFF00", "GestoreTachistoscopio:Image.raycastTarget = false",
             "campoFrequenza @ ScenaFiltri/0/0/7", "campoSillabaAccentata @ ScenaFiltri/0/0/8",
@@ -218,8 +220,49 @@ public static partial class Scenes
         return lines.ToArray();
     }
 
+    private static string[] Scribis()
+    {
+        string[] riga0 = "a|b|c|d|e|f|g|h|i|l".Split('|'), riga1 = "m|n|o|p|q|r|s|t|u|v".Split('|'), riga2 = "z|à|è|é|ì|ò|ù".Split('|');
+        var lines = new List<string>(ListBuilder("contenitoreListe", 8, 9, 10, 11, 12))
+        {
+            "GestoreScribis:Image.color = #FFFFFF00", "GestoreScribis:Image.raycastTarget = false",
+            "campoAccento @ ScenaFiltri/0/0/7",
+            "DropdownShuffle @ ScenaImpostazioni/0", "DropdownCompito @ ScenaImpostazioni/1", "campoGrafia @ ScenaImpostazioni/2",
+            "campoDimensione @ ScenaImpostazioni/3/1", "AnteprimaImpostazioni @ ScenaImpostazioni/4", "video @ ScenaImpostazioni/5",
+            "Treno @ ScenaGioco/0", "ScenaImpostazioni/3/0:Text.text = Dimensione", "AnteprimaImpostazioni/1:Text.text = Esempio",
+            "ButtonSalva:Button.interactable = true", "Topbar/0:Text.text = ", "Topbar/1:Button.onClick = EseguiDettato",
+            "Tastiera/0/2/#7:Button.onClick = GestioneFocusLettera", "Tastiera/0/2/#7:Text.text = <",
+            "Tastiera/0/2/#8:Button.onClick = GestioneFocusLettera", "Tastiera/0/2/#8:Text.text = >",
+            "Tastiera/0/2/#9:Button.interactable = true", "Tastiera/0/2/#9:Text.text = Fine",
+            "ScenaImpostazioni.active = false", "ScenaGioco.active = false", "Topbar.active = false", "Tastiera.active = false",
+            "Treno.anim AvvioTreno = 1", "Treno.anim FineTreno = 1", "Tastiera.anim ApparizioneTastiera = 0.5",
+            "Topbar.anim ApparizioneTop = 0.5", "Toast.anim AnimazioneToast = 2",
+        };
+        lines.AddRange(Choice("campoAccento", "Tutte|Sì|No"));
+        lines.AddRange(Choice("DropdownShuffle", "No|Sì"));
+        lines.AddRange(Choice("DropdownCompito", "Copia|Dettato"));
+        lines.AddRange(Choice("campoGrafia", "Minuscolo|Maiuscolo"));
+        lines.AddRange(Choice("campoDimensione", "Media|Piccola|Grande"));
+        // the train: ten wagons, each with its letter and a focus mark (child 0)
+        for (int i = 0; i < 10; i++)
+            lines.AddRange(new[] { $"Treno/0/#{i}:TextMesh.text = ", $"Treno/0/#{i}/#0.active = false" });
+        // the keyboard: two rows of ten letters, the accented letters, the arrows and Fine
+        foreach (var (row, keys) in new[] { (0, riga0), (1, riga1), (2, riga2) })
+            for (int i = 0; i < keys.Length; i++)
+                lines.AddRange(new[] { $"Tastiera/0/{row}/#{i}:Text.text = {keys[i]}", $"Tastiera/0/{row}/#{i}:Button.onClick = SceltaFocusLettere" });
+        foreach (var (row, keys) in new[] { (0, riga0), (1, riga1), (2, riga2) })
+            for (int i = 0; i < keys.Length; i++) lines.Add($"Tastiera/0/{row}/#{i}.name = {keys[i]}");
+        lines.AddRange(new[]
+        {
+            "Tastiera/0/2/#7.name = <", "Tastiera/0/2/#8.name = >", "Tastiera/0/2/#9.name = Fine", "Topbar/1.name = ascolta",
+        });
+        return lines.ToArray();
+    }
+
     static partial void RegisterWordTools()
     {
-        Engine.Register(new SceneSpec("Tachistoscopio", typeof(GestoreTachistoscopio), Tachistoscopio()));
+        Engine.Register(
+            new SceneSpec("Tachistoscopio", typeof(GestoreTachistoscopio), Tachistoscopio()),
+            new SceneSpec("Scribis", typeof(GestoreScribis), Scribis()));
     }
 }
