@@ -259,10 +259,81 @@ public static partial class Scenes
         return lines.ToArray();
     }
 
+    private static string[] Impiccato()
+    {
+        const string lettere = "abcdefghilmnopqrstuvz";
+        var lines = new List<string>
+        {
+            "tasti.length = 21", "parolaMostrata.length = 18",
+            // the filters: letters from/to, words, errors, hints, cutoff, each "- value +"
+            "valoreDaMeno @ scenaFiltri/1/0/0", "valoreDa @ scenaFiltri/1/0/1", "valoreDaPiù @ scenaFiltri/1/0/2",
+            "valoreAPiù @ scenaFiltri/1/1/0", "valoreA @ scenaFiltri/1/1/1", "valoreAMeno @ scenaFiltri/1/1/2",
+            "campoClasseGrammaticale @ scenaFiltri/2", "campoFrequenza @ scenaFiltri/3",
+            "numeroDiParoleMeno @ scenaFiltri/4/0", "valoreNumeroDiParole @ scenaFiltri/4/1", "numeroDiParolePiù @ scenaFiltri/4/2",
+            "numeroDiErroriMeno @ scenaFiltri/5/0", "valoreNumeroDiErrori @ scenaFiltri/5/1", "numeroDiErroriPiù @ scenaFiltri/5/2",
+            "numeroDiSuggerimentiMeno @ scenaFiltri/6/0/0", "valoreNumeroDiSuggerimenti @ scenaFiltri/6/0/1", "numeroDiSuggerimentiPiù @ scenaFiltri/6/0/2",
+            "numeroDiCutoffMeno @ scenaFiltri/7/0", "valoreNumeroDiCutoff @ scenaFiltri/7/1", "numeroDiCutoffPiù @ scenaFiltri/7/2",
+            "infoCutoffButton @ scenaFiltri/7/3", "campoPrecompila @ scenaFiltri/8/0", "infoPrecompilaButton @ scenaFiltri/8/1",
+            "mostraButton @ scenaFiltri/9/0", "nascondiButton @ scenaFiltri/9/1", "listaDiParole @ scenaFiltri/10",
+            "contenitoreParole @ scenaFiltri/11", "shuffleButton @ scenaFiltri/12", "iniziaButton @ scenaFiltri/13",
+            // the game: the word's letters, the keyboard, lives, hints, energy, and the hidden exit
+            "ComandoNascostoImpiccato @ comandoNascosto/0",
+            "scenaFiltri/0/0:Text.text = Indietro", "valoreDa.text = 3", "valoreA.text = 10", "valoreDaMeno.interactable = false",
+            "listaDiParole/0:Text.text = ", "UIVite/0:Text.text = ", "UISuggerimenti/0:Text.text = ", "UIBarraEnergia/0:Image.fillAmount = 0",
+            "mostraButton:Text.text = Mostra le parole", "nascondiButton:Text.text = Nascondi le parole",
+            "iniziaButton:Text.text = Inizia", "shuffleButton:Text.text = Rimescola",
+            "PopUp/0/0:Text.text = ", "PopUp/0/1:Button.interactable = true", "PopUp/1:Text.text = ",
+            "popUpRiprova/0/1:Button.interactable = true", "popUpRiprova/1:Text.text = Invio dei risultati non riuscito",
+            "popUpRiprova/2:Button.interactable = true", "ComandoNascostoImpiccato:Image.color = #FFFFFF00",
+            "Pianeta/1:SpriteRenderer.color = #FFFFFF00", "Pianeta/0/2.active = true",
+            "numeroDiParoleMeno.onClick = CambiaNumeroDiParole", "numeroDiParolePiù.onClick = CambiaNumeroDiParole",
+            "numeroDiErroriMeno.onClick = CambiaNumeroDiErrori", "numeroDiErroriPiù.onClick = CambiaNumeroDiErrori",
+            "valoreNumeroDiErrori.onEndEdit = CambiaNumeroDiErrori", "numeroDiSuggerimentiMeno.onClick = CambiaNumeroDiSuggerimenti",
+            "numeroDiSuggerimentiPiù.onClick = CambiaNumeroDiSuggerimenti", "valoreNumeroDiSuggerimenti.onEndEdit = CambiaNumeroDiSuggerimenti",
+            "numeroDiCutoffMeno.onClick = CambiaNumeroDiCutoff", "numeroDiCutoffPiù.onClick = CambiaNumeroDiCutoff",
+            "valoreNumeroDiCutoff.onEndEdit = CambiaNumeroDiCutoff", "valoreDaMeno.onClick = CambiaNumeroDiLettere",
+            "valoreDaPiù.onClick = CambiaNumeroDiLettere", "valoreAMeno.onClick = CambiaNumeroDiLettere", "valoreAPiù.onClick = CambiaNumeroDiLettere",
+            "scenaImpiccato.active = false", "Stelle.active = false", "Pianeta.active = false", "Tastiera.active = false",
+            "UIVite.active = false", "UISuggerimenti.active = false", "UIBarraEnergia.active = false", "UIParola.active = false",
+            "comandoNascosto.active = false", "mostraButton.active = false", "PopUp.active = false", "popUpRiprova.active = false",
+            "caricamento.active = false",
+            "Tastiera.anim ApparizioneTastiera = 0.5", "UIVite.anim ApparizioneUI = 0.5", "UIVite.anim ApparizioneVita = 0.5",
+            "UIVite.anim AnimazioneVita = 0.3", "UIParola.anim ApparizioneParola = 0.5",
+            "Pianeta.anim AnimazioneCorrettaImpiccato = 2.5", "Pianeta.anim AnimazioneErrataImpiccato = 2.5",
+        };
+        lines.AddRange(Choice("campoClasseGrammaticale", "Tutte|Nome|Verbo|Aggettivo|Avverbio"));
+        lines.AddRange(Choice("campoFrequenza", "Tutte|Alta|Media|Bassa"));
+        lines.AddRange(Choice("campoPrecompila", "No|Iniziali|Finali"));
+        foreach (var (field, value) in new[] { ("valoreNumeroDiParole", "5"), ("valoreNumeroDiErrori", "5"), ("valoreNumeroDiSuggerimenti", "2"), ("valoreNumeroDiCutoff", "3") })
+            lines.AddRange(Field(field, value, true));
+        // the word list: 99 rows, each its word (child 0), fewer and more prefilled letters, swap, delete
+        for (int i = 0; i < 99; i++)
+            lines.AddRange(new[] { $"contenitoreParole/#{i}/#0:Text.text = ", $"contenitoreParole/#{i}/#1:Button.interactable = true",
+                $"contenitoreParole/#{i}/#2:Button.interactable = true", $"contenitoreParole/#{i}/#3:Button.interactable = true",
+                $"contenitoreParole/#{i}/#4:Button.interactable = true", $"contenitoreParole/#{i}.active = false" });
+        for (int i = 0; i < 18; i++) lines.AddRange(new[] { $"parolaMostrata{i} @ UIParola/{i}/0", $"UIParola/#{i}.active = false" });
+        for (int i = 0; i < lettere.Length; i++)
+            lines.AddRange(new[] { $"tasti{i} @ Tastiera/0/{i}", $"tasti{i}/0:TextMeshProUGUI.text = {char.ToUpper(lettere[i])}", $"tasti{i}.onClick = LetteraScelta" });
+        lines.AddRange(new[]
+        {
+            "numeroDiParoleMeno.name = Meno", "numeroDiParolePiù.name = Più", "numeroDiErroriMeno.name = Meno", "numeroDiErroriPiù.name = Più",
+            "numeroDiSuggerimentiMeno.name = Meno", "numeroDiSuggerimentiPiù.name = Più", "numeroDiCutoffMeno.name = MenoCutoff",
+            "numeroDiCutoffPiù.name = PiùCutoff", "valoreDaMeno.name = MenoDa", "valoreDaPiù.name = PiùDa", "valoreAMeno.name = MenoA",
+            "valoreAPiù.name = PiùA", "scenaFiltri/0/0.name = indietro", "PopUp/0/1.name = chiudi", "popUpRiprova/0/1.name = chiudi",
+            "popUpRiprova/2.name = riprova",
+        });
+        for (int i = 0; i < 99; i++)
+            lines.AddRange(new[] { $"contenitoreParole/#{i}/#1.name = meno", $"contenitoreParole/#{i}/#2.name = più",
+                $"contenitoreParole/#{i}/#3.name = cambia", $"contenitoreParole/#{i}/#4.name = elimina" });
+        for (int i = 0; i < lettere.Length; i++) lines.Add($"tasti{i}.name = {lettere[i]}");
+        return lines.ToArray();
+    }
+
     static partial void RegisterWordTools()
     {
         Engine.Register(
             new SceneSpec("Tachistoscopio", typeof(GestoreTachistoscopio), Tachistoscopio()),
-            new SceneSpec("Scribis", typeof(GestoreScribis), Scribis()));
+            new SceneSpec("Scribis", typeof(GestoreScribis), Scribis()),
+            new SceneSpec("Impiccato", typeof(GestoreImpiccato), Impiccato()));
     }
 }

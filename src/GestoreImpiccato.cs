@@ -738,6 +738,10 @@ public class GestoreImpiccato : MonoBehaviour
         {
             foreach (Transform child in contenitoreParole)
             {
+                if (!child.gameObject.activeSelf)
+                {
+                    break;
+                }
                 AssegnaParola(child.GetComponentInChildren<Text>(), 0, listaSupporto[child.GetSiblingIndex()].parola);
                 child.GetChild(1).gameObject.SetActive(false);
                 child.GetChild(2).gameObject.SetActive(false);

@@ -23,9 +23,14 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
+        /// <summary>A listener that throws is logged and the others still run, as in the engine.</summary>
         public void Invoke()
         {
-            foreach (UnityAction l in listeners.ToList()) l();
+            foreach (UnityAction l in listeners.ToList())
+            {
+                try { l(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 
@@ -37,7 +42,11 @@ namespace UnityEngine.Events
         public override void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> l in listeners.ToList()) l(arg0);
+            foreach (UnityAction<T0> l in listeners.ToList())
+            {
+                try { l(arg0); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 }
