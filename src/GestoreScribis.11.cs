@@ -37,6 +37,8 @@ public partial class GestoreScribis : MonoBehaviour
             errati = 0;
             corretti = 0;
             listaParolaProdotta = new System.Collections.Generic.List<string>();
+            listaOnset.Clear();
+            listaTreazione.Clear();
 
             if (modalità == "Crea")
             {
