@@ -29,7 +29,7 @@ public partial class GestoreScribis : MonoBehaviour
     List<Tabella.Riga> lista;
     List<Sillabe.Riga> listaSillabe;
     List<string> listaNonParole, listaDaMostrare, listaParolaProdotta;
-    List<Tabella.Coppia> listaCoppia;
+    List<Tabella.Coppia> listaCoppia = new List<Tabella.Coppia>();
     bool tocco, raggiunto, toccoCoppia, toccoSillaba, toccoNonParole;
     float timertocco;
     int valoreNumeroDiParole, corretti, errati, numeroElementi, indiceParolaMostrata, focusLettera;

@@ -225,7 +225,9 @@ public class WordToolsTests
     public void ScribisSavesAListAndPlaysItByDictation()
     {
         Open("scribisButton");
-        Do("click nuovaListaButton", "type campoInizialeDelleParole tr", "type numeroDiParole/1/1 1", "click ButtonSalva",
+        Do("click nuovaListaButton", "pick contenutoDellaLista/1 \"Coppie minime\"");
+        Assert.Equal(5, Items.Count(x => x.Contains('/')));
+        Do("pick contenutoDellaLista/1 Parole", "type campoInizialeDelleParole tr", "type numeroDiParole/1/1 1", "click ButtonSalva",
             "type PopUpSalvaLista/3 Treni", "click salva", "click chiudi", "click Indietro", "click scribisButton", "click contenitoreListe/#0");
         Assert.Equal("treno", Shown("anteprimaListaSelezionata"));
         Do("click buttonUsaQuestaLista", "pick DropdownCompito Dettato", "click ButtonAvanti", "click chiudi", "click ButtonAvanti", "wait 1");
