@@ -29,7 +29,7 @@ public partial class GestoreScribis : MonoBehaviour
     List<Tabella.Riga> lista;
     List<Sillabe.Riga> listaSillabe;
     List<string> listaNonParole, listaDaMostrare, listaParolaProdotta;
-    List<Tabella.Coppia> listaCoppia;
+    List<Tabella.Coppia> listaCoppia = new List<Tabella.Coppia>();
     bool tocco, raggiunto, toccoCoppia, toccoSillaba, toccoNonParole;
     float timertocco;
     int valoreNumeroDiParole, corretti, errati, numeroElementi, indiceParolaMostrata, focusLettera;
@@ -112,6 +112,7 @@ public partial class GestoreScribis : MonoBehaviour
         // Loading must come after every listener is attached, because GeneraLista reads the
         // dropdowns and fields wired above.
         CaricaDatabase();
+        CaricaListe();
     }
 
     private void CaricaDatabase()

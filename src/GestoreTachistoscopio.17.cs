@@ -8,9 +8,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;      // Required when Using UI elements.
 using UnityEngine.Video;
-using static GestoreFile;
 using static GestoreInterfaccia;
-using static PulsanteScegliCliccato;
 
 public partial class GestoreTachistoscopio : MonoBehaviour
 {
@@ -18,7 +16,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
     /// Runs once per shown slot: after a short pause it replaces the item at posizione with a fresh
     /// one of the type chosen in the list dropdown (0 words, 2 syllables, 3 non-words).
     /// </summary>
-    IEnumerator ShowAndHide(float delay, int posizione)
+    IEnumerator CambiaElemento(int posizione)
     {
         bottoni.Play();
 
@@ -102,9 +100,8 @@ public partial class GestoreTachistoscopio : MonoBehaviour
 
                         if (strutturaDaUsareNonParole != "Tutte")
                         {
-                            // Later syllables compare only the part before the first '('; a
-                            // structure with no '(' gives IndexOf -1 and Substring throws.
-                            List<string> listaPossibiliS1 = listaSillabeTutte.Where(x => x.struttura_ortografica.Substring(0, x.struttura_ortografica.IndexOf('(')) == strutturaDaUsareNonParole).Select(x => x.sillaba).ToList();
+                            // Later syllables compare the whole structure, as the list generator does.
+                            List<string> listaPossibiliS1 = listaSillabeTutte.Where(x => x.struttura_ortografica == strutturaDaUsareNonParole).Select(x => x.sillaba).ToList();
                             output += listaPossibiliS1[UnityEngine.Random.Range(0, listaPossibiliS1.Count)];
                         }
                         else

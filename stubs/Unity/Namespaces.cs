@@ -11,3 +11,6 @@ namespace Unity.VisualScripting { internal static class Placeholder { } }
 namespace Unity.Collections.LowLevel.Unsafe { internal static class Placeholder { } }
 namespace UnityEngine.Rendering { internal static class Placeholder { } }
 namespace UnityEngine.Profiling { internal static class Placeholder { } }
+namespace UnityEngine.Android { internal static class Placeholder { } }
+namespace UnityEngine.Audio { internal static class Placeholder { } }
+namespace UnityEngine.Scripting { internal static class Placeholder { } }

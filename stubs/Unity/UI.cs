@@ -23,9 +23,14 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
+        /// <summary>A listener that throws is logged and the others still run, as in the engine.</summary>
         public void Invoke()
         {
-            foreach (UnityAction l in listeners.ToList()) l();
+            foreach (UnityAction l in listeners.ToList())
+            {
+                try { l(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 
@@ -37,7 +42,11 @@ namespace UnityEngine.Events
         public override void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> l in listeners.ToList()) l(arg0);
+            foreach (UnityAction<T0> l in listeners.ToList())
+            {
+                try { l(arg0); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 }
@@ -176,10 +185,16 @@ namespace UnityEngine.UI
                 string v = value ?? "";
                 if (this.value == v) return;
                 this.value = v;
+                if (textComponent != null) textComponent.text = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public void SetTextWithoutNotify(string v) => value = v ?? "";
+        /// <summary>The text component shows the field's text.</summary>
+        public void SetTextWithoutNotify(string v)
+        {
+            value = v ?? "";
+            if (textComponent != null) textComponent.text = value;
+        }
         public void ForceLabelUpdate() { }
         public void MoveTextEnd(bool shift) => caretPosition = value.Length;
         public void ActivateInputField() => Select();
