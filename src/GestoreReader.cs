@@ -11,6 +11,7 @@ using TMPro;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using AudioSystem;
+using RestSharp;
 
 public class GestoreReader : MonoBehaviour
 {

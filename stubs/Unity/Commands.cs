@@ -29,6 +29,7 @@ call METHOD [NAME] [ARG...]  call a handler that the scene's inspector wires, as
 tap PATH|X,Y          tap a world object (or a point of the world)
 drag PATH PATH|X,Y    drag a world object onto another (or to a point)
 wait SECONDS          let time pass
+pickfile [PATH]       answer the file chooser with a file (nothing cancels); typed before it opens, it goes to the next one
 show                  print the screen: texts, widgets, the last toast, speech, opened URLs
 help                  this list
 PATH is an object's name, then child names or indexes: popUpProfilo/2, contentStudenti/5, Toast/0/0";
@@ -57,6 +58,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                     case "tap": result = Tap(words[1]); break;
                     case "drag": result = Drag(words[1], words[2]); break;
                     case "call": result = CallHandler(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); break;
+                    case "pickfile": result = FilePicker.Answer(words.Length > 1 ? string.Join(" ", words.Skip(1)) : null); break;
                     default: return "unknown command: " + verb + " (help lists them)";
                 }
             }
@@ -80,13 +82,21 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
 
         private static bool InputBlocked => EventSystem.current != null && !EventSystem.current.enabled;
 
+        /// <summary>A disabled GraphicRaycaster on the widget's canvas (an ancestor) stops taps on it.</summary>
+        private static bool RaycasterOff(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parentInternal)
+                if (t.gameObject.components.OfType<GraphicRaycaster>().Any(r => !r.enabled)) return true;
+            return false;
+        }
+
         private static T Widget<T>(string path, out string problem) where T : Selectable
         {
             GameObject go = Find(path, out problem);
             if (go == null) return null;
             var w = (T)go.transform.gameObject.components.FirstOrDefault(c => c is T);
             if (w == null) problem = "not a " + typeof(T).Name.ToLowerInvariant() + ": " + path;
-            else if (!w.enabled || !w.interactable || InputBlocked) problem = "not interactable: " + path;
+            else if (!w.enabled || !w.interactable || InputBlocked || RaycasterOff(go)) problem = "not interactable: " + path;
             if (problem != null) return null;
             EventSystem.current?.SetSelectedGameObject(go);
             return w;
@@ -291,6 +301,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             if (Engine.Toast != "") sb.Append("toast: ").Append(Engine.Toast).Append('\n');
             foreach (string s in Engine.Spoken) sb.Append("spoken: ").Append(s).Append('\n');
             foreach (string u in Engine.Opened) sb.Append("opened: ").Append(u).Append('\n');
+            if (FilePicker.Open) sb.Append("file chooser open (pickfile PATH)\n");
             return sb.ToString().TrimEnd();
         }
     }
