@@ -181,6 +181,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
         });
 
         CaricaDatabase();
+        CaricaListe();
     }
 
     /// <summary>
@@ -3037,10 +3038,9 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                         ButtonAvanti.transform.parent.GetComponent<GraphicRaycaster>().enabled = false;
                         string data = DateTimeOffset.Now.ToUnixTimeSeconds().ToString();
                         List<string> listaDaSalvare = new List<string>();
-                        // One sentence is collected per container slot, hidden ones included.
-                        // listaFiltrata must therefore have at least as many entries as there are
-                        // slots.
-                        for (int i = 0; i < contenitoreParole.childCount; i++)
+                        // One sentence is collected per slot on screen; the shown slots come
+                        // first and match listaFiltrata by index.
+                        for (int i = 0; i < contenitoreParole.childCount && contenitoreParole.GetChild(i).gameObject.activeSelf; i++)
                         {
                             listaDaSalvare.Add(listaFiltrata[i].frase);
                         }
@@ -3061,7 +3061,13 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                             request.AddHeader("authorization", "Bearer " + PlayerPrefs.GetString("token"));
 
                             string body = "{" +
-                                "\n";
+                                "\n" +
+                                "    \"nome\": \"" + PopUpSalvaLista.transform.GetChild(3).GetComponent<InputField>().text + "\",\n" +
+                                "    \"contenuto\": \"" + DropdownContenuto.options[DropdownContenuto.value].text + "\",\n" +
+                                "    \"tipoErrore\": \"" + DropdownTipoErrore.options[DropdownTipoErrore.value].text + "\",\n" +
+                                "    \"elenco\": \"" + string.Join(" ", listaDaSalvare) + "\",\n" +
+                                "    \"paziente_id\": \"" + GestoreInterfaccia.idStudenteSelezionato + "\"\n" +
+                                "}";
                             request.AddParameter("application/json", body, ParameterType.RequestBody);
 
                             RestResponse response = null;

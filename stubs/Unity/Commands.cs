@@ -251,7 +251,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             var parts = new List<string>();
             for (Transform t = go.transform; t != null; t = t.parentInternal)
             {
-                parts.Insert(0, t.name);
+                parts.Insert(0, t.name.Contains('/') && t.parentInternal != null ? "#" + t.GetSiblingIndex() : t.name);
                 if (unique.Contains(t.name) && !int.TryParse(t.name, out _) && !t.name.StartsWith("(")) break;
             }
             return string.Join("/", parts);
