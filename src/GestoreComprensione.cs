@@ -995,7 +995,7 @@ public class GestoreComprensione : MonoBehaviour
                 else if (k + 1 < stringa.Length && "IÍÌ".IndexOf(stringa[k + 1]) != -1)
                 {
                     if (k + 2 < stringa.Length &&
-                        k > 1 && stringa.Substring(k - 1, 1) == "QU" && isVocale(stringa[k + 2]))
+                        k > 1 && stringa.Substring(k - 1, 2) == "QU" && isVocale(stringa[k + 2]))
                     {
                         if (output.Count < 1) output.Add(word.Substring(k, 2));
                         else output[output.Count - 1] += word.Substring(k, 2);

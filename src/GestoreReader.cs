@@ -183,7 +183,7 @@ public class GestoreReader : MonoBehaviour
 
     /// <summary>
     /// The active scene decides the step, so exactly one of these scenes should be active when the
-    /// forward button is pressed.
+    /// forward button is pressed. "Termina" in the reading scene goes back to the style scene.
     /// </summary>
     public void CambiaScenaAvanti()
     {
@@ -206,6 +206,10 @@ public class GestoreReader : MonoBehaviour
             buttonPrecedente.interactable = false;
 
             indiceIlluminaBrano = 0;
+        }
+        else if (ScenaMostraBrano.activeSelf)
+        {
+            StartCoroutine("ApriScenaStile");
         }
     }
 
@@ -479,20 +483,19 @@ public class GestoreReader : MonoBehaviour
             if (stato == "play")
             {
                 indiceIlluminaBrano++;        // passo alla prossima    
+                // After the last unit the reading stops, as if Stop were pressed.
+                if (indiceIlluminaBrano == branoDiviso.Count) Stop();
             }
 
             else if (stato == "precedente")
             {
-                // Back steps one unit for syllables and words, then skips backwards over separator
-                // pieces so it lands on a word. It never goes below 0.
+                // Back steps one unit, then skips backwards over separator pieces (end marks for
+                // sentences) so it lands on a word or a sentence. It never goes below 0.
                 if (indiceIlluminaBrano > 0)
                 {
-                    if(unità == "Sillaba" || unità == "Parola")
-                    {
-                        indiceIlluminaBrano--;
-                    }
+                    indiceIlluminaBrano--;
 
-                    while (indiceIlluminaBrano > 0 && Regex.Match(branoDiviso[indiceIlluminaBrano], "[^a-záéíóúàèìòù]|$", RegexOptions.IgnoreCase).Index == 0)
+                    while (indiceIlluminaBrano > 0 && Regex.Match(branoDiviso[indiceIlluminaBrano], unità == "Frase" ? "[!?.]|$" : "[^a-záéíóúàèìòù]|$", RegexOptions.IgnoreCase).Index == 0)
                     {
                         indiceIlluminaBrano--;
                     }
@@ -1252,7 +1255,7 @@ public class GestoreReader : MonoBehaviour
             else if (indiceParola + 1 < parolaMaiuscola.Length && ("IÍÌ".IndexOf(parolaMaiuscola[indiceParola + 1]) != -1))
             {
                 if (indiceParola + 2 < parolaMaiuscola.Length && indiceParola > 1
-                    && parolaMaiuscola.Substring(indiceParola - 1, 1) == "QU" && isVocale(parolaMaiuscola[indiceParola + 2]))
+                    && parolaMaiuscola.Substring(indiceParola - 1, 2) == "QU" && isVocale(parolaMaiuscola[indiceParola + 2]))
                 {
                     if (sillabe.Count < 1)
                         sillabe.Add(word.Substring(indiceParola, 2));

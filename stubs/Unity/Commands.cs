@@ -30,7 +30,7 @@ tap PATH|X,Y          tap a world object (or a point of the world)
 drag PATH PATH|X,Y    drag a world object onto another (or to a point)
 wait SECONDS          let time pass
 pickfile [PATH]       answer the file chooser with a file (nothing cancels); typed before it opens, it goes to the next one
-show                  print the screen: texts, widgets, the last toast, speech, opened URLs
+show [rich]           print the screen: texts, widgets, the last toast, speech, opened URLs (rich: with the texts' colour and style tags)
 help                  this list
 PATH is an object's name, then child names or indexes: popUpProfilo/2, contentStudenti/5, Toast/0/0";
 
@@ -45,7 +45,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             {
                 switch (verb)
                 {
-                    case "show": return Show.Screen();
+                    case "show": return Show.Screen(words.Length > 1 && words[1] == "rich");
                     case "help": return Help;
                     case "wait":
                         Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
@@ -233,15 +233,15 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
     /// <summary>The screen as a user reads it.</summary>
     public static class Show
     {
-        private static string Plain(string s) => Regex.Replace(s ?? "", "<[^>]+>", "").Replace("\n", " / ").Trim();
+        private static string Plain(string s, bool rich = false) => (rich ? s ?? "" : Regex.Replace(s ?? "", "<[^>]+>", "")).Replace("\n", " / ").Trim();
 
         internal static IEnumerable<string> Texts(GameObject root) =>
-            Engine.Walk(root, false).SelectMany(g => g.components).Select(TextOf).Where(t => !string.IsNullOrEmpty(t));
+            Engine.Walk(root, false).SelectMany(g => g.components).Select(c => TextOf(c)).Where(t => !string.IsNullOrEmpty(t));
 
-        private static string TextOf(Component c) => c switch
+        private static string TextOf(Component c, bool rich = false) => c switch
         {
-            Text t when t.enabled => Plain(t.text),
-            TMP_Text t when t.enabled => Plain(t.text),
+            Text t when t.enabled => Plain(t.text, rich),
+            TMP_Text t when t.enabled => Plain(t.text, rich),
             _ => null
         };
 
@@ -260,7 +260,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
         private static string At(GameObject go) =>
             string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", go.transform.position.x, go.transform.position.y);
 
-        public static string Screen()
+        public static string Screen(bool rich = false)
         {
             var all = Engine.AllObjects(false).ToList();
             var unique = new HashSet<string>(all.GroupBy(g => g.name).Where(g => g.Count() == 1).Select(g => g.Key));
@@ -291,7 +291,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                             bits.Add("[at " + At(go) + "]");
                             break;
                         default:
-                            string text = TextOf(c);
+                            string text = TextOf(c, rich);
                             if (!string.IsNullOrEmpty(text)) bits.Add("\"" + text + "\"");
                             break;
                     }
