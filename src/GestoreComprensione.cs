@@ -982,6 +982,7 @@ public class GestoreComprensione : MonoBehaviour
                     {
                         if (output.Count < 1) output.Add("" + word[k]);
                         else output[output.Count - 1] = output[output.Count - 1] + word[k];
+                        output.Add("");
                         k++;
                     }
                     else
