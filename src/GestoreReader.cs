@@ -281,8 +281,9 @@ public class GestoreReader : MonoBehaviour
     }
 
     /// <summary>
-    /// Stop rewinds to the first unit and restores the plain text with the chosen case, while the
-    /// coroutine stays alive and waits for play.
+    /// Stop rewinds to the first unit and restores the plain text with the chosen case. The
+    /// reading coroutine starts again and waits for play, so the wait of the unit on screen is cut
+    /// short and cannot move the rewound index on.
     /// </summary>
     public void Stop()
     {
@@ -302,6 +303,8 @@ public class GestoreReader : MonoBehaviour
         }
 
         indiceIlluminaBrano = 0;
+        StopCoroutine(IEnumeratorAvviaAnteprima);
+        IEnumeratorAvviaAnteprima = StartCoroutine("AvviaAnteprimaMostraBrano");
     }
 
     public void Play()

@@ -74,4 +74,13 @@ public static class App
         request.Headers.TryAddWithoutValidation("authorization", token);
         return http.Send(request).StatusCode;
     }
+
+    /// <summary>A new account with one student, at the training tools hub (AbilitàStrumentali).</summary>
+    public static void AtTrainingTools()
+    {
+        SignedIn();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        Do("click contentStudenti/#0", "click popUpStudenteSelezionato/3");
+        Assert.Equal("AbilitàStrumentali", Engine.SceneName);
+    }
 }

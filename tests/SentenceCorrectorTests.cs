@@ -14,15 +14,14 @@ public class SentenceCorrectorTests
     /// sentences (all of it if none), in the SentenceCorrector through the training tools hub.</summary>
     private static void Enter(params string[] frasi)
     {
-        SignedIn();
+        AtTrainingTools();
         if (frasi.Length > 0)
         {
             List<Frasi.Riga> rows = GestoreInterfaccia.frasi.GetRowList();
             rows.Clear();
             rows.AddRange(frasi.Select(f => new Frasi.Riga { frase = f }));
         }
-        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
-        Do("click contentStudenti/#0", "click popUpStudenteSelezionato/3", "click Scrittura", "click sentenceCorrector");
+        Do("click Scrittura", "click sentenceCorrector");
         Assert.Equal("SentenceCorrector", Engine.SceneName);
     }
 
@@ -46,9 +45,11 @@ public class SentenceCorrectorTests
 
     private static string Click(Transform slot) => "click ScenaMostraFrase/#0/#" + slot.GetSiblingIndex();
 
-    /// <summary>Clears the keyboard's word and types another on the on-screen keys.</summary>
+    /// <summary>Once the keyboard is up, clears its word and types another on the on-screen keys,
+    /// then confirms it and waits for the sentence to be redrawn.</summary>
     private static void Retype(string word)
     {
+        Do("wait 1");
         int typed = ((GestoreSentenceCorrector)Engine.Manager).parolaDaScrivereText.text.Length;
         for (int i = 0; i < typed; i++) Do("click Canc");
         foreach (char c in word)
@@ -57,6 +58,7 @@ public class SentenceCorrectorTests
                 .First(p => Engine.Resolve(p, false)?.GetComponent<Text>().text == c.ToString());
             Do("click " + key);
         }
+        Do("click buttonConfermaParolaDaScrivere", "wait 1");
     }
 
     private static JsonElement Server(string url)
@@ -79,7 +81,6 @@ public class SentenceCorrectorTests
 
         Do(Click(slot));
         Retype(target);
-        Do("click buttonConfermaParolaDaScrivere");
         Assert.Equal(target, slot.GetComponentInChildren<Text>().text);
         Do("click buttonConfermaFrase");
         Assert.Equal(Arancio, (Color32)Engine.Resolve("StelleTransform/#0", false).GetComponent<Image>().color);
@@ -132,9 +133,9 @@ public class SentenceCorrectorTests
 
         Do(Click(slots[0]));
         Retype(right.ToUpper());
-        Do("click buttonConfermaParolaDaScrivere", Click(slots[1]));
+        Do(Click(slots[1]));
         Retype(wrong.Substring(1).ToUpper());
-        Do("click buttonConfermaParolaDaScrivere", "click buttonConfermaFrase");
+        Do("click buttonConfermaFrase");
         Assert.Equal(Arancio, (Color32)Engine.Resolve("StelleTransform/#0", false).GetComponent<Image>().color);
         Assert.Equal(Color.white, Engine.Resolve("StelleTransform/#1", false).GetComponent<Image>().color);
         Do("wait 3");
