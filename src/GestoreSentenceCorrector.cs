@@ -1270,9 +1270,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
         }
         else if (ScenaFiltri.activeSelf)
         {
-            // The container always holds its slots, so this check passes even when all of them are
-            // hidden.
-            if (contenitoreParole.childCount > 0) // se non ci sono frasi non cambio scena
+            if (listaModificata.Count > 0) // se non ci sono frasi non cambio scena
             {
                 StartCoroutine("ApriScenaImpostazioni");
             }
@@ -3031,7 +3029,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                 }
                 else
                 {
-                    if (contenitoreParole.childCount > 0)
+                    if (listaModificata.Count > 0)
                     {
                         // Taps on the scene's buttons are blocked while the save is in progress
                         // and allowed again on both outcomes.

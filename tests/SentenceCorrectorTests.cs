@@ -206,6 +206,12 @@ public class SentenceCorrectorTests
         Do("type numeroDiFrasi/1/1 0");
         Assert.Equal(1, Shown());
         Assert.Contains("Meno [button, not interactable]", ScreenText);
+
+        Do("pick DropdownContenuto \"Errori fonetici\"", "pick DropdownTipoErrore Doppie", "call GestioneCampoLetteraDoppia Z");
+        Assert.Equal(0, Shown());
+        Do("click ButtonAvanti", "click ButtonAvanti");
+        Assert.Contains("\"La lista non ha elementi al suo interno.\"", ScreenText);
+        Assert.DoesNotContain("DropdownShuffle", ScreenText);
     }
 
     /// <summary>For each content and error type: every sentence shown differs from its original in
