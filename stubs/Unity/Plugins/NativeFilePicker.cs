@@ -6,5 +6,5 @@ using UnityStandIn;
 
 public static class NativeFilePicker
 {
-    public static void PickFile(Action<string> callback, string[] allowedFileTypes) => FilePicker.Ask(path => callback(path));
+    public static void PickFile(Action<string> callback, string[] allowedFileTypes) => FilePicker.Ask(callback);
 }
