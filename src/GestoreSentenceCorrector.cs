@@ -181,6 +181,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
         });
 
         CaricaDatabase();
+        CaricaListe();
     }
 
     /// <summary>
@@ -1269,9 +1270,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
         }
         else if (ScenaFiltri.activeSelf)
         {
-            // The container always holds its slots, so this check passes even when all of them are
-            // hidden.
-            if (contenitoreParole.childCount > 0) // se non ci sono frasi non cambio scena
+            if (listaModificata.Count > 0) // se non ci sono frasi non cambio scena
             {
                 StartCoroutine("ApriScenaImpostazioni");
             }
@@ -3030,17 +3029,16 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                 }
                 else
                 {
-                    if (contenitoreParole.childCount > 0)
+                    if (listaModificata.Count > 0)
                     {
                         // Taps on the scene's buttons are blocked while the save is in progress
                         // and allowed again on both outcomes.
                         ButtonAvanti.transform.parent.GetComponent<GraphicRaycaster>().enabled = false;
                         string data = DateTimeOffset.Now.ToUnixTimeSeconds().ToString();
                         List<string> listaDaSalvare = new List<string>();
-                        // One sentence is collected per container slot, hidden ones included.
-                        // listaFiltrata must therefore have at least as many entries as there are
-                        // slots.
-                        for (int i = 0; i < contenitoreParole.childCount; i++)
+                        // One sentence is collected per slot on screen; the shown slots come
+                        // first and match listaFiltrata by index.
+                        for (int i = 0; i < contenitoreParole.childCount && contenitoreParole.GetChild(i).gameObject.activeSelf; i++)
                         {
                             listaDaSalvare.Add(listaFiltrata[i].frase);
                         }
@@ -3061,7 +3059,13 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                             request.AddHeader("authorization", "Bearer " + PlayerPrefs.GetString("token"));
 
                             string body = "{" +
-                                "\n";
+                                "\n" +
+                                "    \"nome\": \"" + PopUpSalvaLista.transform.GetChild(3).GetComponent<InputField>().text + "\",\n" +
+                                "    \"contenuto\": \"" + DropdownContenuto.options[DropdownContenuto.value].text + "\",\n" +
+                                "    \"tipoErrore\": \"" + DropdownTipoErrore.options[DropdownTipoErrore.value].text + "\",\n" +
+                                "    \"elenco\": \"" + string.Join(" ", listaDaSalvare) + "\",\n" +
+                                "    \"paziente_id\": \"" + GestoreInterfaccia.idStudenteSelezionato + "\"\n" +
+                                "}";
                             request.AddParameter("application/json", body, ParameterType.RequestBody);
 
                             RestResponse response = null;

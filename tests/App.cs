@@ -83,6 +83,15 @@ public static class App
         Do("click contentStudenti/#0", "click popUpStudenteSelezionato/2");
         Assert.Equal("DisciplineScolastiche", Engine.SceneName);
     }
+
+    /// <summary>A new account with one student, at the training tools hub (AbilitàStrumentali).</summary>
+    public static void AtTrainingTools()
+    {
+        SignedIn();
+        AddStudent("Luca", "Bianchi", "Maschio", "10032016");
+        Do("click contentStudenti/#0", "click popUpStudenteSelezionato/3");
+        Assert.Equal("AbilitàStrumentali", Engine.SceneName);
+    }
 }
 
 public static class Server

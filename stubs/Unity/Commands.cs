@@ -30,7 +30,8 @@ tap PATH|X,Y          tap a world object (or a point of the world)
 drag PATH PATH|X,Y    drag a world object onto another (or to a point)
 scroll AMOUNT         turn the mouse wheel (positive: away from the user)
 wait SECONDS          let time pass
-show                  print the screen: texts, widgets, the last toast, speech, clips played, opened URLs
+pickfile [PATH]       answer the file chooser with a file (nothing cancels); typed before it opens, it goes to the next one
+show [rich]           print the screen: texts, widgets, the last toast, speech, clips played, opened URLs (rich: with the texts' colour and style tags)
 help                  this list
 PATH is an object's name, then child names or indexes: popUpProfilo/2, contentStudenti/5, Toast/0/0";
 
@@ -45,7 +46,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             {
                 switch (verb)
                 {
-                    case "show": return Show.Screen();
+                    case "show": return Show.Screen(words.Length > 1 && words[1] == "rich");
                     case "help": return Help;
                     case "wait":
                         Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
@@ -62,6 +63,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                         result = "";
                         break;
                     case "call": result = CallHandler(words[1], words.Length > 2 ? words[2] : null, words.Skip(3).ToArray()); break;
+                    case "pickfile": result = FilePicker.Answer(words.Length > 1 ? string.Join(" ", words.Skip(1)) : null); break;
                     default: return "unknown command: " + verb + " (help lists them)";
                 }
             }
@@ -242,16 +244,16 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
     /// <summary>The screen as a user reads it.</summary>
     public static class Show
     {
-        private static string Plain(string s) => Regex.Replace(s ?? "", "<[^>]+>", "").Replace("\n", " / ").Trim();
+        private static string Plain(string s, bool rich = false) => (rich ? s ?? "" : Regex.Replace(s ?? "", "<[^>]+>", "")).Replace("\n", " / ").Trim();
 
         internal static IEnumerable<string> Texts(GameObject root) =>
-            Engine.Walk(root, false).SelectMany(g => g.components).Select(TextOf).Where(t => !string.IsNullOrEmpty(t));
+            Engine.Walk(root, false).SelectMany(g => g.components).Select(c => TextOf(c)).Where(t => !string.IsNullOrEmpty(t));
 
-        private static string TextOf(Component c) => c switch
+        private static string TextOf(Component c, bool rich = false) => c switch
         {
-            Text t when t.enabled => Plain(t.text),
-            TMP_Text t when t.enabled => Plain(t.text),
-            TextMesh t => Plain(t.text),
+            Text t when t.enabled => Plain(t.text, rich),
+            TMP_Text t when t.enabled => Plain(t.text, rich),
+            TextMesh t => Plain(t.text, rich),
             _ => null
         };
 
@@ -261,7 +263,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             var parts = new List<string>();
             for (Transform t = go.transform; t != null; t = t.parentInternal)
             {
-                parts.Insert(0, t.name);
+                parts.Insert(0, t.name.Contains('/') && t.parentInternal != null ? "#" + t.GetSiblingIndex() : t.name);
                 if (unique.Contains(t.name) && !int.TryParse(t.name, out _) && !t.name.StartsWith("(")) break;
             }
             return string.Join("/", parts);
@@ -275,7 +277,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
         private static string At(GameObject go) =>
             string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", go.transform.position.x, go.transform.position.y);
 
-        public static string Screen()
+        public static string Screen(bool rich = false)
         {
             var all = Engine.AllObjects(false).ToList();
             var unique = new HashSet<string>(all.GroupBy(g => g.name).Where(g => g.Count() == 1).Select(g => g.Key));
@@ -309,7 +311,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
                             bits.Add("[at " + At(go) + "]");
                             break;
                         default:
-                            string text = TextOf(c);
+                            string text = TextOf(c, rich);
                             if (!string.IsNullOrEmpty(text)) bits.Add("\"" + text + "\"");
                             break;
                     }
@@ -320,6 +322,7 @@ PATH is an object's name, then child names or indexes: popUpProfilo/2, contentSt
             foreach (string s in Engine.Spoken) sb.Append("spoken: ").Append(s).Append('\n');
             foreach (string c in Engine.Played) sb.Append("played: ").Append(c).Append('\n');
             foreach (string u in Engine.Opened) sb.Append("opened: ").Append(u).Append('\n');
+            if (FilePicker.Open) sb.Append("file chooser open (pickfile PATH)\n");
             return sb.ToString().TrimEnd();
         }
     }
