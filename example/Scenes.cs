@@ -63,9 +63,6 @@ public static partial class Scenes
                 "pannelloStudentiButton.anim AnimazioneBottoniPannello = 0.3",
                 "PrefabStudente/2:Image.enabled = false", "PrefabClasse/2:Image.enabled = false",
                 "PrefabStudente.prefab = true", "PrefabStudenteSquadra.prefab = true", "PrefabClasse.prefab = true"),
-            new SceneSpec("DisciplineScolasticheSfida", typeof(GestoreDisciplineScolasticheSfida)),
-            new SceneSpec("SchedeDidatticheSfida", typeof(GestoreSchedeDidatticheSfida)),
-            new SceneSpec("SchedaSfida", typeof(GestoreSchedaSfide)),
             new SceneSpec("DisciplineScolastiche", typeof(GestoreDisciplineScolastiche),
                 "pannelloArteButton @ pannelli/0", "scenaArte @ scene/0", "pannelloGeografiaButton @ pannelli/1",
                 "scenaGeografia @ scene/1", "pannelloItalianoButton @ pannelli/2", "scenaItaliano @ scene/2",
@@ -169,10 +166,7 @@ public static partial class Scenes
                 "step0/#{0..24}:Caramella.freccia = @freccia", "step1/#{0..31}:Caramella.freccia = @freccia",
                 "step2/#{0..49}:Caramella.freccia = @freccia", "step3/#{0..69}:Caramella.freccia = @freccia",
                 "satellite.position = 7.5,3", "satellite:SatelliteDetector.target = @bambino/#0",
-                "satellite:SatelliteDetector.step = @step0|@step1|@step2|@step3")),
-            new SceneSpec("MappeConcettuali", null),
-            new SceneSpec("CodiciQR", null),
-            new SceneSpec("ValutazioneStileApprendimento", null));
+                "satellite:SatelliteDetector.step = @step0|@step1|@step2|@step3")));
         RegisterWordTools();
         RegisterReadingTools();
         RegisterLanguage();
