@@ -75,6 +75,10 @@ public static class App
         return http.Send(request).StatusCode;
     }
 
+    /// <summary>The sessions of a game that the server stored for the signed-in operator, with
+    /// their rows (a call of the server's own).</summary>
+    public static string StoredSessions(string game) => Server.Send(HttpMethod.Get, "https://apps.example/ted/edu/" + game + "/esercizio");
+
     /// <summary>A new account with one student, at that student's school subjects.</summary>
     public static void AtSubjects()
     {

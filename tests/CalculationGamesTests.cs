@@ -10,7 +10,6 @@ using static App;
 /// <summary>The calculation, planning and autonomy games, reached from the training tools hub.</summary>
 public class CalculationGamesTests
 {
-    private static readonly HttpClient http = new HttpClient();
 
     /// <summary>Signs in, adds a pupil and opens a tool of the training tools hub.</summary>
     private static void OpenTool(string panel, string tool)
@@ -21,12 +20,7 @@ public class CalculationGamesTests
     }
 
     /// <summary>The sessions of a game that the server stored for the signed-in operator.</summary>
-    private static JsonElement Sessions(string game)
-    {
-        var request = new HttpRequestMessage(HttpMethod.Get, "https://apps.example/ted/edu/" + game + "/esercizio");
-        request.Headers.TryAddWithoutValidation("authorization", PlayerPrefs.GetString("token"));
-        return JsonDocument.Parse(http.Send(request).Content.ReadAsStringAsync().Result).RootElement;
-    }
+    private static JsonElement Sessions(string game) => JsonDocument.Parse(StoredSessions(game)).RootElement;
 
     private static string Row(JsonElement session, int i, string field) => session.GetProperty("dati")[i].GetProperty(field).GetString();
 

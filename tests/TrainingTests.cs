@@ -41,12 +41,7 @@ public class TrainingTests
     private static string Results => Regex.Match(ScreenText, "PopUp/1 \"(.*)\"").Groups[1].Value;
 
     /// <summary>The sessions the server stored for a game, with their rows.</summary>
-    private static JArray Stored(string game)
-    {
-        var request = new HttpRequestMessage(HttpMethod.Get, "https://apps.example/ted/edu/" + game + "/esercizio");
-        request.Headers.TryAddWithoutValidation("authorization", PlayerPrefs.GetString("token"));
-        return JArray.Parse(new HttpClient().Send(request).Content.ReadAsStringAsync().Result);
-    }
+    private static JArray Stored(string game) => JArray.Parse(StoredSessions(game));
 
     [Fact]
     public void TheHubShowsTheStudentAndRemembersThePanel()

@@ -28,12 +28,7 @@ public class WordToolsTests
     private static string Shown(string path) => Regex.Match(ScreenText, "^  " + Regex.Escape(path) + " \"(.*)\"$", RegexOptions.Multiline).Groups[1].Value;
 
     /// <summary>The sessions the server stored for a game, with their rows.</summary>
-    private static JArray Stored(string game)
-    {
-        var request = new HttpRequestMessage(HttpMethod.Get, "https://apps.example/ted/edu/" + game + "/esercizio");
-        request.Headers.TryAddWithoutValidation("authorization", PlayerPrefs.GetString("token"));
-        return JArray.Parse(new HttpClient().Send(request).Content.ReadAsStringAsync().Result);
-    }
+    private static JArray Stored(string game) => JArray.Parse(StoredSessions(game));
 
     /// <summary>The student's saved lists on the server.</summary>
     private static JArray Saved()

@@ -65,7 +65,6 @@ namespace UnityEngine
         [NonSerialized] internal bool active = true;
         [NonSerialized] internal bool sceneMade;
         [NonSerialized] internal bool keep;
-        [NonSerialized] internal bool registered;
         [NonSerialized] private Transform transformComponent;
         public string tag = "Untagged";
         public int layer;
