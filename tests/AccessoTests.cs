@@ -21,6 +21,8 @@ public class AccessoTests
         Assert.Equal("Questo account non esiste", Engine.Toast);
         SignIn(mail, "sbagliata");
         Assert.Equal("Password errata", Engine.Toast);
+        SignIn(Register(expires: DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd")));
+        Assert.Equal("La tua licenza è scaduta, è necessario rinnovarla", Engine.Toast);
         Assert.Equal("Accesso", Engine.SceneName);
 
         SignIn(mail);

@@ -16,11 +16,13 @@ public static class App
     public const string Password = "segreta1";
 
     /// <summary>Registers a new account on the local server and returns its mail.</summary>
-    public static string Register(string firstName = "Anna", string lastName = "Rossi", int? maxStudents = null)
+    public static string Register(string firstName = "Anna", string lastName = "Rossi", int? maxStudents = null,
+        string expires = null)
     {
         string mail = $"t{Environment.ProcessId}x{++accounts}x{DateTime.UtcNow.Ticks}@scuola.example";
         HttpResponseMessage r = http.PostAsJsonAsync("https://apps.telridor.example/_register",
-            new { mail, password = Password, firstName, lastName, pin = "4321", maxStudents }).Result;
+            new { mail, password = Password, firstName, lastName, pin = "4321", maxStudents,
+                expires = expires ?? DateTime.Today.AddYears(1).ToString("yyyy-MM-dd") }).Result;
         Assert.True(r.IsSuccessStatusCode, r.ToString());
         return mail;
     }

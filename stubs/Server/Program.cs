@@ -56,6 +56,8 @@ app.MapPost("/_register", async (HttpRequest req, Store store) =>
     if (string.IsNullOrEmpty(mail) || string.IsNullOrEmpty(password)) return Text(400, "mail and password required");
     var max = b.Int("maxStudents", out var okMax);
     if (!okMax) return Text(400, "maxStudents must be an integer");
+    if (!DateTime.TryParseExact(b.Str("expires"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var expires))
+        return Text(400, "expires (the licence's last day, yyyy-MM-dd) required");
     lock (store.Gate)
     {
         if (store.FindByMail(mail) is not null) return Text(409, "exists");
@@ -63,7 +65,7 @@ app.MapPost("/_register", async (HttpRequest req, Store store) =>
         {
             Id = store.NewOperatorId(), Mail = mail, Password = password,
             FirstName = b.Str("firstName") ?? "", LastName = b.Str("lastName") ?? "",
-            Pin = b.Str("pin") ?? "", MaxStudents = max,
+            Pin = b.Str("pin") ?? "", MaxStudents = max, Expires = expires,
         };
         store.Operators.Add(op);
         return Results.Json(new { id = op.Id.ToString() }, statusCode: 201);
@@ -81,6 +83,7 @@ app.MapPost("/ted/session/loginEduard", async (HttpRequest req, Store store) =>
         var op = store.FindByMail(b.Str("mail"));
         if (op is null) return Text(404, "User not found");
         if (op.Password != b.Str("password")) return Text(401, "Invalid password");
+        if (DateTime.Today > op.Expires) return Text(403, "Account scaduto");
         if (op.Device is not null && op.Device != device) return Text(403, "Invalid Device");
         op.Device ??= device;
         var token = store.NewSession(op);

@@ -11,6 +11,7 @@ public sealed class Operator
     public int Id;
     public string Mail = "", Password = "", FirstName = "", LastName = "", Pin = "";
     public int? MaxStudents;
+    public DateTime Expires;               // the licence's last day
     public string? Device;                 // bound at the first successful sign-in
 }
 
