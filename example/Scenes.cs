@@ -22,6 +22,21 @@ public static partial class Scenes
         "popUpContattaci.active = false", "paginaRichiediReset.active = false", "paginaResetCompletato.active = false",
         "caricamento.active = false", "passwordSignIn.contentType = Password", "passReg.contentType = Password",
         "imageScheda.anim AnimazioneScheda = 3.5", "CaricamentoSfondo.anim CaricamentoSfondo = 0.5",
+        // The login page; its "forgotten password" button opens the reset page, which sends the request.
+        "emailSignIn @ paginaLogin/0", "passwordSignIn @ paginaLogin/1", "occhioPasswordSignIn @ paginaLogin/2",
+        "toggleMemorizzaCredenziali @ paginaLogin/3", "buttonAccedi @ paginaLogin/4", "buttonPasswordDimenticata @ paginaLogin/5",
+        "paginaRichiediReset @ pagineReset/0", "paginaResetCompletato @ pagineReset/1", "pagineReset.active = false",
+        "emailRichiediReset @ paginaRichiediReset/0", "buttonInviaRichiestaReset @ paginaRichiediReset/1",
+        "buttonIndietroRichiediReset @ paginaRichiediReset/2",
+        "buttonPasswordDimenticata:Button.onClick = @paginaLogin SetActive false",
+        "buttonPasswordDimenticata:Button.onClick = @pagineReset SetActive true",
+        "buttonPasswordDimenticata:Button.onClick = @paginaRichiediReset SetActive true",
+        "buttonInviaRichiestaReset:Button.onClick = StartCoroutine RichiediReset",
+        // The registration's steps, each on a page of its own, all hidden.
+        "stepRegistrazione.length = 4", "stepRegistrazione{0..3} @ pagineRegistrazione/{i}", "stepRegistrazione{0..3}.active = false",
+        "pagineRegistrazione.active = false", "nomeReg @ stepRegistrazione0/0", "cognomeReg @ stepRegistrazione0/1",
+        "emailReg @ stepRegistrazione1/0", "passReg @ stepRegistrazione1/1", "occhioPassReg @ stepRegistrazione1/2",
+        "buttonIndietroRegistrazione @ pagineRegistrazione/4",
     };
 
     /// <summary>What every timed game's scene holds besides its own lines: the results post's
@@ -62,6 +77,7 @@ public static partial class Scenes
                 "assegnazioneCasualeButton.active = false", "Primaria.active = false", "Secondaria.active = false",
                 "pannelloStudentiButton.anim AnimazioneBottoniPannello = 0.3",
                 "PrefabStudente/2:Image.enabled = false", "PrefabClasse/2:Image.enabled = false",
+                "PrefabClasse/1/4/0:Text.text = 1",
                 "PrefabStudente.prefab = true", "PrefabStudenteSquadra.prefab = true", "PrefabClasse.prefab = true"),
             new SceneSpec("DisciplineScolastiche", typeof(GestoreDisciplineScolastiche),
                 "pannelloArteButton @ pannelli/0", "scenaArte @ scene/0", "pannelloGeografiaButton @ pannelli/1",

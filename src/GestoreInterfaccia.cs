@@ -597,11 +597,6 @@ public class GestoreInterfaccia : MonoBehaviour
                 }
             }
 
-            // The class now shares the edit list. That list is saved here before any edits are
-            // confirmed.
-            listaClassi.Find(x => x.Id == classeSelezionata.Id).ListaIdUtenti = listaStudentiNuovaClasse;
-            PlayerPrefs.SetString("listaClassi", JsonConvert.SerializeObject(listaClassi));
-
             titoloScenaCreaModificaClasse.text = "Modifica classe";
             StartCoroutine(WaitChiudi());
             StartCoroutine(ApriScenaCreaModificaClasse());
@@ -1125,6 +1120,7 @@ public class GestoreInterfaccia : MonoBehaviour
                         classeModificata.Sezione = campoSezione.text;
                         classeModificata.Ordinamento = campoOrdinamento.options[campoOrdinamento.value].text;
                         classeModificata.Anno = campoAnno.options[campoAnno.value].text;
+                        classeModificata.ListaIdUtenti = listaStudentiNuovaClasse;
                         PlayerPrefs.SetString("listaClassi", JsonConvert.SerializeObject(listaClassi));
                         GameObject classeModificataTransform = contentClassi.Find(idClasseSelezionata).gameObject;
                         classeModificataTransform.transform.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text = campoScuola.text;
@@ -1523,17 +1519,16 @@ public class GestoreInterfaccia : MonoBehaviour
         {
             if (Ascending)
             {
-                // Data_n is stored as typed, day/month/year, and compared as a string. So this
-                // orders by the leading day digits rather than by real date. The birth date is
-                // used as the primary key and the first name only breaks ties.
-                foreach (var studente in listaStudenti.OrderBy(x => x.Data_n).ThenBy(x => x.Nome).ToList())
+                // Data_n is stored as typed, day/month/year, and ordered as the date it names. The
+                // birth date is used as the primary key and the first name only breaks ties.
+                foreach (var studente in listaStudenti.OrderBy(x => x.Data_n == "" ? DateTime.MinValue : DateTime.Parse(x.Data_n)).ThenBy(x => x.Nome).ToList())
                 {
                     contentStudenti.Find(studente.Id).SetSiblingIndex(indiceNuovaClasseButton);
                 }
             }
             else
             {
-                foreach (var studente in listaStudenti.OrderByDescending(x => x.Data_n).ThenByDescending(x => x.Nome).ToList())
+                foreach (var studente in listaStudenti.OrderByDescending(x => x.Data_n == "" ? DateTime.MinValue : DateTime.Parse(x.Data_n)).ThenByDescending(x => x.Nome).ToList())
                 {
                     contentStudenti.Find(studente.Id).SetSiblingIndex(indiceNuovaClasseButton);
                 }

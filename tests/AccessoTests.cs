@@ -35,6 +35,23 @@ public class AccessoTests
     }
 
     [Fact]
+    public void APasswordResetIsAskedFromTheLoginPage()
+    {
+        string mail = Register();
+        NewDevice();
+        Launch();
+        Do("click buttonPasswordDimenticata", "type emailRichiediReset x@y", "click buttonInviaRichiestaReset");
+        Assert.Equal("Email non valida", Engine.Toast);
+        Assert.DoesNotContain("buttonAccedi", ScreenText);
+        Do("type emailRichiediReset nessuno@scuola.example", "click buttonInviaRichiestaReset");
+        Assert.Equal("Questo account non esiste", Engine.Toast);
+        Do("click buttonIndietroRichiediReset");
+        Assert.Contains("buttonAccedi [button]", ScreenText);
+        Do("click buttonPasswordDimenticata", "type emailRichiediReset " + mail, "click buttonInviaRichiestaReset");
+        Assert.Contains("paginaResetCompletato/0 \"Abbiamo inviato una email per il reset della password all'indirizzo: / " + mail + "\"", ScreenText);
+    }
+
+    [Fact]
     public void SignInOpensTheRegisterWithTheTeachersName()
     {
         string mail = Register("Maria", "Bruni");
@@ -65,6 +82,10 @@ public class AccessoTests
         NewDevice(RuntimePlatform.IPhonePlayer);
         Launch();
         Assert.IsType<GestoreAccessoIOS>(Engine.Manager);
+        Do("click buttonPasswordDimenticata");
+        Assert.DoesNotContain("buttonAccedi", ScreenText);
+        Do("click buttonIndietroRichiediReset");
+        Assert.Contains("buttonAccedi [button]", ScreenText);
         SignIn(mail, "sbagliata");
         Assert.Equal("Password errata", Engine.Toast);
         SignIn(mail);

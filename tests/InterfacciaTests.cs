@@ -22,6 +22,11 @@ public class InterfacciaTests
         Assert.True(ScreenText.IndexOf("Lucas Bianchi") < ScreenText.IndexOf("Giulia Verdi"));
         Do("click ordinaButton", "click popUpOrdina/1/0");
         Assert.True(ScreenText.IndexOf("Giulia Verdi") < ScreenText.IndexOf("Lucas Bianchi"));
+        AddStudent("Marco", "Neri", "Maschio", "01022017");
+        Do("click ordinaButton", "click popUpOrdina/1/5");   // by age, the oldest first
+        Assert.True(ScreenText.IndexOf("Giulia Verdi") < ScreenText.IndexOf("Lucas Bianchi"));
+        Assert.True(ScreenText.IndexOf("Lucas Bianchi") < ScreenText.IndexOf("Marco Neri"));
+        Do("click contentStudenti/#2", "click eliminaStudenteButton", "click popUpEliminazioneRimozione/2");
 
         Do("click contentStudenti/#0");
         Assert.Contains("popUpStudenteSelezionato/0 \"Giulia Verdi\"", ScreenText);
@@ -37,7 +42,7 @@ public class InterfacciaTests
     [Fact]
     public void ClassesAreMadeFromStudentsWithoutAClassEditedFilteredAndDeleted()
     {
-        SignedIn();
+        string mail = SignedIn();
         AddStudent("Luca", "Bianchi", "Maschio", "10032016");
         AddStudent("Giulia", "Verdi", "Femmina", "05112015");
         AddStudent("Marco", "Neri", "Maschio", "01022016");
@@ -54,6 +59,17 @@ public class InterfacciaTests
         Assert.DoesNotContain("Classe IIIC", ScreenText);
         Do("call ApplicaFiltro Primaria");
         Assert.Contains("\"Classe IIIC\"", ScreenText);
+        Launch();
+        SignIn(mail);
+        Do("click pannelloSfideButton", "call ApplicaFiltro Primaria");
+        Assert.DoesNotContain("Classe IIIC", ScreenText);
+        Do("call ApplicaFiltro Primaria");
+
+        // An edit left with the back button keeps the class's members.
+        Do("click contentClassi/#0", "click modificaClasseButton", "click contentStudentiNuovaClasse/#0", "click indietroButton",
+            "click pannelloStudentiButton", "click contentStudenti/#0", "click eliminaStudenteButton");
+        Assert.Contains("Verrà eliminata anche la classe: IIIC", ScreenText);
+        Do("click popUpEliminazioneRimozione/1", "click pannelloSfideButton");
 
         Do("click contentClassi/#0", "click eliminaClasseButton", "click popUpEliminazioneRimozione/2");
         Assert.DoesNotContain("Classe IIIC", ScreenText);
