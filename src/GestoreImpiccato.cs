@@ -1626,6 +1626,7 @@ public class GestoreImpiccato : MonoBehaviour
                         i = 19;
                         paroleCorrette++;
                         accuratezzaBody.Add(true);
+                        eventi.enabled = false;
 
                         StartCoroutine(ProssimaParola());
                     }
@@ -1748,6 +1749,7 @@ public class GestoreImpiccato : MonoBehaviour
                         paroleCorrette++;
                         accuratezzaBody.Add(true);
                         UISuggerimenti.GetComponent<Button>().interactable = false;
+                        eventi.enabled = false;
                         StartCoroutine(ProssimaParola());
                     }
                     else
@@ -1757,7 +1759,6 @@ public class GestoreImpiccato : MonoBehaviour
                     }
                 }
             }
-            eventi.enabled = true;
         }
         else
         {

@@ -287,6 +287,23 @@ public class WordToolsTests
     }
 
     [Fact]
+    public void ImpiccatoTakesNoLetterWhileItMovesToTheNextWord()
+    {
+        Open("impiccatoButton");
+        // parla and cantare: the a, found last, fills two cells; the second word's is hinted
+        Do("pick campoClasseGrammaticale Verbo", "type valoreNumeroDiParole 2");
+        string[] words = Regex.Matches(ScreenText, @"contenitoreParole/\d+/0 ""(\w+)""").Select(m => m.Groups[1].Value.ToLower()).ToArray();
+        Do("click iniziaButton", "wait 4");
+        foreach (char c in words[0].Distinct().OrderBy(c => c == 'a')) Do("click " + c);
+        Do("click z");
+        foreach (char c in words[1].Distinct().Where(c => c != 'a')) Do("click " + c);
+        Do("click UISuggerimenti", "click z");
+        Until(() => ScreenText.Contains("Risultati"));
+        Assert.Empty(Engine.Errors);
+        Assert.All(Stored("impiccato").Single()["dati"], r => Assert.DoesNotContain("z", r["tastiScelti"].Values<string>()));
+    }
+
+    [Fact]
     public void ImpiccatoPrefillsTheFirstLettersAndHidesTheHints()
     {
         Open("impiccatoButton");
