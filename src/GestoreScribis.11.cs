@@ -394,8 +394,8 @@ public partial class GestoreScribis : MonoBehaviour
 
         Tastiera.SetActive(false);
         Topbar.SetActive(false);
-        // After the last word the scene closes and the next screen is picked by mode;
-        // ApriPopupFine also opens that screen, so both start.
+        // After the last word the scene closes; the next screen is picked by mode once the
+        // results are posted.
         indiceParolaMostrata++;
 
         if (indiceParolaMostrata < listaDaMostrare.Count)//listaDaMostrare è la listaSupporto
@@ -473,15 +473,6 @@ public partial class GestoreScribis : MonoBehaviour
             //Fine ScenaGiocoScribis
             StopCoroutine(AvviaMostraLista());
             StartCoroutine(ApriPopupFine());
-
-            if (modalità == "Crea")
-            {
-                StartCoroutine("ApriScenaFiltri");
-            }
-            else if (modalità == "Carica")
-            {
-                StartCoroutine(ApriScenaMenu());
-            }
         }
     }
 
@@ -621,14 +612,6 @@ public partial class GestoreScribis : MonoBehaviour
         ScurisciSfondo.Attiva(true);
         GetComponent<Image>().raycastTarget = false;
         GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
-        if (modalità == "Crea")
-        {
-            StartCoroutine("ApriScenaFiltri");
-        }
-        else if (modalità == "Carica")
-        {
-            StartCoroutine(ApriScenaMenu());
-        }
         StartCoroutine(PostTE());
     }
     #endregion

@@ -127,7 +127,7 @@ public partial class GestoreScribis : MonoBehaviour
             body += "    {\n" +
                     "    \"parola\": \"" + listaDaMostrare[i] + "\",\n";
             // Counts are sent only for single syllables (as 1) or for words found in the table;
-            // content 3 in "Crea", and any loaded content other than "Sillabe" or "Non parole",
+            // content 3 in "Crea", and any loaded content other than "Sillabe" or "Parole",
             // send no numSillabe.
             if (modalità == "Crea")
             {
@@ -150,7 +150,7 @@ public partial class GestoreScribis : MonoBehaviour
                 {
                     body += "    \"numSillabe\": \"1\",\n";
                 }
-                else if (listaCaricata["contenuto"].ToString() == "Non parole")
+                else if (listaCaricata["contenuto"].ToString() == "Parole")
                 {
                     body += "    \"numSillabe\": \"" + GestoreInterfaccia.tabella.GetRowList().Find(x => x.parola == listaDaMostrare[i]).numero_sillabe + "\",\n";
                 }
@@ -179,6 +179,14 @@ public partial class GestoreScribis : MonoBehaviour
         if (response.IsSuccessful)
         {
             popUpRiprova.SetActive(false);
+            if (modalità == "Crea")
+            {
+                StartCoroutine("ApriScenaFiltri");
+            }
+            else if (modalità == "Carica")
+            {
+                StartCoroutine(ApriScenaMenu());
+            }
             PopUp.transform.GetChild(0).GetChild(0).gameObject.GetComponent<Text>().text = "Risultati";
             PopUp.transform.GetChild(1).gameObject.GetComponent<Text>().alignment = TextAnchor.MiddleLeft;
             Text testo = PopUp.transform.GetChild(1).gameObject.GetComponent<Text>();

@@ -66,6 +66,14 @@ public partial class GestoreScribis : MonoBehaviour
         popUpRiprova.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(delegate ()
         {
             popUpRiprova.SetActive(false);
+            if (modalità == "Crea")
+            {
+                StartCoroutine("ApriScenaFiltri");
+            }
+            else if (modalità == "Carica")
+            {
+                StartCoroutine(ApriScenaMenu());
+            }
             PopUp.transform.GetChild(0).GetChild(0).gameObject.GetComponent<Text>().text = "Risultati";
             PopUp.transform.GetChild(1).gameObject.GetComponent<Text>().alignment = TextAnchor.MiddleLeft;
             PopUp.transform.GetChild(1).gameObject.GetComponent<Text>().text = "Parole corrette: " + corretti + "/" + (corretti + errati) + "\nOnset medio: " + (listaOnset.Sum() / listaOnset.Count) + "ms\nTempo di reazione medio: " + (listaTreazione.Sum() / listaTreazione.Count) + "ms";

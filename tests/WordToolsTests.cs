@@ -232,8 +232,29 @@ public class WordToolsTests
         Do("click Fine");
         Until(() => ScreenText.Contains("Risultati"));
         Assert.StartsWith("Parole corrette: 1/1", Shown("PopUp/1"));
+        Assert.Equal("2", (string)Stored("scribis").Single()["dati"][0]["numSillabe"]);
         Do("click chiudi", "click buttonEliminaLista", "click elimina");
         Assert.Empty(Saved());
+    }
+
+    [Fact]
+    public void ScribisPostsTheSyllablesOfASavedSyllableOrNonWordList()
+    {
+        Open("scribisButton");
+        string[] counts = { "numeroDiSillabe", "numeroDiNonParole" };
+        foreach (string count in counts)
+        {
+            Do("click nuovaListaButton", "pick contenutoDellaLista/1 " + (count == counts[0] ? "Sillabe" : "\"Non parole\""), $"type {count}/1/1 1",
+                "click ButtonSalva", "type PopUpSalvaLista/3 " + count, "click salva", "click chiudi", "click Indietro", "click scribisButton",
+                "click contenitoreListe/#" + Array.IndexOf(counts, count), "click buttonUsaQuestaLista", "click ButtonAvanti", "click popUpGesture/0/1",
+                "click ButtonAvanti", "wait 1");
+            foreach (char c in Shown("Topbar/0")) Do("click " + c);
+            Do("click Fine");
+            Until(() => ScreenText.Contains("Risultati"));
+            Do("click chiudi");
+        }
+        Assert.Equal(new[] { "1", null }, Stored("scribis").Select(r => (string)r["dati"][0]["numSillabe"]));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
