@@ -24,13 +24,13 @@ public class GestoreLecturaHablar : MonoBehaviour
     { "Boligrafo", "Borrador", "Cuaderno", "Estuche", "Lapiz", "Libro", "Mochila", "Papelera", "Pegamento", "Pizarra", "Puerta", "Pupitre del profesor", "Regla", "Reloj", "Sacapuntas", "Silla", "Ventana" };
 
     private List<string> numeri = new List<string>
-    {"Catorce", "Cien", "Cinco", "Cincuenta y cinco", "Cincuenta y cuatro", "Cincuenta y dos", "Cincuenta y nueve", "Cincuenta y ocho", "Cincuenta y seis", "Cincuenta y siete", "Cincuenta y tres", "Cincuenta y uno", "Cincuenta",
-    "Cuaranta y uno", "Cuarenta y cinco", "Cuarenta y cuatro", "Cuarenta y dos", "Cuarenta y ocho", "Cuarenta y seis", "Cuarenta y siete", "Cuarenta y tres", "Cuarenta y ueve", "Cuarenta", "Cuatro",
-    "Diecinueve", "Dieciocho", "Dieciseis", "Diecisiete", "Diez", "Doce", "Dos", "Noventa y cinco", "Noventa y cuatro", "Noventa y dos", "Noventa y nueve", "Noventa y ocho", "Noventa y seis", "Noventa y siete", "Noventa y tres", "Noventa y uno", "Noventa", "Nueve", 
-    "Ochanta y nueve", "Ochenta y cinco", "Ochenta y cuatro", "Ochenta y dos", "Ochenta y ocho", "Ochenta y seis", "Ochenta y siete", "Ochenta y tres", "Ochenta y uno", "Ochenta", "Ocho", "Once", 
-    "Quince", "Seis", "Sesanta y cinco", "Sesanta y cuatro", "Sesanta y dos", "Sesanta y nueve", "Sesanta y ocho", "Sesanta y seis", "Sesanta y siete", "Sesanta y tres", "Sesanta y uno", "Sesanta", "Setenta y cinco", "Setenta y cuatro", "Setenta y dos", "Setenta y nueve", "Setenta y ocho", "Setenta y seis", 
-    "Setenta y siete", "Setenta y tres", "Setenta y uno", "Setenta", "Siete", "Trece", "Treinta y cinco", "Treinta y cuatro", "Treinta y dos", "Treinta y nueve", "Treinta y ocho", "Treinta y seis", "Treinta y siete", "Treinta y tres", "Treinta y uno", "Treinta", "Tres", "Uno", "Veinte", "Veinticinco", 
-    "Veinticuatro", "Veintidos", "Veintinueve", "Veintiocho", "Veintiseis", "Veintisiete", "Veintitres", "Veintiuno",};
+    {"Uno", "Dos", "Tres", "Cuatro", "Cinco", "Seis", "Siete", "Ocho", "Nueve", "Diez", "Once", "Doce", "Trece", "Catorce", "Quince",
+    "Dieciseis", "Diecisiete", "Dieciocho", "Diecinueve", "Veinte", "Veintiuno", "Veintidos", "Veintitres", "Veinticuatro", "Veinticinco", "Veintiseis", "Veintisiete", "Veintiocho", "Veintinueve", "Treinta",
+    "Treinta y uno", "Treinta y dos", "Treinta y tres", "Treinta y cuatro", "Treinta y cinco", "Treinta y seis", "Treinta y siete", "Treinta y ocho", "Treinta y nueve", "Cuarenta", "Cuaranta y uno", "Cuarenta y dos", "Cuarenta y tres", "Cuarenta y cuatro", "Cuarenta y cinco",
+    "Cuarenta y seis", "Cuarenta y siete", "Cuarenta y ocho", "Cuarenta y ueve", "Cincuenta", "Cincuenta y uno", "Cincuenta y dos", "Cincuenta y tres", "Cincuenta y cuatro", "Cincuenta y cinco", "Cincuenta y seis", "Cincuenta y siete", "Cincuenta y ocho", "Cincuenta y nueve", "Sesanta",
+    "Sesanta y uno", "Sesanta y dos", "Sesanta y tres", "Sesanta y cuatro", "Sesanta y cinco", "Sesanta y seis", "Sesanta y siete", "Sesanta y ocho", "Sesanta y nueve", "Setenta", "Setenta y uno", "Setenta y dos", "Setenta y tres", "Setenta y cuatro", "Setenta y cinco",
+    "Setenta y seis", "Setenta y siete", "Setenta y ocho", "Setenta y nueve", "Ochenta", "Ochenta y uno", "Ochenta y dos", "Ochenta y tres", "Ochenta y cuatro", "Ochenta y cinco", "Ochenta y seis", "Ochenta y siete", "Ochenta y ocho", "Ochanta y nueve", "Noventa",
+    "Noventa y uno", "Noventa y dos", "Noventa y tres", "Noventa y cuatro", "Noventa y cinco", "Noventa y seis", "Noventa y siete", "Noventa y ocho", "Noventa y nueve", "Cien",};
 
     private List<string> emozioni = new List<string>
     { "Aburrimiento", "Calor", "Cansancio", "Enojo", "Felicidad", "Frio", "Miedo", "Preocupacion", "Tristeza", "Verguenza" };

@@ -70,6 +70,16 @@ public class WordGamesTests
     }
 
     [Theory]
+    [InlineData("Francese", "LectureParlerButton", "Un Deux Trois Quatre Cinq Six Sept Huit Neuf Dix Onze Douze Treize Quatorze Quinze Seize Dix-sept Dix-huit Dix-neuf Vingt")]
+    [InlineData("Spagnolo", "LecturaHablarButton", "Uno Dos Tres Cuatro Cinco Seis Siete Ocho Nueve Diez Once Doce Trece Catorce Quince Dieciseis Diecisiete Dieciocho Diecinueve Veinte")]
+    public void NumbersOfClassOneGoFromOneToTwenty(string subject, string button, string numbers)
+    {
+        Start(subject, button, "click categoria/#0", "click popupCategoria/0/1");
+        Assert.Equal(10, Pictures.Count);
+        Assert.All(Pictures.Values, p => Assert.Contains(p, numbers.Split(' ')));
+    }
+
+    [Theory]
     [InlineData("Francese", "LectureParlerButton")]
     [InlineData("Spagnolo", "LecturaHablarButton")]
     public void TheCategoryPopupListsOnlyTheGroupOfTheChosenClass(string subject, string button)
