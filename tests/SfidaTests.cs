@@ -6,14 +6,14 @@ using static App;
 
 public class SfidaTests
 {
-    /// <summary>A primary class III of two students, one in each team: the challenge starts.</summary>
-    private static void Squadre()
+    /// <summary>A class (primary III unless told) of two students, one in each team: the challenge starts.</summary>
+    private static void Squadre(string ordinamento = "Primaria", string anno = "III")
     {
         SignedIn();
         AddStudent("Luca", "Bianchi", "Maschio", "10032016");
         AddStudent("Giulia", "Verdi", "Femmina", "05112015");
-        Do("click pannelloSfideButton", "click \"Nuova classe\"", "type campoScuola Manzoni", "pick campoAnno III", "type campoSezione A",
-            "pick campoOrdinamento Primaria", "click contentStudentiNuovaClasse/#0", "click contentStudentiNuovaClasse/#1", "click confermaClasseButton",
+        Do("click pannelloSfideButton", "click \"Nuova classe\"", "type campoScuola Manzoni", "pick campoAnno " + anno, "type campoSezione A",
+            "pick campoOrdinamento " + ordinamento, "click contentStudentiNuovaClasse/#0", "click contentStudentiNuovaClasse/#1", "click confermaClasseButton",
             "click contentClassi/#0", "click iniziaSfidaButton", "toggle pannelli/#3/1 on", "toggle pannelli/#4/2 on", "click confermaSquadreButton");
         Assert.Equal("DisciplineScolasticheSfida", Engine.SceneName);
     }
@@ -102,6 +102,22 @@ public class SfidaTests
         Assert.Equal(2, GestoreSchedeDidatticheSfida.domandeRossa.Count);
         for (int i = 0; i < 2; i++)
             Assert.Contains(GestoreSchedeDidatticheSfida.domandeRossa[i].Split('|')[1], Carta(0, i));
+    }
+
+    [Theory]
+    [InlineData("Primaria", "III", "Arte")]
+    [InlineData("Primaria", "III", "Storia")]
+    [InlineData("Secondaria", "II", "Matematica")]
+    public void EveryChallengeHoldsFiftyQuestionsAndMoreToSwapIn(string ordinamento, string anno, string materia)
+    {
+        Squadre(ordinamento, anno);
+        Do("click " + materia, "click contenitoreBottoni/#0", "type ValoreNumeroDiDomande 50");
+        var azzurra = GestoreSchedeDidatticheSfida.domandeAzzurra;
+        string prima = azzurra[49];
+        Do("click contenitoreDomande/1/0/0/#49");
+        Assert.Equal(50, azzurra.Select(d => d.Split('|')[0]).Distinct().Count());
+        Assert.NotEqual(prima, azzurra[49]);
+        Assert.Contains(azzurra[49].Split('|')[1], Carta(1, 49));
     }
 
     [Fact]
