@@ -105,6 +105,11 @@ public class GestoreFunzioneEsecutiva : MonoBehaviour
         // below, or the index would refer to a missing option.
         dropDownListaGiochi.AddOptions(nomiFunzioniEsecutive);
 
+        // This call is needed even without saved settings, because onValueChanged does not fire
+        // for the initial value 0. Without it the filters, info texts and video would be empty,
+        // and the saved difficulty of the first game could not be restored below.
+        CambiaFiltriEdAnteprimaGioco();
+
         // impostazioni di default
         GameObject json = GameObject.Find("JsonParametri(Clone)");
         // This is present only when coming back from a game. It restores the previous choices so
@@ -114,7 +119,7 @@ public class GestoreFunzioneEsecutiva : MonoBehaviour
             JObject info = JObject.Parse(json.GetComponent<Text>().text);
             dropDownSuggerimento.value = int.Parse(info["prompt"].ToString());
             valoreNumeroDiEsercizi.text = info["quantità"].ToString();
-            // Setting the game dropdown's value fires onValueChanged, which rebuilds the
+            // Setting the game dropdown to another value fires onValueChanged, which rebuilds the
             // difficulty options. That is why difficulty is restored after it and not before.
             dropDownListaGiochi.value = int.Parse(info["valueDropDownGiocoScelto"].ToString());
             // The difficulty index is valid only for the rebuilt list of four options, so values 0
@@ -133,9 +138,6 @@ public class GestoreFunzioneEsecutiva : MonoBehaviour
             }
             risultati = null;
         }
-        // This call is needed even without saved settings, because onValueChanged does not fire
-        // for the initial value 0. Without it the filters, info texts and video would be empty.
-        CambiaFiltriEdAnteprimaGioco();
     }
 
     // modifica i filtri a seconda del gioco selezionato

@@ -79,6 +79,11 @@ public class TrainingTests
         Do("pick dropDownListaGiochi Plane", "pick dropdownLunghezzaDellaSequenza 5", "click iniziaButton");
         Assert.Equal("Plane", Engine.SceneName);
         Assert.Contains("\"difficoltà\": \"1\"", GameObject.Find("JsonParametri(Clone)").GetComponent<UnityEngine.UI.Text>().text);
+        Do("drag -8.5,4.5 8.5,4.5", "click FunzioneEsecutiva", "pick dropDownListaGiochi Ninja", "pick dropdownLunghezzaDellaSequenza 4",
+            "click iniziaButton", "drag -8.5,4.5 8.5,4.5", "click FunzioneEsecutiva");
+        Assert.Contains("dropdownLunghezzaDellaSequenza [dropdown] \"4\"", ScreenText);
+        Do("click iniziaButton");
+        Assert.Contains("\"difficoltà\": \"2\"", GameObject.Find("JsonParametri(Clone)").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]

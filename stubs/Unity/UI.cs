@@ -244,7 +244,7 @@ namespace UnityEngine.UI
             get => selected;
             set
             {
-                if (selected == value) return;
+                if (selected == value || options.Count == 0) return;
                 int v = value < 0 ? 0 : value > options.Count - 1 ? options.Count - 1 : value;
                 selected = v;
                 RefreshShownValue();
