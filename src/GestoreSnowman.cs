@@ -444,7 +444,7 @@ public class GestoreSnowman : MonoBehaviour
         oggetto.transform.position = gestore.GetComponent<Robot>().posizioneiniziale;
 
         //Riptilino toy corretto
-        oggetto.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Immagini/Abilità strumentali/FunzioniEsecutive/Attenzione/Snowman/Toys/Toys0");
+        step[difficolta].transform.GetChild(posizioneCasuale).GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Immagini/Abilità strumentali/FunzioniEsecutive/Attenzione/Snowman/Toys/Toys0");
 
         yield return new WaitForSeconds(1f);
 

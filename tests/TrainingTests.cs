@@ -141,11 +141,11 @@ public class TrainingTests
     {
         Play("attenzioneButton", "Snowman", 2, hint: true);
         Until(() => Sprites("Toys[1-9]\\d?").Any());
-        Do("wait 1", "drag " + Sprites("Toys[1-9]\\d?").First().Groups[1].Value + " coperchio", "wait 4");
+        Do("wait 1", "drag " + Sprites("Toys0").First().Groups[1].Value + " coperchio", "wait 4");
         Until(() => Sprites("Toys[1-9]\\d?").Any(m => At(m).x < 7));
         Do("wait 1", "click animazioneSuggerimento");
         Assert.True(10 == Sprites("Toys0").Count(m => m.Groups[2].Value == "#FFFFFF00"), ScreenText);
-        Do("drag " + Sprites("Toys0").First(m => m.Groups[2].Value == "").Groups[1].Value + " coperchio");
+        Do("drag " + Sprites("Toys[1-9]\\d?").Single().Groups[1].Value + " coperchio");
         Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
         Assert.Equal(new[] { "False", "True" }, Stored("snowman").Single()["dati"].Select(r => r["suggerimentoUsato"].ToString()));
