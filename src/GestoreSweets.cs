@@ -241,6 +241,7 @@ public class GestoreSweets : MonoBehaviour
                 animazioneSuggerimento["ApparizioneSuggerimento"].speed = 1;
                 animazioneSuggerimento["ApparizioneSuggerimento"].time = 0;
                 animazioneSuggerimento.Play();
+                animazioneSuggerimento.GetComponent<Button>().interactable = true;
             }
 
             // Timers start only after the board is shown, so onset and reaction time exclude the

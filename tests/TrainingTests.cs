@@ -154,7 +154,7 @@ public class TrainingTests
     [Fact]
     public void SweetsCountsTheMatchingCandiesAndAWrongOneEndsTheRound()
     {
-        Play("attenzioneButton", "Sweets", 2);
+        Play("attenzioneButton", "Sweets", 2, hint: true);
         string Sample() => Sprites("\\S+").First(m => m.Groups[1].Value == "bambino/0").Value.Split("[sprite ")[1].Split(' ')[0];
         Until(() => Sprites("\\S+").Any(m => m.Groups[1].Value == "bambino/0"));
         for (int found = 0; found < 7; found++)
@@ -164,10 +164,11 @@ public class TrainingTests
         }
         Until(() => Sprites("\\S+").Any(m => m.Groups[1].Value == "bambino/0") && Sprites(Sample()).Count(m => m.Groups[1].Value.StartsWith("step0/")) == 7);
         string sample = Sample();
+        Do("click animazioneSuggerimento");
         Do("drag " + Sprites("caramelle\\d+").First(m => m.Groups[1].Value.StartsWith("step0/") && !m.Value.Contains(sample + " ")).Groups[1].Value + " bambino");
         Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
-        Assert.Equal(2, Stored("sweets").Single()["dati"].Count());
+        Assert.Equal(new[] { "False", "True" }, Stored("sweets").Single()["dati"].Select(r => r["suggerimentoUsato"].ToString()));
     }
 
     [Fact]
