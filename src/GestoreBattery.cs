@@ -303,7 +303,7 @@ public class GestoreBattery : MonoBehaviour
             for (int i = 0; i < 2; i++)
             {
                 // The click is converted to world space and checked against each group's collider.
-                if (Batteria[i].OverlapPoint(maincamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)))
+                if (treazioneattivo && Batteria[i].OverlapPoint(maincamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)))
                 {
                     Batteria[0].enabled = false;
                     Batteria[1].enabled = false;

@@ -272,12 +272,13 @@ public class GestoreToken : MonoBehaviour
         if (treazioneattivo)
             treazione += Time.deltaTime;
 
-        // Only taps that land on one of the two button colliders count.
+        // Only taps that land on one of the two button colliders, while an exercise waits for its
+        // answer, count.
         if (Input.GetKeyDown(KeyCode.Mouse0))
         {
             for (int i = 0; i < 2; i++)
             {
-                if (Pulsante[i].GetComponent<CircleCollider2D>().OverlapPoint((Vector2)maincamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)))
+                if (treazioneattivo && Pulsante[i].GetComponent<CircleCollider2D>().OverlapPoint((Vector2)maincamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)))
                 {
                     // The onset is recorded once per exercise, on the first tap on either button.
                     if (onsetattivo)

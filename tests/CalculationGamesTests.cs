@@ -173,6 +173,22 @@ public class CalculationGamesTests
     }
 
     [Fact]
+    public void TokenAndBatteryTakeNoTapOutsideARound()
+    {
+        OpenTool("Calcolo", "countingButton");
+        Do("type valoreNumeroDiEsercizi 1", "click iniziaButton", "tap Pulsante1", "wait 4", "tap Pulsante1", "tap Pulsante1");
+        Until(() => ScreenText.Contains("PopUp/1 \"Esercizi corretti: 0/1"));
+        Assert.Equal(1, Sessions("token")[0].GetProperty("dati").GetArrayLength());
+
+        Do("click indietroButton", "click preverbaleButton", "type valoreNumeroDiEsercizi 2", "click iniziaButton", "tap Batteria0", "wait 1");
+        var g = (GestoreBattery)Engine.Manager;
+        for (int i = 0; i < 2; i++) Do("tap Batteria" + (g.Batteria[0].transform.GetChild(0).name == "Maggiore" ? 0 : 1), "wait 1.5");
+        Until(() => Engine.SceneName == "Preverbale");
+        Assert.Contains("Esercizi corretti: 2/2", ScreenText);
+        Assert.DoesNotContain("0", Enumerable.Range(0, 2).Select(i => Row(Sessions("battery")[0], i, "tr")));
+    }
+
+    [Fact]
     public void CarsDrivesTheTappedRouteToTheFuelAndAWrongTurnEndsTheRound()
     {
         OpenTool("ProblemSolving", "carsButton");
