@@ -79,6 +79,11 @@ public class TrainingTests
         Do("pick dropDownListaGiochi Plane", "pick dropdownLunghezzaDellaSequenza 5", "click iniziaButton");
         Assert.Equal("Plane", Engine.SceneName);
         Assert.Contains("\"difficoltà\": \"1\"", GameObject.Find("JsonParametri(Clone)").GetComponent<UnityEngine.UI.Text>().text);
+        Do("drag -8.5,4.5 8.5,4.5", "click FunzioneEsecutiva", "pick dropDownListaGiochi Ninja", "pick dropdownLunghezzaDellaSequenza 4",
+            "click iniziaButton", "drag -8.5,4.5 8.5,4.5", "click FunzioneEsecutiva");
+        Assert.Contains("dropdownLunghezzaDellaSequenza [dropdown] \"4\"", ScreenText);
+        Do("click iniziaButton");
+        Assert.Contains("\"difficoltà\": \"2\"", GameObject.Find("JsonParametri(Clone)").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]
@@ -136,11 +141,11 @@ public class TrainingTests
     {
         Play("attenzioneButton", "Snowman", 2, hint: true);
         Until(() => Sprites("Toys[1-9]\\d?").Any());
-        Do("wait 1", "drag " + Sprites("Toys[1-9]\\d?").First().Groups[1].Value + " coperchio", "wait 4");
+        Do("wait 1", "drag " + Sprites("Toys0").First().Groups[1].Value + " coperchio", "wait 4");
         Until(() => Sprites("Toys[1-9]\\d?").Any(m => At(m).x < 7));
         Do("wait 1", "click animazioneSuggerimento");
         Assert.True(10 == Sprites("Toys0").Count(m => m.Groups[2].Value == "#FFFFFF00"), ScreenText);
-        Do("drag " + Sprites("Toys0").First(m => m.Groups[2].Value == "").Groups[1].Value + " coperchio");
+        Do("drag " + Sprites("Toys[1-9]\\d?").Single().Groups[1].Value + " coperchio");
         Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
         Assert.Equal(new[] { "False", "True" }, Stored("snowman").Single()["dati"].Select(r => r["suggerimentoUsato"].ToString()));
@@ -149,7 +154,7 @@ public class TrainingTests
     [Fact]
     public void SweetsCountsTheMatchingCandiesAndAWrongOneEndsTheRound()
     {
-        Play("attenzioneButton", "Sweets", 2);
+        Play("attenzioneButton", "Sweets", 2, hint: true);
         string Sample() => Sprites("\\S+").First(m => m.Groups[1].Value == "bambino/0").Value.Split("[sprite ")[1].Split(' ')[0];
         Until(() => Sprites("\\S+").Any(m => m.Groups[1].Value == "bambino/0"));
         for (int found = 0; found < 7; found++)
@@ -159,10 +164,11 @@ public class TrainingTests
         }
         Until(() => Sprites("\\S+").Any(m => m.Groups[1].Value == "bambino/0") && Sprites(Sample()).Count(m => m.Groups[1].Value.StartsWith("step0/")) == 7);
         string sample = Sample();
+        Do("click animazioneSuggerimento");
         Do("drag " + Sprites("caramelle\\d+").First(m => m.Groups[1].Value.StartsWith("step0/") && !m.Value.Contains(sample + " ")).Groups[1].Value + " bambino");
         Until(() => Engine.SceneName == "FunzioneEsecutiva" && Results != "");
         Assert.StartsWith("Esercizi corretti: 1/2", Results);
-        Assert.Equal(2, Stored("sweets").Single()["dati"].Count());
+        Assert.Equal(new[] { "False", "True" }, Stored("sweets").Single()["dati"].Select(r => r["suggerimentoUsato"].ToString()));
     }
 
     [Fact]
