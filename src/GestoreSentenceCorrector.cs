@@ -1769,10 +1769,10 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
 
     private IEnumerator AnimazioneAperturaTastiera()
     {
-        // The keyboard field starts from the tapped word cut at the first apostrophe, comma,
-        // exclamation mark, question mark or colon. The student edits only the letters before that
-        // mark.
-        parolaDaScrivereText.text = eventi.currentSelectedGameObject.GetComponentInChildren<Text>().text.Split('’', ',', '!', '?', ':')[0];
+        // The keyboard field starts from the tapped word cut at the first apostrophe, comma, full
+        // stop, exclamation mark, question mark or colon. The student edits only the letters before
+        // that mark.
+        parolaDaScrivereText.text = eventi.currentSelectedGameObject.GetComponentInChildren<Text>().text.Split('’', ',', '.', '!', '?', ':')[0];
         StartCoroutine(AdattaParolaDaScrivere());
 
         // The confirm bar's animation is played backwards and the keyboard only opens once it has
@@ -1849,7 +1849,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(parolaDaScrivereText.text))
         {
-            if (parolaDaScrivereText.text != ParolaSelezionataGameObject.GetComponentInChildren<Text>().text.Split('’', ',', '!', '?', ':')[0])
+            if (parolaDaScrivereText.text != ParolaSelezionataGameObject.GetComponentInChildren<Text>().text.Split('’', ',', '.', '!', '?', ':')[0])
             {
                 string nuovoContenuto = parolaDaScrivereText.text;
                 // If the shown word starts with a capital, the typed word gets one too. For
@@ -1859,7 +1859,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                     nuovoContenuto = nuovoContenuto[0].ToString().ToUpper() + nuovoContenuto.Substring(1);
                 }
 
-                string[] contenutiSpeciali = new string[9] { "’", ",", "«", "»", "!", "?", ":", "“", "”"};
+                string[] contenutiSpeciali = new string[10] { "’", ",", ".", "«", "»", "!", "?", ":", "“", "”"};
                 // If the shown word contains any of these marks, its last character is appended to
                 // the typed word. This keeps trailing punctuation such as "casa," intact.
                 if (contenutiSpeciali.Any(ParolaSelezionataGameObject.GetComponentInChildren<Text>().text.Contains))

@@ -98,6 +98,19 @@ public class SentenceCorrectorTests
     }
 
     [Fact]
+    public void TheLastWordIsMendedWithoutItsFullStop()
+    {
+        Enter("Il nonno.");
+        Play();
+        Transform slot = ErrorSlots().Single();
+        Do(Click(slot));
+        Retype("nonno");
+        Assert.Equal("nonno.", slot.GetComponentInChildren<Text>().text);
+        Do("click buttonConfermaFrase", "wait 3");
+        Assert.Contains("\"Frasi corrette: 1/1", ScreenText);
+    }
+
+    [Fact]
     public void AListIsSavedWithANameFetchedAtTheNextEntryPreviewedAndDeleted()
     {
         Enter("Il gatto dorme sul divano", "La mamma prepara una torta");
