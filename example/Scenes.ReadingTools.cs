@@ -1,14 +1,19 @@
 // The scenes of the reading and writing tools (SentenceCorrector, Reader, Comprensione), reached
 // from the training tools hub. Same form as Scenes.cs: where objects sit, what starts hidden,
 // dropdown options, inspector-wired handlers.
+using System.Linq;
 using UnityStandIn;
 
 public static partial class Scenes
 {
+    /// <summary>The letters of SentenceCorrector's doubled-letter popup, as in the word tools'
+    /// (its "any letter" is named "Qualsiasi", the text the filters test for).</summary>
+    private static readonly string[] Doppie = { "Qualsiasi|B|C|D|F", "G|L|M|N|P", "R|S|T|V|Z" };
+
     static partial void RegisterReadingTools()
     {
         Engine.Register(
-            new SceneSpec("SentenceCorrector", typeof(GestoreSentenceCorrector),
+            new SceneSpec("SentenceCorrector", typeof(GestoreSentenceCorrector), new[] {
                 "contenitoreListe @ ScenaListePaziente/0/0/0", "titoloListaSelezionata @ ScenaListePaziente/1/0",
                 "anteprimaListaSelezionata @ ScenaListePaziente/1/1", "buttonEliminaLista @ ScenaListePaziente/2/0",
                 "buttonUsaQuestaLista @ ScenaListePaziente/2/1", "messaggioNessunaLista @ ScenaListePaziente/3",
@@ -38,7 +43,9 @@ public static partial class Scenes
                 "ScenaImpostazioni.active = false", "ScenaGioco.active = false", "Tastiera.active = false", "PopUp.active = false",
                 "PopUpSalvaLista.active = false", "popUpGesture.active = false", "PopUpEliminaLista.active = false",
                 "PopUpStrutturaSillabicaDoppie.active = false", "popUpRiprova.active = false", "PrefabLista.prefab = true",
-                "Tastiera/#4.name = Canc", "numeroDiFrasiPiù.name = Più", "numeroDiFrasiMeno.name = Meno"),
+                "Tastiera/#4.name = Canc", "numeroDiFrasiPiù.name = Più", "numeroDiFrasiMeno.name = Meno"
+            }.Concat(Grid("PopUpStrutturaSillabicaDoppie/1", "GestioneCampoLetteraDoppia", Doppie))
+            .Concat(GridNames("PopUpStrutturaSillabicaDoppie/1", Doppie)).ToArray()),
             new SceneSpec("Reader", typeof(GestoreReader),
                 "contentBraniPaziente @ ScenaBraniPaziente/0/0/0", "titoloBranoSelezionato @ ScenaBraniPaziente/1/0",
                 "anteprimaBranoSelezionato @ ScenaBraniPaziente/1/1/0/0/0", "buttonEliminaBrano @ ScenaBraniPaziente/2/0",

@@ -256,7 +256,7 @@ public class SentenceCorrectorTests
             ("Errori non fonologici", "H mancanti", new string[0], 1, (o, e) => OneLess(o.ToLower(), e.ToLower(), i => o[i] == 'h' || o[i] == 'H')),
             ("Errori fonetici", "Accento", new string[0], 1, (o, e) => OneChanged(o, e, (a, b) => "àèéìòù".Contains(a) && "aeeiou"["àèéìòù".IndexOf(a)] == b)),
             ("Errori fonetici", "Doppie", new string[0], 1, (o, e) => OneLess(o, e, i => i + 1 < o.Length && o[i] == o[i + 1])),
-            ("Errori fonetici", "Doppie", new[] { "call GestioneCampoLetteraDoppia L" }, 1, (o, e) => OneLess(o, e, i => i + 1 < o.Length && o[i] == 'l' && o[i + 1] == 'l')),
+            ("Errori fonetici", "Doppie", new[] { "click campoLettera/1", "click PopUpStrutturaSillabicaDoppie/1/#1/L" }, 1, (o, e) => OneLess(o, e, i => i + 1 < o.Length && o[i] == 'l' && o[i + 1] == 'l')),
         };
         foreach (var c in cases)
         {
