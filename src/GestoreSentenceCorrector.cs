@@ -1223,7 +1223,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
 
     /// <summary>
     /// Runs synchronously on the main thread. Each list in "data" becomes a button named with its
-    /// id. In the preview, spaces in "elenco" are replaced with line breaks.
+    /// id. The preview shows "elenco", which holds one sentence a line.
     /// </summary>
     private void CaricaListe()
     {
@@ -1243,7 +1243,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                 nuovaLista.transform.GetChild(1).GetChild(0).GetComponent<TextMeshProUGUI>().text = lista["nome"].ToString();
                 nuovaLista.transform.SetParent(contenitoreListe); 
 
-                nuovaLista.GetComponent<Button>().onClick.AddListener(() => MostraAnteprimaListaScelta(lista["nome"].ToString(), lista["elenco"].ToString().Replace(' ', '\n'), JObject.Parse(lista.ToString()), nuovaLista));
+                nuovaLista.GetComponent<Button>().onClick.AddListener(() => MostraAnteprimaListaScelta(lista["nome"].ToString(), lista["elenco"].ToString(), JObject.Parse(lista.ToString()), nuovaLista));
 
                 nuovaLista.transform.localScale = Vector3.one;
             }
@@ -1288,6 +1288,12 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
     private void UsaQuestaLista()
     {
         modalità = "Carica";
+        // The list's error type is set on the filters as if chosen there, then its own sentences
+        // take the place of the filters' ones and get their errors as in "Crea" mode.
+        DropdownContenuto.value = DropdownContenuto.options.FindIndex(x => x.text == listaCaricata["contenuto"].ToString());
+        DropdownTipoErrore.value = DropdownTipoErrore.options.FindIndex(x => x.text == listaCaricata["tipoErrore"].ToString());
+        listaFiltrata = listaCaricata["elenco"].ToString().Split('\n').Select(x => new Frasi.Riga { frase = x }).ToList();
+        ApplicaFiltri();
         StartCoroutine("ApriScenaImpostazioni");
     }
 
@@ -1373,10 +1379,10 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
             }
             else if (modalità == "Carica")
             {
-                // In "Carica" mode the sentences are the preview lines of the chosen list, one per
-                // line. The original sentences are still read from listaFiltrata by the same
-                // index.
-                listaDaMostrare = anteprimaListaSelezionata.text.Split('\n').ToList(); // anteprimaListaSelezionata da json
+                // In "Carica" mode every sentence of the chosen list is shown, with the errors that
+                // UsaQuestaLista made. The original sentences are read from listaFiltrata by the
+                // same index.
+                listaDaMostrare = listaModificata.ToList();
             }
 
             // Adatto grafia
@@ -2517,7 +2523,6 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
 
     public IEnumerator ApriScenaMenu()
     {
-        modalità = "";
         eventi.enabled = false;
         yield return new WaitForSeconds(.05f);
         eventi.enabled = true;
@@ -2531,6 +2536,12 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
 
     public IEnumerator ApriScenaFiltri()
     {
+        // After a list was played, listaFiltrata and listaModificata hold its sentences: the
+        // filters' ones are made again.
+        if (modalità == "Carica")
+        {
+            GeneraLista();
+        }
         modalità = "Crea";
         eventi.enabled = false;
         yield return new WaitForSeconds(.05f);
@@ -2693,7 +2704,8 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
         }
         else if (modalità == "Carica")
         {
-            Debug.Log("da fare");
+            jsonBody += "    \"contenuto\": \"" + listaCaricata["contenuto"].ToString() + "\"," + "\n" +
+                        "    \"tipoErrore\": \"" + listaCaricata["tipoErrore"].ToString() + "\"," + "\n";
         }
       
         // Every value is sent as a JSON string, numbers included. The body is built by
@@ -3058,12 +3070,13 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                             request.AddHeader("x-app-ted", "");
                             request.AddHeader("authorization", "Bearer " + PlayerPrefs.GetString("token"));
 
+                            // "elenco" keeps the sentences apart, one a line.
                             string body = "{" +
                                 "\n" +
                                 "    \"nome\": \"" + PopUpSalvaLista.transform.GetChild(3).GetComponent<InputField>().text + "\",\n" +
                                 "    \"contenuto\": \"" + DropdownContenuto.options[DropdownContenuto.value].text + "\",\n" +
                                 "    \"tipoErrore\": \"" + DropdownTipoErrore.options[DropdownTipoErrore.value].text + "\",\n" +
-                                "    \"elenco\": \"" + string.Join(" ", listaDaSalvare) + "\",\n" +
+                                "    \"elenco\": \"" + string.Join("\\n", listaDaSalvare) + "\",\n" +
                                 "    \"paziente_id\": \"" + GestoreInterfaccia.idStudenteSelezionato + "\"\n" +
                                 "}";
                             request.AddParameter("application/json", body, ParameterType.RequestBody);
@@ -3091,7 +3104,7 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
                                 nuovaLista.transform.GetChild(1).GetChild(0).GetComponent<TextMeshProUGUI>().text = PopUpSalvaLista.transform.GetChild(3).GetComponent<InputField>().text;
                                 nuovaLista.GetComponent<Button>().onClick.AddListener(delegate
                                 {
-                                    MostraAnteprimaListaScelta(PopUpSalvaLista.transform.GetChild(3).GetComponent<InputField>().text, String.Join(" ", listaDaSalvare).Replace(' ', '\n'), JObject.Parse(body), nuovaLista);
+                                    MostraAnteprimaListaScelta(PopUpSalvaLista.transform.GetChild(3).GetComponent<InputField>().text, String.Join("\n", listaDaSalvare), JObject.Parse(body), nuovaLista);
                                 });
                                 // The new list button is added only after the service returns its
                                 // id, which becomes the button's name and is needed for deletion.

@@ -111,6 +111,38 @@ public class SentenceCorrectorTests
     }
 
     [Fact]
+    public void ASavedListIsPlayedWithItsOwnSentencesAndErrorAndPosted()
+    {
+        string[] frasi = { "Il gatto mangia la pappa", "La mamma compra il latte", "Il nonno legge un libro" };
+        Enter(frasi);
+        Do("pick DropdownContenuto \"Errori fonetici\"", "pick DropdownTipoErrore Doppie", "type numeroDiFrasi/1/1 3");
+        Do("click ButtonSalva", "type PopUpSalvaLista/3 Doppie", "click PopUpSalvaLista/4", "click PopUp/0/1", "click Indietro", "click sentenceCorrector");
+        Do("click contenitoreListe/#0");
+        Assert.Equal(frasi.Order(), ((GestoreSentenceCorrector)Engine.Manager).anteprimaListaSelezionata.text.Split('\n').Order());
+        Do("click buttonUsaQuestaLista", "click ButtonAvanti", "click popUpGesture/0/1", "click ButtonAvanti");
+        var giocate = new List<string>();
+        foreach (string _ in frasi)
+        {
+            Transform slot = ErrorSlots().Single();
+            string target = slot.GetChild(0).name, shown = slot.GetComponentInChildren<Text>().text;
+            Assert.Contains(Enumerable.Range(0, target.Length - 1), i => target[i] == target[i + 1] && target.Remove(i, 1) == shown);
+            giocate.Add(string.Join(" ", Slots().Select(t => t == slot ? target : t.GetComponentInChildren<Text>().text)));
+            if (giocate.Count == 1)
+            {
+                Do(Click(slot));
+                Retype(target);
+            }
+            Do("click buttonConfermaFrase", "wait 3");
+        }
+        Assert.Equal(frasi.Order(), giocate.Order());
+        Assert.Contains("\"Frasi corrette: 1/3", ScreenText);
+        JsonElement session = Session();
+        Assert.Equal("Errori fonetici", session.GetProperty("esercizio").GetProperty("contenuto").GetString());
+        Assert.Equal("Doppie", session.GetProperty("esercizio").GetProperty("tipoErrore").GetString());
+        Assert.Equal(new[] { "True", "False", "False" }, session.GetProperty("dati").EnumerateArray().Select(r => r.GetProperty("accuratezza").GetString()));
+    }
+
+    [Fact]
     public void AListIsSavedWithANameFetchedAtTheNextEntryPreviewedAndDeleted()
     {
         Enter("Il gatto dorme sul divano", "La mamma prepara una torta");
