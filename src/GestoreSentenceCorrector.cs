@@ -2536,12 +2536,6 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
 
     public IEnumerator ApriScenaFiltri()
     {
-        // After a list was played, listaFiltrata and listaModificata hold its sentences: the
-        // filters' ones are made again.
-        if (modalità == "Carica")
-        {
-            GeneraLista();
-        }
         modalità = "Crea";
         eventi.enabled = false;
         yield return new WaitForSeconds(.05f);
