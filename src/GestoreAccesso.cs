@@ -210,6 +210,7 @@ public class GestoreAccesso : MonoBehaviour
         {
             var json = JObject.Parse(response.Content);
 
+            listaStudenti.Clear();
             foreach (JToken child in json["apps"].Children())
             {
                 Studente s = new Studente
@@ -263,6 +264,7 @@ public class GestoreAccesso : MonoBehaviour
         if (response.IsSuccessful)
         {
             JArray json = JArray.Parse(response.Content);
+            listaClassi.Clear();
 
             foreach (JToken child in json)
             {
