@@ -110,6 +110,7 @@ public class GestoreAccessoIOS : MonoBehaviour
 
         if (response.IsSuccessful)
         {
+            listaStudenti.Clear();
             foreach (JToken n in JObject.Parse(response.Content)["apps"].Children())
             {
                 Studente tmp = new Studente();
@@ -170,6 +171,7 @@ public class GestoreAccessoIOS : MonoBehaviour
 
         if (response.IsSuccessful)
         {
+            listaClassi.Clear();
             foreach (JToken n in JArray.Parse(response.Content))
             {
                 Classe tmp = new Classe();
