@@ -1007,6 +1007,7 @@ public class GestoreCars : MonoBehaviour
             {
                 // The piece is parented to the car while it turns, so it rotates along with the
                 // car. Afterwards it is returned to its node in the tree.
+                piattaformaDaRuotare.transform.rotation = macchina.transform.rotation;
                 piattaformaDaRuotare.transform.parent = macchina.transform;
                 
                 if(percorso[i] == 0) // sx
