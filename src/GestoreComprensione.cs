@@ -190,6 +190,7 @@ public class GestoreComprensione : MonoBehaviour
         else if (ScenaMostraBrano.activeSelf)
         {
             if (voce != null && voce.isPlaying) voce.Stop();
+            TextToSpeech.Instance.StopSpeak();
             StopAllCoroutines();
             titoloComprensione.SetActive(true);
             ScenaMostraBrano.SetActive(false);
@@ -504,6 +505,7 @@ public class GestoreComprensione : MonoBehaviour
         tempoLetturaAttivo = false;
         yield return new WaitForSeconds(0.05f);
         if (voce != null && voce.isPlaying) voce.Stop();
+        TextToSpeech.Instance.StopSpeak();
         // This also stops the speech-delay coroutine of ApriScenaMostraBrano if it is still
         // waiting. This coroutine is stopped too, but only at its next yield, and none follows, so
         // the rest still runs.
