@@ -49,6 +49,9 @@ public class GestoreNumeriParametri : MonoBehaviour
     private int numeroMassimo = 20;
     private EventSystem eventi;
 
+    // Static, so the class chosen for the last run survives scene loads.
+    private static int classeSalvata;
+
     /// <summary>
     /// Static, so it survives scene loads. The exercise scene can leave a results text here, which
     /// is shown once on returning and then cleared.
@@ -90,12 +93,12 @@ public class GestoreNumeriParametri : MonoBehaviour
             valoreNumeroDiEsercizi.text = parametriJson["quantità"].ToString();
             valoreNumeroMinimo.text = parametriJson["minimoRange"].ToString();
             valoreNumeroMassimo.text = parametriJson["massimoRange"].ToString();
+            dropDownClasse.value = classeSalvata;
             
-            // Minimum is checked before maximum, so the button states end up consistent with the
-            // restored pair. numeroMassimo is still the default 20 here, so a saved maximum above
-            // 20 is cut to 20.
-            OnEndEditMinimo();
+            // Maximum is checked before minimum, so the button states end up consistent with the
+            // restored pair. numeroMassimo matches the restored class here.
             OnEndEditMassimo();
+            OnEndEditMinimo();
             
             if (Int32.Parse(valoreNumeroDiEsercizi.text) > 1)
             {
@@ -337,6 +340,7 @@ public class GestoreNumeriParametri : MonoBehaviour
     {
         GameObject parametriJson = new GameObject();
         parametriJson.AddComponent<Text>();
+        classeSalvata = dropDownClasse.value;
         
         // Every value is written as a JSON string, and Awake parses them back with int.Parse. The
         // trailing comma before the closing brace is accepted by JObject.Parse.
