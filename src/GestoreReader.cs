@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using static BraniReader;
 using System.Linq;
 using TMPro;
+using System.Globalization;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using AudioSystem;
@@ -405,10 +406,9 @@ public class GestoreReader : MonoBehaviour
                 branoDiviso = branoDivisoInFrasi;
             }
 
-            // sillabe_al_sec is used as seconds per syllable in the waits below. float.Parse uses
-            // the current culture, which has to accept the comma that CambiaNumeroDiSillabeAlSec
-            // writes.
-            sillabe_al_sec = float.Parse(campoSillabeAlSec.text);
+            // sillabe_al_sec is used as seconds per syllable in the waits below. The comma that
+            // CambiaNumeroDiSillabeAlSec writes is read back as a decimal point.
+            sillabe_al_sec = float.Parse(campoSillabeAlSec.text.Replace(",", "."), CultureInfo.InvariantCulture);
 
             anteprimaMostraBrano.text = "";
 
@@ -808,7 +808,7 @@ public class GestoreReader : MonoBehaviour
                 branoDiviso = branoDivisoInFrasi;
             }
 
-            sillabe_al_sec = float.Parse(campoSillabeAlSec.text);
+            sillabe_al_sec = float.Parse(campoSillabeAlSec.text.Replace(",", "."), CultureInfo.InvariantCulture);
 
             anteprimaStile.text = "";
 
@@ -908,7 +908,7 @@ public class GestoreReader : MonoBehaviour
                 branoDiviso = branoDivisoInFrasi;
             }
 
-            sillabe_al_sec = float.Parse(campoSillabeAlSec.text);
+            sillabe_al_sec = float.Parse(campoSillabeAlSec.text.Replace(",", "."), CultureInfo.InvariantCulture);
 
             anteprimaFiltri.text = "";
 
@@ -1012,7 +1012,7 @@ public class GestoreReader : MonoBehaviour
         {
             // The step is 0.5. The dot is replaced by a comma so the text matches "9,5" and "0,5"
             // below whatever culture formatted it.
-            campoSillabeAlSec.text = (float.Parse(campoSillabeAlSec.text) + 0.5f).ToString().Replace(".", ",");  // incremento il campo sillabe al secondo
+            campoSillabeAlSec.text = (float.Parse(campoSillabeAlSec.text.Replace(",", "."), CultureInfo.InvariantCulture) + 0.5f).ToString(CultureInfo.InvariantCulture).Replace(".", ",");  // incremento il campo sillabe al secondo
 
             if (!MenoSillabeAlSec.GetComponent<Button>().interactable)    // se prima il valore minimo era attivo
                 MenoSillabeAlSec.GetComponent<Button>().interactable = true;        // lo riabilito
@@ -1029,7 +1029,7 @@ public class GestoreReader : MonoBehaviour
             if (!PiùSillabeAlSec.GetComponent<Button>().interactable)    // se prima il valore massimo era attivo
                 PiùSillabeAlSec.GetComponent<Button>().interactable = true;  // lo riabilito
 
-            campoSillabeAlSec.text = (float.Parse(campoSillabeAlSec.text) - 0.5f).ToString().Replace(".", ",");    // decremento il campo sillabe al secondo
+            campoSillabeAlSec.text = (float.Parse(campoSillabeAlSec.text.Replace(",", "."), CultureInfo.InvariantCulture) - 0.5f).ToString(CultureInfo.InvariantCulture).Replace(".", ",");    // decremento il campo sillabe al secondo
 
             if (campoSillabeAlSec.text == "0,5")        // se il valore è minimo
             {
