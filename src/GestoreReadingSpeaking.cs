@@ -165,16 +165,16 @@ public class GestoreReadingSpeaking : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            // The sample is recorded before the raycast, so a press that misses every collider
-            // still adds one. Seconds become milliseconds here: 0.75 s is stored as 750.
-            listaTreazione.Add((int)(treazione*1000));
-
             //Ray cast
             RaycastHit2D hit = Physics2D.GetRayIntersection(Camera.main.ScreenPointToRay(Input.mousePosition));
             // Only a press on an enabled collider starts a check. Verifica disables all ten
             // colliders at once, so a second hit cannot be scored while a round is resolving.
             if (hit.collider != null)
             {
+                // The sample is recorded only for a press on an enabled target. Seconds become
+                // milliseconds here: 0.75 s is stored as 750.
+                listaTreazione.Add((int)(treazione*1000));
+
                 // The timer stops on the first valid hit. It restarts only when Run re-enables the
                 // targets.
                 treazioneattivo = false;
