@@ -1451,7 +1451,7 @@ public class GestoreRiordinaLaSequenza : MonoBehaviour
         // path as a manual pick. This includes the train, the counters and the end of the
         // sequence. suggerimentoDisponibile is set to false first, so the hint is offered only
         // once per run.
-        StartCoroutine(ContinuoGestioneTastoScelto(GameObject.Find(listaSequenzaOrdinata[indiceNumeroSequenzaAttuale]).transform.parent.GetComponent<Button>()));
+        GestioneTastoScelto(GameObject.Find(listaSequenzaOrdinata[indiceNumeroSequenzaAttuale]).transform.parent.GetComponent<Button>());
     }
     #endregion
     /// <summary>
