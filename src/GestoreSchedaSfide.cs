@@ -494,6 +494,7 @@ public class GestoreSchedaSfide : MonoBehaviour
         {
             //disattivo suggerimenti e riporto spazio laterale
             animazioneSuggerimentoRossi["ApparizioneSuggerimentoRossi"].speed = -1;
+            animazioneSuggerimentoRossi["ApparizioneSuggerimentoRossi"].time = animazioneSuggerimentoRossi["ApparizioneSuggerimentoRossi"].length;
             animazioneSuggerimentoRossi.Play();
             suggerimentoRossiAttivo = false;
         }
@@ -543,6 +544,7 @@ public class GestoreSchedaSfide : MonoBehaviour
         {
             //disattivo suggerimenti e riporto spazio laterale
             animazioneSuggerimentoAzzurri["ApparizioneSuggerimentoAzzurri"].speed = -1;
+            animazioneSuggerimentoAzzurri["ApparizioneSuggerimentoAzzurri"].time = animazioneSuggerimentoAzzurri["ApparizioneSuggerimentoAzzurri"].length;
             animazioneSuggerimentoAzzurri.Play();
             suggerimentoAzzurriAttivo = false;
         }
