@@ -17,10 +17,10 @@ public partial class GestoreScribis : MonoBehaviour
         //PAROLE
         if (contenutoDellaLista.GetComponentInChildren<Dropdown>().value == 0)
         {
-            //Randomizza le righe;
-            Tabella.RandomizzaRighe(lista);
             //Tutte le righe;
             lista = GestoreInterfaccia.tabella.GetRowList();
+            //Randomizza le righe;
+            Tabella.RandomizzaRighe(lista);
             //Seleziona le righe estraendo quelle che corrispondono all'opzione corrispondente del filtro Numero Sillabe;
             lista = lista.FindAll(x => int.Parse(x.numero_sillabe) <= int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text)).FindAll(x => int.Parse(x.numero_sillabe) >= int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text)).FindAll(x => x.classe_grammaticale != "articolo" && x.classe_grammaticale != "congiunzione" && x.classe_grammaticale != "interiezione").FindAll(x => int.Parse(x.numero_lettere) <= 10);
             //Seleziona le righe estraendo quelle che corrispondono all'opzione corrispondente del filtro Classe Grammaticale;
@@ -127,12 +127,12 @@ public partial class GestoreScribis : MonoBehaviour
         //SILLABE
         else if (contenutoDellaLista.GetComponentInChildren<Dropdown>().value == 2)
         { 
-            //Randomizza le righe;
-            Sillabe.RandomizzaRighe(listaSillabe);
             //Tutte le righe;
             listaSillabe = GestoreInterfaccia.sillaba.GetRowList();
             //Seleziona le righe estraendo quelle corrispondono all'opzione corrispondente del filtro Struttura ortografica (= Sillabe Aperte o Chiuse); 
             if (strutturaOrtograficaSillaba.gameObject.activeSelf && strutturaOrtograficaSillaba.GetChild(1).GetChild(2).GetComponent<Text>().text != "Tutte") listaSillabe = GestoreInterfaccia.sillaba.GetRowList().FindAll(x => x.struttura_ortografica == strutturaOrtograficaSillaba.GetChild(1).GetChild(2).GetComponent<Text>().text);
+            //Randomizza le righe;
+            Sillabe.RandomizzaRighe(listaSillabe);
 
             //Destroy tutti i bottoni delle parole esistenti;
             foreach (Transform child in contenitoreParole)
