@@ -428,9 +428,8 @@ public partial class GestoreScribis : MonoBehaviour {
                 for (int i = 0; i < ((this.lista.Count < num) ? this.lista.Count : num); i++) {
                     this.CreaBottoneParola(this.lista[i].parola, i, "Parola");
                 }
-            } else {
-                // A count of 1 or less uses the single-button layout. This indexes element 0, so
-                // the list must not be empty here.
+            } else if (this.lista.Count > 0) {
+                // A count of 1 or less uses the single-button layout, when the list holds an item.
                 this.CreaBottoneParolaSingola(this.lista[0].parola, "Parola");
             }
         } else if (this.contenutoDellaLista.GetComponentInChildren<Dropdown>().value == 1) {
