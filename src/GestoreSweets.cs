@@ -76,8 +76,6 @@ public class GestoreSweets : MonoBehaviour
         // the board still fits.
         if (Screen.width / (float)Screen.height < 1.4f)
             Camera.main.orthographicSize = 6.0f;
-        // SetBlur runs before difficolta is parsed, so it still sees the default field value here.
-        SetBlur();
         JObject jsonParameters = JObject.Parse(GameObject.Find("JsonParametri(Clone)").GetComponent<Text>().text);
         popUpRiprova.transform.GetChild(0).GetChild(1).GetComponent<Button>().onClick
             .AddListener(delegate
@@ -91,6 +89,8 @@ public class GestoreSweets : MonoBehaviour
                 SceneManager.LoadScene("FunzioneEsecutiva");
             });
         difficolta = int.Parse(jsonParameters["difficoltà"].ToString());
+        // SetBlur runs after difficolta is parsed, so it sees the session's value here.
+        SetBlur();
         prompt = jsonParameters["prompt"].ToString() == "1";
         quantità = int.Parse(jsonParameters["quantità"].ToString());
         // Sized before any round starts because quantità is decremented per round in Run.
