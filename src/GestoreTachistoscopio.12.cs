@@ -299,7 +299,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
     /// This fills the patient-list panel with one button per list returned by the server. The
     /// spinner stays visible for the whole call.
     /// </summary>
-    private void CaricaListe(){
+    private async void CaricaListe(){
         // The loading overlay is shown first. It is hidden again at the end on both the success
         // path and the failure path.
         caricamento.SetActive(true);
@@ -313,9 +313,9 @@ public partial class GestoreTachistoscopio : MonoBehaviour
         // The bearer token comes from PlayerPrefs. If the key is missing, GetString returns an
         // empty string and the server decides how to answer.
         request.AddHeader("authorization", "Bearer " + PlayerPrefs.GetString("token"));
-        // Execute is synchronous, so the frame is blocked until the server replies or the request
+        // The request is awaited, so frames keep running until the server replies or the request
         // fails.
-        RestResponse response = client.Execute(request);
+        RestResponse response = await client.ExecuteAsync(request);
 
         // Any non-success status falls through to the toast branch below, and no list buttons are
         // created.
