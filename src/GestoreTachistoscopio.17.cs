@@ -62,14 +62,14 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 List<string> listaCasuali = tabella.GetRowList().Select(x => x.parola).ToList();
 
 
-                // Random.Range with ints excludes the upper bound, so the count of syllables runs
-                // from the lower field up to one less than the upper field.
-                int numeroDiSillabe = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+                // Random.Range with ints excludes the upper bound, so one is added to let the count
+                // of syllables run from the lower field up to the upper field.
+                int numeroDiSillabe = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
                 if (!string.IsNullOrEmpty(campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower()))
                 {
-                    // Substring throws when a syllable is shorter than the typed start, so every
-                    // syllable must be at least that long.
-                    newPossibili = listaSillabeTutte.FindAll(x => x.sillaba.Substring(0, campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower().Length) == campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower());
+                    // Only syllables that begin with the typed start are kept; shorter syllables
+                    // simply do not match.
+                    newPossibili = listaSillabeTutte.FindAll(x => x.sillaba.StartsWith(campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower(), StringComparison.Ordinal));
                 }
 
                 string output = "";
@@ -79,7 +79,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 if (strutturaDaUsareNonParole != "Tutte")
                 {
                     // An empty match list makes Random.Range(0, 0) return 0 and the index throws.
-                    List<string> listaPossibiliS1 = listaSillabeTutte.FindAll(x => x.struttura_ortografica == strutturaDaUsareNonParole).Select(x => x.sillaba).ToList();
+                    List<string> listaPossibiliS1 = newPossibili.FindAll(x => x.struttura_ortografica == strutturaDaUsareNonParole).Select(x => x.sillaba).ToList();
 
                     output += listaPossibiliS1[UnityEngine.Random.Range(0, listaPossibiliS1.Count)];
                 }
@@ -92,10 +92,12 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 // syllable reads slot 2.
                 for (int i = 1; i < numeroDiSillabe; i++)
                 {
+                    string prefisso = output;
                     do
                     {
-                        // Each retry appends another syllable without resetting output, so output
-                        // only grows until it no longer equals a real word.
+                        // Each retry restarts from the syllables chosen so far and draws this
+                        // syllable again, until output no longer equals a real word.
+                        output = prefisso;
                         strutturaDaUsareNonParole = strutturaOrtograficaNonParole.GetChild(i + 2).GetChild(1).GetChild(2).GetComponent<Text>().text;
 
                         if (strutturaDaUsareNonParole != "Tutte")
