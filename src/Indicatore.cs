@@ -17,14 +17,17 @@ public class Indicatore : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaving any collider clears the name, so with overlapping territories the last exit wins,
-    /// even if another contact is still active.
+    /// Leaving the recorded territory clears the name; leaving any other collider keeps the
+    /// current contact.
     /// </summary>
     void OnCollisionExit2D(Collision2D collision)
     {
 
-        transform.GetChild(0).gameObject.SetActive(false);
         collision.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled = false;
-        territorio = "";
+        if (territorio == collision.gameObject.name)
+        {
+            transform.GetChild(0).gameObject.SetActive(false);
+            territorio = "";
+        }
     }
 }
