@@ -84,7 +84,7 @@ public class Opera : MonoBehaviour
 
         // The platform's GameObject name must be its integer index; drops on the platform stored
         // in pianoChiuso are ignored.
-        if (colpito != null && int.Parse(colpito.name) != gestore.GetComponent<GestoreRiconosciLeOpereDarte>().pianoChiuso)
+        if (colpito != null && int.TryParse(colpito.name, out int indicePiano) && indicePiano != gestore.GetComponent<GestoreRiconosciLeOpereDarte>().pianoChiuso)
         {
             StartCoroutine(animazione(colpito));
         }
