@@ -140,13 +140,12 @@ public class GestoreLecturaHablar : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.Mouse0))
         {
-            // Every left click records the elapsed time in milliseconds, even one that hits no
-            // target or comes while targets are disabled, so the average includes these samples.
-            // Example: treazione 1.25 s gives 1250.
-            listaTreazione.Add((int)(treazione*1000f));
             RaycastHit2D hit = Physics2D.GetRayIntersection(Camera.main.ScreenPointToRay(Input.mousePosition));
             if (hit.collider != null)
             {
+                // Only a click on an enabled target records the elapsed time in milliseconds.
+                // Example: treazione 1.25 s gives 1250.
+                listaTreazione.Add((int)(treazione*1000f));
                 // The timer stops here and is reset to zero in Run before it starts again, so each
                 // sample covers one word.
                 treazioneattivo = false;

@@ -734,13 +734,14 @@ public class GestoreLectureParler : MonoBehaviour
         /*Registra il ms di pressione del mouse*/
         if (Input.GetKeyDown(KeyCode.Mouse0))
         {
-            // The casts truncate, so 1.2499 s is stored as 1249 ms.
-            listaTreazione.Add((int)(treazione * 1000));
             /*Compila un raycast che esce dalla telecamera*/
             RaycastHit2D hit = Physics2D.GetRayIntersection(Camera.main.ScreenPointToRay(Input.mousePosition), Mathf.Infinity);
             /*Se vieni colpito da un collider ed è un oggetto avvia l'animazione relativa e esce dall'attesa di click*/
             if (hit.collider != null)
             {
+                // Only a press on an enabled target is recorded. The casts truncate, so 1.2499 s
+                // is stored as 1249 ms.
+                listaTreazione.Add((int)(treazione * 1000));
                 /*Disabilito la possibilità di fare click*/
                 treazioneattivo = false;
                 /*Avvio la verifica dell'esattezza della risposta*/
