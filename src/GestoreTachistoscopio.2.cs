@@ -21,11 +21,11 @@ public partial class GestoreTachistoscopio : MonoBehaviour
         // when its index is above 0.
         if(contenutoDellaLista.GetComponentInChildren<Dropdown>().value == 0)
         {
-            Tabella.RandomizzaRighe(lista);
             // Keeps rows whose syllable count lies between the two displayed bounds, inclusive.
             // With bounds 2 and 4, words of 2, 3 or 4 syllables pass. int.Parse throws if a label
             // or numero_sillabe is not an integer.
             lista = GestoreInterfaccia.tabella.GetRowList().FindAll(x => int.Parse(x.numero_sillabe) <= int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text)).FindAll(x => int.Parse(x.numero_sillabe) >= int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+            Tabella.RandomizzaRighe(lista);
             if(campoClasseGrammaticale.GetComponent<Dropdown>().value != 0)
             {
                 // The comparison uses the lowercased label, so class values in the table must be
@@ -187,7 +187,6 @@ public partial class GestoreTachistoscopio : MonoBehaviour
         else if(contenutoDellaLista.GetComponentInChildren<Dropdown>().value == 2)
         {
             //Le parole sillaba hanno solo la struttura ortografica come parametro
-            Sillabe.RandomizzaRighe(listaSillabe);
             // Starts from the full syllable table, so no criterion other than spelling structure
             // applies.
             listaSillabe = GestoreInterfaccia.sillaba.GetRowList();
@@ -199,6 +198,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 listaSillabe = GestoreInterfaccia.sillaba.GetRowList().FindAll(x => x.struttura_ortografica == strutturaOrtograficaSillaba.GetChild(1).GetChild(2).GetComponent<Text>().text);
                 
             }
+            Sillabe.RandomizzaRighe(listaSillabe);
 
             foreach (Transform parola in contenitoreParole)
             {
