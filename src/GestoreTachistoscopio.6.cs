@@ -275,8 +275,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
             // Shuffling first means the first N entries form a fresh random selection each time.
             Tabella.RandomizzaRighe(lista);
             contaParole=int.Parse(numeroDiParole.GetChild(1).GetChild(1).GetComponentInChildren<InputField>().text);
-            // A count of 1 or less shows a single item from index 0. An empty list would fail
-            // there.
+            // A count of 1 or less shows a single item from index 0, when the list holds one.
             if(contaParole>1){
                 // Shows min(list size, requested count). With 5 words and 8 requested, 5 buttons
                 // are made.
@@ -285,7 +284,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 }
 
                 
-            }else{
+            }else if(lista.Count>0){
                 CreaBottoneParolaSingola(lista[0].parola,"Parola");
             }
             
