@@ -221,10 +221,10 @@ public partial class GestoreScribis : MonoBehaviour
 
     /// <summary>
     /// Fills contenitoreListe with one button per saved list of the selected patient. The request
-    /// is synchronous, so the frame blocks until the server answers, and the loading overlay is
+    /// is awaited, so frames keep running until the server answers, and the loading overlay is
     /// hidden on both success and failure.
     /// </summary>
-    private void CaricaListe()
+    private async void CaricaListe()
     {
         RestClient client = new RestClient("https://apps.server.example/ted-mobile/liste/" + GestoreInterfaccia.idStudenteSelezionato);
         RestRequest request = new RestRequest("", Method.Get);
@@ -234,7 +234,7 @@ public partial class GestoreScribis : MonoBehaviour
         // The bearer token comes from PlayerPrefs under "token"; if it is missing the header is
         // sent as "Bearer " with nothing after it.
         request.AddHeader("authorization", "Bearer " + PlayerPrefs.GetString("token"));
-        RestResponse response = client.Execute(request);
+        RestResponse response = await client.ExecuteAsync(request);
         if (response.IsSuccessful)
         {
             // Expects a "data" array whose items have "id", "nome" and "elenco"; a missing key

@@ -1222,17 +1222,17 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
     #region SCENAIERA
 
     /// <summary>
-    /// Runs synchronously on the main thread. Each list in "data" becomes a button named with its
-    /// id. The preview shows "elenco", which holds one sentence a line.
+    /// The request is awaited, so frames keep running until the server answers. Each list in
+    /// "data" becomes a button named with its id. The preview shows "elenco", which holds one sentence a line.
     /// </summary>
-    private void CaricaListe()
+    private async void CaricaListe()
     {
         var client = new RestClient("https://apps.example/ted-mobile/liste/"+GestoreInterfaccia.idStudenteSelezionato);
         var request = new RestRequest("", Method.Get);
         request.AddHeader("Content-Type", "application/json");
         request.AddHeader("x-app-ted", "");
         request.AddHeader("authorization", "Bearer "+PlayerPrefs.GetString("token"));
-        RestResponse response = client.Execute(request);
+        RestResponse response = await client.ExecuteAsync(request);
 
         if (response.IsSuccessful)
         {
