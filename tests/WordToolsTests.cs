@@ -83,6 +83,9 @@ public class WordToolsTests
         // the pairs of a new visit are the table's, once
         Do("click Indietro", "click tachistoscopioButton", "click nuovaListaButton", "pick contenutoDellaLista/1 \"Coppie minime\"");
         Assert.Equal(5, Items.Count);
+        // reshuffling a list that no word matches shows it empty
+        Do("pick contenutoDellaLista/1 Parole", "type numeroDiParole/1/1 1", "type campoInizialeDelleParole zzq", "click rimescolaButton");
+        Assert.Empty(Items);
         Assert.Empty(Engine.Errors);
     }
 
@@ -222,7 +225,10 @@ public class WordToolsTests
         Open("scribisButton");
         Do("click nuovaListaButton", "pick contenutoDellaLista/1 \"Coppie minime\"");
         Assert.Equal(5, Items.Count(x => x.Contains('/')));
-        Do("pick contenutoDellaLista/1 Parole", "type campoInizialeDelleParole tr", "type numeroDiParole/1/1 1", "click ButtonSalva",
+        Do("pick contenutoDellaLista/1 Parole", "type numeroDiParole/1/1 1", "type campoInizialeDelleParole zzq", "click rimescolaButton");
+        Assert.Empty(Items);
+        Assert.Empty(Engine.Errors);
+        Do("type campoInizialeDelleParole tr", "click ButtonSalva",
             "type PopUpSalvaLista/3 Treni", "click salva", "click chiudi", "click Indietro", "click scribisButton", "click contenitoreListe/#0");
         Assert.Equal("treno", Shown("anteprimaListaSelezionata"));
         Do("click buttonUsaQuestaLista", "pick DropdownCompito Dettato", "click ButtonAvanti", "click chiudi", "click ButtonAvanti", "wait 1");
