@@ -381,9 +381,9 @@ public partial class GestoreScribis : MonoBehaviour
 
 
             #region Scegliere la lunghezza della sillaba
-            // The maximum is exclusive here, so with values 2 and 4 the length is 2 or 3. When
-            // both values are equal, the result is that value.
-            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+            // The maximum is exclusive here, so one is added and with values 2 and 4 the length
+            // is 2, 3 or 4. When both values are equal, the result is that value.
+            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
             #endregion
 
 

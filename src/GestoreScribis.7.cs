@@ -69,8 +69,8 @@ public partial class GestoreScribis : MonoBehaviour
                     {
                         string parola = "";
                         // Syllable count is drawn once for this press. Random.Range with ints
-                        // excludes the upper bound, so a range of 2 to 4 yields 2 or 3.
-                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+                        // excludes the upper bound, so one is added: 2 to 4 yields 2, 3 or 4.
+                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
 
                         for (int j = 0; j < quantità; j++)
                         {
@@ -167,7 +167,7 @@ public partial class GestoreScribis : MonoBehaviour
                         string parola = "";
                         // As in the single path, one length is drawn and shared by every word in
                         // this batch.
-                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
 
                         for (int j = 0; j < quantità; j++)
                         {
@@ -335,7 +335,7 @@ public partial class GestoreScribis : MonoBehaviour
             string NonParola = "";
             // The bounds are also kept on their own, because a duplicate redraws the length as
             // well as the syllables.
-            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
             int lunghezzaMinima = int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text);
             int lunghezzaMassima = int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text);
 
@@ -402,7 +402,7 @@ public partial class GestoreScribis : MonoBehaviour
                         {
                             NonParola = "";
 
-                            lunghezza = rnd.Next(lunghezzaMinima, lunghezzaMassima);
+                            lunghezza = rnd.Next(lunghezzaMinima, lunghezzaMassima + 1);
 
                             if ((struttura_ortografica_non_parola = arrayStrutturaOrtrograficaNonParola[0]) != "Tutte")
                             {

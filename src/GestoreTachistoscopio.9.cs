@@ -61,11 +61,11 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                     if((copiaSillabeDaMostrare.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParole.GetChild(2).GetChild(1).GetChild(2).GetComponent<Text>().text).Count > 0 && !string.IsNullOrEmpty(campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower()) && strutturaOrtograficaNonParole.GetChild(2).GetChild(1).GetChild(2).GetComponent<Text>().text != "Tutte") || (string.IsNullOrEmpty(campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower()) || copiaSillabeDaMostrare.Count > 0 && !string.IsNullOrEmpty(campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower()) && strutturaOrtograficaNonParole.GetChild(2).GetChild(1).GetChild(2).GetComponent<Text>().text == "Tutte"))
                     {
                         string nonParola = "";
-                        // UnityEngine.Random.Range with int arguments excludes the maximum, so num
-                        // runs from the "da" value to one less than the "a" value. For example, 2
-                        // and 4 give 2 or 3 syllables. num is drawn once, so every non-word in
-                        // this batch shares the same length.
-                        int num = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+                        // UnityEngine.Random.Range with int arguments excludes the maximum, so one
+                        // is added to let num run from the "da" value up to the "a" value. For
+                        // example, 2 and 4 give 2, 3 or 4 syllables. num is drawn once, so every
+                        // non-word in this batch shares the same length.
+                        int num = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
                         for(int i = 0; i < quantità; i++)
                         {
                             nonParola = "";
@@ -160,8 +160,8 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                     {
                         string nonParola = "";
                         // Drawn once before the loop, so all up to ten new non-words get the same
-                        // syllable count, with the upper bound exclusive.
-                        int num = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+                        // syllable count, with the upper bound included.
+                        int num = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
                         for(int i = 0; i < quantità; i++)
                         {
                             nonParola = "";
@@ -331,8 +331,8 @@ public partial class GestoreTachistoscopio : MonoBehaviour
 
             string NonParola = "";
             // Drawn once, so every non-word in a full rebuild has the same syllable count, and the
-            // upper bound is never reached.
-            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+            // upper bound is included.
+            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
             int lunghezzaMinima = int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text);
             int lunghezzaMassima = int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text);
 
