@@ -390,8 +390,8 @@ public partial class GestoreScribis : MonoBehaviour
             //Se il campo non è vuoto filtro la lista di sillabe sulla base della prima parola
             if (!string.IsNullOrEmpty((campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower())))
             {
-                // The starting-letter filter is used only for the first syllable when its
-                // structure is "Tutte". Later syllables always draw from the full table.
+                // The starting-letter filter is used only for the first syllable, whatever its
+                // structure. Later syllables always draw from the full table.
                 listaDiFiltroPerSillabeNonInclusiInParole = prova.FindAll(arg);
             }
 
@@ -403,8 +403,7 @@ public partial class GestoreScribis : MonoBehaviour
             #region Prima sillaba
             if (strutturaOrtograficaNonParola != "Tutte")
             {
-                // A structure other than "Tutte" ignores the starting-letter filter.
-                listaAppoggioPerSillabeDiPartenza = prova.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
+                listaAppoggioPerSillabeDiPartenza = listaDiFiltroPerSillabeNonInclusiInParole.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
 
                 NonParola = NonParola + listaAppoggioPerSillabeDiPartenza[UnityEngine.Random.Range(0, listaAppoggioPerSillabeDiPartenza.Count)];
             }
