@@ -418,10 +418,12 @@ public partial class GestoreScribis : MonoBehaviour
             // 2. At least lunghezza + 1 structure rows must exist.
             for (int i = 1; i < lunghezza; i++)
             {
-                // The check looks at the whole string built so far and repeats while it equals a
-                // word from the table.
+                // The check looks at the whole string built so far; while it equals a word from
+                // the table, this syllable is drawn again on the prefix built before it.
+                string prefisso = NonParola;
                 do
                 {
+                    NonParola = prefisso;
                     strutturaOrtograficaNonParola = strutturaOrtograficaNonParole.GetChild(i + 2).GetChild(1).GetChild(2).GetComponent<Text>().text;
                     if (strutturaOrtograficaNonParola != "Tutte")
                     {

@@ -92,11 +92,13 @@ public partial class GestoreScribis : MonoBehaviour
                             // the pattern row at child k + 2.
                             for (int k = 1; k < lunghezza; k++)
                             {
-                                // Each retry appends another syllable to the word rather than
-                                // redrawing it, repeating while the word matches an entry in the
+                                // Each retry restarts from the syllables chosen so far and draws
+                                // this one again, repeating while the word matches an entry in the
                                 // real-word list.
+                                string prefisso = parola;
                                 do
                                 {
+                                    parola = prefisso;
                                     List<string> sillabe_filtrate_temporanea;
 
                                     if ((struttura_ortografica_non_parola = strutturaOrtograficaNonParole.GetChild(k + 2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")
@@ -185,8 +187,10 @@ public partial class GestoreScribis : MonoBehaviour
 
                             for (int k = 1; k < lunghezza; k++)
                             {
+                                string prefisso = parola;
                                 do
                                 {
+                                    parola = prefisso;
                                     List<string> sillabe_filtrate_temporenea;
 
                                     if ((struttura_ortografica_non_parola = strutturaOrtograficaNonParole.GetChild(k + 2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")

@@ -82,6 +82,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
         
                             for(int a = 1; a < num; a++)
                             {
+                                string prefisso = nonParola;
                                 // Slot a uses child a+2, the same offset as the first slot at
                                 // child 2. Later slots draw from the full table (copia), so the
                                 // starting-letter filter only constrains the first syllable.
@@ -96,20 +97,20 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                                     nonParola += copia[UnityEngine.Random.Range(0, copia.Count)].sillaba;
                                 }
 
-                                // The retry keeps appending syllables from the same slot's
-                                // structure until the string is not in the word table. Each clash
-                                // therefore makes the non-word longer than num syllables.
+                                // The retry redraws this slot's syllable on the prefix built
+                                // before it until the string is not in the word table, so the
+                                // non-word keeps num syllables.
                                 while(listaParole.Contains(nonParola))
                                 {
                                     if((strutturaOrtograficaNonParola = strutturaOrtograficaNonParole.GetChild(a + 2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")
                                     {
                                         //Concatenazione delle altre sillabe con le strutture ortografiche scelte
                                         List<String> copiaSillabe = copia.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
-                                        nonParola += copiaSillabe[UnityEngine.Random.Range(0, copiaSillabe.Count)];
+                                        nonParola = prefisso + copiaSillabe[UnityEngine.Random.Range(0, copiaSillabe.Count)];
                                     }
                                     else
                                     {
-                                        nonParola += copia[UnityEngine.Random.Range(0, copia.Count)].sillaba;
+                                        nonParola = prefisso + copia[UnityEngine.Random.Range(0, copia.Count)].sillaba;
                                     }
                                 }
                             }
@@ -178,6 +179,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
         
                             for(int a = 1; a < num; a++)
                             {
+                                string prefisso = nonParola;
                                 if((strutturaOrtograficaNonParola = strutturaOrtograficaNonParole.GetChild(a + 2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")
                                 {
                                     //Concatenazione delle altre sillabe con le strutture ortografiche scelte
@@ -190,19 +192,19 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                                 }
 
                                 // Same retry as the single-step branch: a clash with a real word
-                                // adds one more syllable of this slot's structure instead of
-                                // replacing it.
+                                // redraws this slot's syllable on the prefix instead of adding
+                                // one more.
                                 while(listaParole.Contains(nonParola))
                                 {
                                     if((strutturaOrtograficaNonParola = strutturaOrtograficaNonParole.GetChild(a + 2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")
                                     {
                                         //Concatenazione delle altre sillabe con le strutture ortografiche scelte
                                         List<String> copiaSillabe = copia.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
-                                        nonParola += copiaSillabe[UnityEngine.Random.Range(0, copiaSillabe.Count)];
+                                        nonParola = prefisso + copiaSillabe[UnityEngine.Random.Range(0, copiaSillabe.Count)];
                                     }
                                     else
                                     {
-                                        nonParola += copia[UnityEngine.Random.Range(0, copia.Count)].sillaba;
+                                        nonParola = prefisso + copia[UnityEngine.Random.Range(0, copia.Count)].sillaba;
                                     }
                                 }
                             }
@@ -385,6 +387,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
 
                         for(int a = 1; a < lunghezza; a++)
                         {
+                            string prefisso = NonParola;
                             if((strutturaOrtograficaNonParola = arrayStrutturaOrtrograficaNonParola[a]) != "Tutte")
                             {
                                 //Concatenazione delle altre sillabe con le strutture ortografiche scelte
@@ -397,21 +400,20 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                             }
                             
 
-                            // Unlike the step branches, this retry assigns instead of appending. A
-                            // clash with a real word replaces the whole non-word with one syllable
-                            // of the slot's structure, so the result can be shorter than
-                            // lunghezza.
+                            // As in the step branches, a clash with a real word redraws this
+                            // slot's syllable on the prefix built before it, so the result keeps
+                            // lunghezza syllables.
                             while(ListaParole.Contains(NonParola))
                             {
                                 if((strutturaOrtograficaNonParola = arrayStrutturaOrtrograficaNonParola[a]) != "Tutte")
                                 {
                                     //Concatenazione delle altre sillabe con le strutture ortografiche scelte
                                     List<String> listaSillabe = listaSupporto.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
-                                    NonParola = listaSillabe[rnd.Next(0, listaSillabe.Count)];
+                                    NonParola = prefisso + listaSillabe[rnd.Next(0, listaSillabe.Count)];
                                 }
                                 else
                                 {
-                                    NonParola = listaSupporto[rnd.Next(0, listaSupporto.Count)].sillaba;
+                                    NonParola = prefisso + listaSupporto[rnd.Next(0, listaSupporto.Count)].sillaba;
                                 }
                             }
                         }
