@@ -77,7 +77,10 @@ public class WordToolsTests
         Do("pick contenutoDellaLista/1 \"Non parole\"", "click PiùDa", "click MenoA", "click MenoA");
         Assert.Equal(10, Items.Count);
         Assert.DoesNotContain(Items, Parole.Contains);
-        Do("click 1ª/1", "click PopUpNonParole/1/#0/CV", "click 2ª/1", "click PopUpNonParole/1/#1/CVC", "click contenitoreParole/#0/cambia");
+        // a changed non-word begins with the typed start, which is longer than some syllables
+        Do("type campoInizialeDelleParole bra", "click contenitoreParole/#0/cambia");
+        Assert.StartsWith("bra", Items[0]);
+        Do("type campoInizialeDelleParole", "click 1ª/1", "click PopUpNonParole/1/#0/CV", "click 2ª/1", "click PopUpNonParole/1/#1/CVC", "click contenitoreParole/#0/cambia");
         Assert.All(Items, x => Assert.Matches("^[^aeiou][aeiou][^aeiou][aeiou][^aeiou]$", x));
 
         // the pairs of a new visit are the table's, once
