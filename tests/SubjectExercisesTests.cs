@@ -249,7 +249,8 @@ public class SubjectExercisesTests
     public void NumeriJudgesTheSymbolOnTheBalanceAndTheHintTiltsIt()
     {
         InTheTool("Matematica", "numeriButton", "NumeriParametri");
-        Do("type valoreNumeroDiEsercizi 2", "pick dropDownSuggerimento Sì", "click iniziaButton", "wait 2");
+        Do("type valoreNumeroDiEsercizi 2", "pick dropDownSuggerimento Sì", "pick dropDownClasse II", "type valoreNumeroMassimo 30", "type valoreNumeroMinimo 21",
+            "click iniziaButton", "wait 2");
         for (int round = 0; round < 2; round++)
         {
             Until(() => Sprite("cerchietto") != null && Text("numeroPesetti0") != null);
@@ -267,6 +268,10 @@ public class SubjectExercisesTests
         }
         Finished("NumeriParametri");
         Assert.StartsWith("Esercizi corretti: 1/2 / Onset medio: ", Results);
+        // the class and range of the run come back
+        Assert.Contains("dropDownClasse [dropdown] \"II\"", ScreenText);
+        Assert.Contains("valoreNumeroMinimo [input] \"21\"", ScreenText);
+        Assert.Contains("valoreNumeroMassimo [input] \"30\"", ScreenText);
     }
 
     [Fact]
