@@ -381,17 +381,17 @@ public partial class GestoreScribis : MonoBehaviour
 
 
             #region Scegliere la lunghezza della sillaba
-            // The maximum is exclusive here, so with values 2 and 4 the length is 2 or 3. When
-            // both values are equal, the result is that value.
-            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+            // The maximum is exclusive here, so one is added and with values 2 and 4 the length
+            // is 2, 3 or 4. When both values are equal, the result is that value.
+            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
             #endregion
 
 
             //Se il campo non è vuoto filtro la lista di sillabe sulla base della prima parola
             if (!string.IsNullOrEmpty((campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower())))
             {
-                // The starting-letter filter is used only for the first syllable when its
-                // structure is "Tutte". Later syllables always draw from the full table.
+                // The starting-letter filter is used only for the first syllable, whatever its
+                // structure. Later syllables always draw from the full table.
                 listaDiFiltroPerSillabeNonInclusiInParole = prova.FindAll(arg);
             }
 
@@ -403,8 +403,7 @@ public partial class GestoreScribis : MonoBehaviour
             #region Prima sillaba
             if (strutturaOrtograficaNonParola != "Tutte")
             {
-                // A structure other than "Tutte" ignores the starting-letter filter.
-                listaAppoggioPerSillabeDiPartenza = prova.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
+                listaAppoggioPerSillabeDiPartenza = listaDiFiltroPerSillabeNonInclusiInParole.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList();
 
                 NonParola = NonParola + listaAppoggioPerSillabeDiPartenza[UnityEngine.Random.Range(0, listaAppoggioPerSillabeDiPartenza.Count)];
             }
@@ -419,10 +418,12 @@ public partial class GestoreScribis : MonoBehaviour
             // 2. At least lunghezza + 1 structure rows must exist.
             for (int i = 1; i < lunghezza; i++)
             {
-                // The check looks at the whole string built so far and repeats while it equals a
-                // word from the table.
+                // The check looks at the whole string built so far; while it equals a word from
+                // the table, this syllable is drawn again on the prefix built before it.
+                string prefisso = NonParola;
                 do
                 {
+                    NonParola = prefisso;
                     strutturaOrtograficaNonParola = strutturaOrtograficaNonParole.GetChild(i + 2).GetChild(1).GetChild(2).GetComponent<Text>().text;
                     if (strutturaOrtograficaNonParola != "Tutte")
                     {

@@ -69,8 +69,8 @@ public partial class GestoreScribis : MonoBehaviour
                     {
                         string parola = "";
                         // Syllable count is drawn once for this press. Random.Range with ints
-                        // excludes the upper bound, so a range of 2 to 4 yields 2 or 3.
-                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+                        // excludes the upper bound, so one is added: 2 to 4 yields 2, 3 or 4.
+                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
 
                         for (int j = 0; j < quantità; j++)
                         {
@@ -92,11 +92,13 @@ public partial class GestoreScribis : MonoBehaviour
                             // the pattern row at child k + 2.
                             for (int k = 1; k < lunghezza; k++)
                             {
-                                // Each retry appends another syllable to the word rather than
-                                // redrawing it, repeating while the word matches an entry in the
+                                // Each retry restarts from the syllables chosen so far and draws
+                                // this one again, repeating while the word matches an entry in the
                                 // real-word list.
+                                string prefisso = parola;
                                 do
                                 {
+                                    parola = prefisso;
                                     List<string> sillabe_filtrate_temporanea;
 
                                     if ((struttura_ortografica_non_parola = strutturaOrtograficaNonParole.GetChild(k + 2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")
@@ -167,7 +169,7 @@ public partial class GestoreScribis : MonoBehaviour
                         string parola = "";
                         // As in the single path, one length is drawn and shared by every word in
                         // this batch.
-                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+                        int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
 
                         for (int j = 0; j < quantità; j++)
                         {
@@ -185,8 +187,10 @@ public partial class GestoreScribis : MonoBehaviour
 
                             for (int k = 1; k < lunghezza; k++)
                             {
+                                string prefisso = parola;
                                 do
                                 {
+                                    parola = prefisso;
                                     List<string> sillabe_filtrate_temporenea;
 
                                     if ((struttura_ortografica_non_parola = strutturaOrtograficaNonParole.GetChild(k + 2).GetChild(1).GetChild(2).GetComponent<Text>().text) != "Tutte")
@@ -335,7 +339,7 @@ public partial class GestoreScribis : MonoBehaviour
             string NonParola = "";
             // The bounds are also kept on their own, because a duplicate redraws the length as
             // well as the syllables.
-            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text));
+            int lunghezza = UnityEngine.Random.Range(int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text), int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text) + 1);
             int lunghezzaMinima = int.Parse(valoreDaMeno.transform.parent.GetChild(1).GetComponent<Text>().text);
             int lunghezzaMassima = int.Parse(valoreAMeno.transform.parent.GetChild(1).GetComponent<Text>().text);
 
@@ -402,7 +406,7 @@ public partial class GestoreScribis : MonoBehaviour
                         {
                             NonParola = "";
 
-                            lunghezza = rnd.Next(lunghezzaMinima, lunghezzaMassima);
+                            lunghezza = rnd.Next(lunghezzaMinima, lunghezzaMassima + 1);
 
                             if ((struttura_ortografica_non_parola = arrayStrutturaOrtrograficaNonParola[0]) != "Tutte")
                             {
