@@ -102,8 +102,7 @@ public class GestoreAccessoIOS : MonoBehaviour
         RestResponse response = null;
 
         Task t = Task.Run(async () => {
-            var tmpResponse = await client.ExecuteAsync(request);
-            response = tmpResponse;
+            response = await client.ExecuteAsync(request);
         });
 
         yield return new WaitUntil(() => t.IsCompleted);
@@ -163,8 +162,7 @@ public class GestoreAccessoIOS : MonoBehaviour
         RestResponse response = null;
 
         Task t = Task.Run(async () => {
-            var tmpResponse = await client.ExecuteAsync(request);
-            response = tmpResponse;
+            response = await client.ExecuteAsync(request);
         });
 
         yield return new WaitUntil(() => t.IsCompleted);
@@ -499,8 +497,7 @@ public class GestoreAccessoIOS : MonoBehaviour
                 RestResponse response = null;
 
                 Task t = Task.Run(async () => {
-                    var tmpResponse = await client.ExecuteAsync(request);
-                    response = tmpResponse;
+                    response = await client.ExecuteAsync(request);
                 });
 
                 yield return new WaitUntil(() => t.IsCompleted);

@@ -1842,7 +1842,7 @@ public class GestoreImpiccato : MonoBehaviour
         RestResponse response = null;
         // The request runs on a worker task. The coroutine polls until it completes, so the frame
         // loop keeps running while it waits.
-        Task task = Task.Run(async () => { var result = await client.ExecuteAsync(request); response = result; });
+        Task task = Task.Run(async () => { response = await client.ExecuteAsync(request); });
         yield return new WaitUntil(() => task.IsCompleted);
 
         Debug.Log(response.Content);
@@ -1930,7 +1930,7 @@ public class GestoreImpiccato : MonoBehaviour
         Debug.Log(payloadDato);
         request.AddParameter("application/json", payloadDato, ParameterType.RequestBody);
 
-        Task task = Task.Run(async () => { var result = await client.ExecuteAsync(request); response = result; });
+        Task task = Task.Run(async () => { response = await client.ExecuteAsync(request); });
         yield return new WaitUntil(() => task.IsCompleted);
         Debug.Log(response.Content);
         if (response.IsSuccessful)

@@ -235,7 +235,7 @@ public class GestoreNumeri : MonoBehaviour
         request.AddHeader("authorization", PlayerPrefs.GetString("token"));
         request.AddHeader("Content-Type", "application/json");
         request.AddHeader("x-app-ted", "");
-        RestResponse bigC=null;
+        RestResponse response=null;
         string body="  [\n";
         // One entry per answered exercise, in order. The lists and arrays must hold at least
         // corretti + errati items.
@@ -249,14 +249,13 @@ public class GestoreNumeri : MonoBehaviour
         Debug.Log(body);
         request.AddParameter("application/json",body, ParameterType.RequestBody);
         var t=Task.Run(async ()=>{
-            var response=await client.ExecuteAsync(request);
-            bigC=response;
+            response=await client.ExecuteAsync(request);
         });
          
         yield return new WaitUntil(()=>t.IsCompleted);
         
-        Debug.Log(bigC.Content);
-        if (bigC.IsSuccessful) 
+        Debug.Log(response.Content);
+        if (response.IsSuccessful) 
         {
             GestoreNumeriParametri.risultati="Esercizi corretti: "+corretti.ToString()+"/"+(corretti+errati).ToString()+"\nOnset medio: "+(listaOnset.Sum()/listaOnset.Count).ToString()+"ms\nTempo di reazione medio: "+(listaTreazione.Sum()/listaTreazione.Count).ToString()+"ms";
             SceneManager.LoadScene("NumeriParametri");

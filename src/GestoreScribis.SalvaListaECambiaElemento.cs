@@ -185,8 +185,7 @@ public partial class GestoreScribis : MonoBehaviour
             // below has finished.
             var t = Task.Run(async () =>
             {
-                var n = await client.ExecuteAsync(request);
-                response = n;
+                response = await client.ExecuteAsync(request);
             });
 
             yield return new WaitUntil(() => t.IsCompleted);

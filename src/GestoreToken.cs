@@ -151,8 +151,7 @@ public class GestoreToken : MonoBehaviour
         // loop keeps running, and response is read only after the task is done.
         Task t = Task.Run(async () =>
         {
-            var temp = await client.ExecuteAsync(request);
-            response = temp;
+            response = await client.ExecuteAsync(request);
         });
         yield return new WaitUntil(() => t.IsCompleted);
         Debug.Log(response.Content);
@@ -205,8 +204,7 @@ public class GestoreToken : MonoBehaviour
         request.AddParameter("application/json", body, ParameterType.RequestBody);
         Task t = Task.Run(async () =>
         {
-            var temp = await client.ExecuteAsync(request);
-            response = temp;
+            response = await client.ExecuteAsync(request);
         });
         yield return new WaitUntil(() => t.IsCompleted);
         Debug.Log(response.Content);
