@@ -308,7 +308,7 @@ public partial class GestoreScribis : MonoBehaviour
     }
     #endregion
 
-    private bool arg(Sillabe.Riga x)
+    private bool SillabaIniziaCon(Sillabe.Riga x)
     {
         // This prefix predicate is used with FindAll. The typed starting text is lowercased before
         // comparing.
@@ -371,10 +371,10 @@ public partial class GestoreScribis : MonoBehaviour
         {
             //Popolo le variabili
             valoreNumeroDiParole = int.Parse(numeroDiNonParole.GetChild(1).GetChild(1).GetComponentInChildren<InputField>().text);
-            List<Sillabe.Riga> prova = GestoreInterfaccia.sillaba.GetRowList().ToList();
+            List<Sillabe.Riga> listaSillabeTutte = GestoreInterfaccia.sillaba.GetRowList().ToList();
             // This is the same list object, not a copy. It is replaced only if the starting-letter
             // filter applies.
-            List<Sillabe.Riga> listaDiFiltroPerSillabeNonInclusiInParole = prova;
+            List<Sillabe.Riga> listaDiFiltroPerSillabeNonInclusiInParole = listaSillabeTutte;
             List<string> listaParole = GestoreInterfaccia.tabella.GetRowList().Select(x => x.parola).ToList();
             List<string> listaAppoggioPerSillabeDiPartenza;
 
@@ -391,7 +391,7 @@ public partial class GestoreScribis : MonoBehaviour
             {
                 // The starting-letter filter is used only for the first syllable, whatever its
                 // structure. Later syllables always draw from the full table.
-                listaDiFiltroPerSillabeNonInclusiInParole = prova.FindAll(arg);
+                listaDiFiltroPerSillabeNonInclusiInParole = listaSillabeTutte.FindAll(SillabaIniziaCon);
             }
 
             //Costruzione non parola partendo dalla prima sillaba
@@ -426,11 +426,11 @@ public partial class GestoreScribis : MonoBehaviour
                     strutturaOrtograficaNonParola = strutturaOrtograficaNonParole.GetChild(i + 2).GetChild(1).GetChild(2).GetComponent<Text>().text;
                     if (strutturaOrtograficaNonParola != "Tutte")
                     {
-                        NonParola = NonParola + prova.Where(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList()[UnityEngine.Random.Range(0, prova.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Count)];
+                        NonParola = NonParola + listaSillabeTutte.Where(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Select(x => x.sillaba).ToList()[UnityEngine.Random.Range(0, listaSillabeTutte.FindAll(x => x.struttura_ortografica == strutturaOrtograficaNonParola).Count)];
                     }
                     else
                     {
-                        NonParola = NonParola + prova[UnityEngine.Random.Range(0, prova.Count)].sillaba;
+                        NonParola = NonParola + listaSillabeTutte[UnityEngine.Random.Range(0, listaSillabeTutte.Count)].sillaba;
                     }
                 }
                 while (listaParole.Contains(NonParola));
