@@ -33,8 +33,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
             }
             AnteprimaImpostazioni.transform.GetChild(1).GetComponent<Text>().text = "Esempio";
             if (DropdownMetronomo.value == 1) { metronomo.Play(); }
-            // tempo is an int, so tempo / 1000 is integer division: 1500 ms waits 1 s and anything
-            // under 1000 ms waits 0 s.
+            // tempo is a float of milliseconds, so 1500 ms waits 1.5 s.
             yield return new WaitForSeconds(tempo / 1000);
             // A zero gap skips the blank frame, so the two words follow each other with no empty
             // screen.
@@ -79,7 +78,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
             // otherwise it stays until the next step.
             if (DropdownTempoManuale.value == 1)
             {
-                // Integer division as above: values under 1000 ms give no wait at all.
+                // Milliseconds to seconds as above: 500 ms waits half a second.
                 yield return new WaitForSeconds(tempoManuale / 1000);
                 AnteprimaImpostazioni.transform.GetChild(1).GetComponent<Text>().text = "";
             }
@@ -321,8 +320,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                     // items it reaches 1 after the last one.
                     posizioneBarraMostraLista = new Vector2(MostraLista.transform.GetChild(1).localScale.x + 1f / listaDaMostrare.Count, 1);
 
-                    // Integer division again: display and gap times below 1000 ms become zero
-                    // waits.
+                    // Display and gap times are milliseconds, waited as seconds.
                     yield return new WaitForSeconds(tempo / 1000);
                     MostraLista.transform.GetChild(0).GetComponent<Text>().text = "";
                     yield return new WaitForSeconds(intertempo / 1000);
