@@ -1223,7 +1223,8 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
 
     /// <summary>
     /// The request is awaited, so frames keep running until the server answers. Each list in
-    /// "data" becomes a button named with its id. The preview shows "elenco", which holds one sentence a line.
+    /// "data" becomes a button named with its id. The preview shows "elenco", which holds one
+    /// sentence a line.
     /// </summary>
     private async void CaricaListe()
     {

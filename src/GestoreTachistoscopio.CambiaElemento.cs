@@ -69,7 +69,7 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 {
                     // Only syllables that begin with the typed start are kept; shorter syllables
                     // simply do not match.
-                    newPossibili = listaSillabeTutte.FindAll(x => x.sillaba.StartsWith(campoInizialeDelleParole.GetComponentInChildren<Text>().text.ToLower(), StringComparison.Ordinal));
+                    newPossibili = listaSillabeTutte.FindAll(SillabaIniziaCon);
                 }
 
                 string output = "";
