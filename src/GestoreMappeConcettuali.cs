@@ -1053,6 +1053,8 @@ public class GestoreMappeConcettuali : MonoBehaviour
         // Collapses double spaces as the user types. A run of many spaces shrinks by one pass per
         // edit.
         transformCollegamento.GetComponent<InputField>().text = transformCollegamento.GetComponent<InputField>().text.Replace("  ", " ");
+        // ';' and '|' are removed because they separate the records and fields of the saved map text.
+        transformCollegamento.GetComponent<InputField>().text = transformCollegamento.GetComponent<InputField>().text.Replace(";", "").Replace("|", "");
    }
    #endregion
     #region Stampa
@@ -1399,7 +1401,7 @@ public class GestoreMappeConcettuali : MonoBehaviour
                           "    \"materia\": \"" + dropdownMateriaCrea.options[dropdownMateriaCrea.value].text + "\"," +
                           "    \"email\": \"" + PlayerPrefs.GetString("emailUtente") + "\"," +
                           "    \"terapista\": \"" + PlayerPrefs.GetString("idUtente") + "\"," +
-                          "    \"titolo\": \"" + argomentoMappa.text + "\"," +
+                          "    \"titolo\": " + JsonConvert.ToString(argomentoMappa.text) + "," +
                           "    \"mappa\": \"" + txtModificaMappa.Replace("\"", "\\\"") + "\" \n" +
                           "}";
             www.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(json));
@@ -1504,7 +1506,7 @@ public class GestoreMappeConcettuali : MonoBehaviour
                       "    \"materia\": \"" + mappaScelta.materia + "\",\n" +
                       "    \"email\": \"" + PlayerPrefs.GetString("emailUtente") + "\",\n" +
                       "    \"terapista\": \"" + PlayerPrefs.GetString("idUtente") + "\",\n" +
-                      "    \"titolo\": \"" + argomentoMappa.text + "\",\n" +
+                      "    \"titolo\": " + JsonConvert.ToString(argomentoMappa.text) + ",\n" +
                       "    \"mappa\": \"" + txtSalvaMappa + "\"\n" +
                       "}";
         Caricamento.SetActive(true);
@@ -1628,6 +1630,8 @@ public class GestoreMappeConcettuali : MonoBehaviour
             // links. Inserting or removing a header line shifts every index below it.
             string[] testo = mappaScelta.mappa.Split('\n');
             FoglioA4.sprite = Resources.Load<Sprite>("Immagini/Tools/Mappe concettuali/" + testo[4].Replace("\n", ""));
+            // Saving writes the sheet style from the dropdown, so it is set to the map's own.
+            dropdownStileFoglio.value = dropdownStileFoglio.options.FindIndex(x => x.text == testo[4]);
             argomentoMappa.text = testo[0];
             txtModificaMappa = mappaScelta.mappa;
             orientamento = testo[2].Replace("\n", "");
@@ -1885,6 +1889,8 @@ public class GestoreMappeConcettuali : MonoBehaviour
         }
         else if(PopUpNotifica.activeSelf){
             PopUpNotifica.SetActive(false);
+            // ApriPopUpNotifica turned panning off; the editor gets it back.
+            panCameraAttivo = ScenaModificaMappa.activeSelf;
         }else if(PopUpOperazioneMappa.activeSelf){
            PopUpOperazioneMappa.SetActive(false);
         }else if(PopUpMenu.activeSelf){

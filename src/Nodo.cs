@@ -512,6 +512,8 @@ public class Nodo : MonoBehaviour
         // Each change collapses double spaces. Longer runs shrink by half each pass; the
         // assignment fires this again until none remain.
         InputFieldNodo.text = InputFieldNodo.text.Replace("  ", " ");
+        // ';' and '|' are removed because they separate the records and fields of the saved map text.
+        InputFieldNodo.text = InputFieldNodo.text.Replace(";", "").Replace("|", "");
     }
 
     IEnumerator OnEndEditInputField()

@@ -127,6 +127,28 @@ public class MappeConcettualiTests
         JsonElement overwritten = Assert.Single(Maps("Primaria", "Storia"));
         Assert.Equal(saved.GetProperty("id").GetString(), overwritten.GetProperty("id").GetString());
         Assert.EndsWith("NODI\n600|800|FF9203|Faraone|400|300;0|1300|FFFFFF|Il Nilo|400|300;\nCOLLEGAMENTI\n1|0|scorre;", overwritten.GetProperty("mappa").GetString());
+
+        // the map's separators typed in a label or a node are left out, so the map opens again
+        Do("tap ListaNodiTransform/#1", "click ListaNodiTransform/#1/2", "type ListaNodiTransform/#1/0 Il;Nilo|",
+            "click MenuElementi", "click ButtonToolsCollegamento", "click ButtonModificaTestoCollegamenti",
+            "tap ListaNodiTransform/#0", "tap ListaNodiTransform/#1", "type ListaCollegamentiTransform/#0/0 scorre;verso|",
+            "click buttonStampa", "click PopUpMenu/1", "key Escape", "click LeMieMappeTransform/#0", "click apriMappaSelezionata");
+        Assert.EndsWith("|IlNilo|400|300;\nCOLLEGAMENTI\n1|0|scorreverso;", Assert.Single(Maps("Primaria", "Storia")).GetProperty("mappa").GetString());
+        Assert.Contains("[input] \"scorreverso\"", ScreenText);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ATitleWithQuotesIsSavedAndOverwritten()
+    {
+        SignedIn();
+        NewMapMakingNodes("Nilo\"Sacro\": il fiume", "Storia", "Verticale");
+        Do("tap 0,1300", "click MenuElementi", "click buttonStampa", "click PopUpMenu/1");
+        Assert.Equal("Nilo\"Sacro\": il fiume", Assert.Single(Maps("Primaria", "Storia")).GetProperty("titolo").GetString());
+        Do("tap ListaNodiTransform/#0", "click ListaNodiTransform/#0/2", "type ListaNodiTransform/#0/0 Nilo", "click buttonStampa", "click PopUpMenu/1");
+        JsonElement overwritten = Assert.Single(Maps("Primaria", "Storia"));
+        Assert.Equal("Nilo\"Sacro\": il fiume", overwritten.GetProperty("titolo").GetString());
+        Assert.Contains("|Nilo|", overwritten.GetProperty("mappa").GetString());
     }
 
     [Fact]
@@ -138,8 +160,13 @@ public class MappeConcettualiTests
         Assert.Contains("PopUpNotifica/1 \"Crea almeno un nodo prima di stampare.\"", ScreenText);
         Assert.Empty(Engine.Opened);
 
+        // closing the notice gives the sheet its panning back
+        float y = Gestore.MainCamera.transform.position.y;
+        Do("click PopUpNotifica/0/1", "drag -800,700 -800,1000");
+        Assert.NotEqual(y, Gestore.MainCamera.transform.position.y);
+
         SaveMap("Primaria", "Storia", "Egizi", Egizi);
-        Do("click PopUpNotifica/0/1", "key Escape", "pick dropdownMateriaMenu Storia", "click LeMieMappeTransform/#0",
+        Do("key Escape", "pick dropdownMateriaMenu Storia", "click LeMieMappeTransform/#0",
             "click apriMappaSelezionata", "click buttonStampa", "click PopUpMenu/2", "wait 2");
         string url = Assert.Single(Engine.Opened);
         Assert.StartsWith("https://print.example/app/MappeConcettuali/pdf/", url);
@@ -162,6 +189,9 @@ public class MappeConcettualiTests
         Assert.Contains("[input] \"Nilo\"", ScreenText);
         Assert.Equal(new Vector2(400, 300), ((RectTransform)At("ListaNodiTransform/#0")).sizeDelta);
         Assert.Equal(new Vector3(0, 0, 90), Gestore.FoglioA4.transform.eulerAngles);
+        // saved again, it keeps its sheet style
+        Do("click buttonStampa", "click PopUpMenu/1");
+        Assert.Contains("\nSTILE\nFoglio2\n", Maps("Primaria", "Arte").Single(m => m.GetProperty("titolo").GetString() == "Vecchia").GetProperty("mappa").GetString());
     }
 
     [Fact]
