@@ -84,6 +84,9 @@ public class GestoreEsploraLaBiologiaParametri : MonoBehaviour
 
         video.url = System.IO.Path.Combine(Application.streamingAssetsPath, "EsprimersiEComunicare.mp4");
 
+        // Fills the topic list of the class shown; saved settings below then restore their own.
+        CambiaClasse();
+
         // Finds the clone left by IniziaRunButtonClick; it has "(Clone)" because Instantiate was
         // used.
         GameObject json = GameObject.Find("JsonParametri(Clone)");
@@ -91,11 +94,10 @@ public class GestoreEsploraLaBiologiaParametri : MonoBehaviour
         {
             JObject joData = JObject.Parse(json.GetComponent<Text>().text);
             dropDownSuggerimento.value = int.Parse((string)joData["prompt"]);
-            // Order matters: setting the class next fires CambiaClasse, which resets the topic
-            // restored here to 0. If the class index does not change, no event fires and the topic
-            // stays, but the unconditional CambiaClasse below resets it to 0 anyway.
-            dropDownArgomenti.value = int.Parse((string)joData["argomento"]);
+            // Order matters: setting the class fires CambiaClasse when the index changes, which
+            // rebuilds the topics and resets the topic to 0, so the topic is restored after it.
             dropDownClasse.value = int.Parse((string)joData["classe"]);
+            dropDownArgomenti.value = int.Parse((string)joData["argomento"]);
             valoreNumeroDiElementi.text = (string)joData["quantità"];
             // The minimum here is 3, so Meno is enabled only above it.
             if (int.Parse(valoreNumeroDiElementi.text) > 3)
@@ -108,9 +110,6 @@ public class GestoreEsploraLaBiologiaParametri : MonoBehaviour
             
             risultati = null;
         }
-
-        // Fills the topic list on first load, when no saved settings exist.
-        CambiaClasse();
     }
 
     void IniziaRunButtonClick()

@@ -333,9 +333,13 @@ public class SubjectExercisesTests
         Assert.Contains("dropDownArgomenti [dropdown] \"Cellula animale\" of Cellula animale|Cellula vegetale|Batteri|Piante|Fiori", ScreenText);
         Do("pick dropDownClasse III");
         Assert.Contains("dropDownArgomenti [dropdown] \"Sistema nervoso\" of Sistema nervoso|Organi di senso|Apparato riproduttivo", ScreenText);
-        Do("click iniziaButton");
+        Do("pick dropDownArgomenti \"Organi di senso\"", "click iniziaButton");
         Assert.Equal("EsploraLaBiologiaParametri", Engine.SceneName);
         Assert.Contains(Engine.Errors, e => e.Contains("Scene 'EsploraLaBiologia' couldn't be loaded"));
+        // back on the settings, the class and topic chosen come back
+        UnityEngine.SceneManagement.SceneManager.LoadScene("EsploraLaBiologiaParametri");
+        Engine.Run(1);
+        Assert.Contains("dropDownArgomenti [dropdown] \"Organi di senso\" of Sistema nervoso|Organi di senso|Apparato riproduttivo", ScreenText);
     }
 
     [Fact]
