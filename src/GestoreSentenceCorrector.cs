@@ -1697,13 +1697,18 @@ public partial class GestoreSentenceCorrector : MonoBehaviour
         buttonConfermaFrase.transform.parent.gameObject.SetActive(true);
         buttonRipristinaFrase.GetComponent<Button>().interactable = false;
         ScenaMostraFrase.GetComponent<CanvasGroup>().interactable = true;
-        treazione = 0;
-        onset = 0;
+        if (!ripristinaFrase)
+        {
+            treazione = 0;
+            onset = 0;
+        }
         ScenaMostraFrase.GetComponent<CanvasGroup>().alpha = 1;
         eventi.enabled = true;
-        // Both timers count from the moment the sentence becomes visible. Update adds
-        // Time.deltaTime while the flags are true.
-        onsetattivo = true;
+        // Both timers count from the moment the sentence first becomes visible; restoring it keeps
+        // them, so the sentence keeps its one onset. Update adds Time.deltaTime while the flags
+        // are true.
+        if (!ripristinaFrase)
+            onsetattivo = true;
         treazioneattivo = true;
 
     }

@@ -102,12 +102,20 @@ public class SentenceCorrectorTests
     {
         Enter("Il nonno.");
         Play();
+        float shown = Time.time;
         Transform slot = ErrorSlots().Single();
         Do(Click(slot));
         Retype("nonno");
         Assert.Equal("nonno.", slot.GetComponentInChildren<Text>().text);
+        // the sentence restored keeps its one onset and its reaction time
+        Do("click buttonRipristinaFrase", "wait 3", Click(ErrorSlots().Single()));
+        Retype("nonno");
+        float confirmed = Time.time;
         Do("click buttonConfermaFrase", "wait 3");
         Assert.Contains("\"Frasi corrette: 1/1", ScreenText);
+        JsonElement row = Session().GetProperty("dati").EnumerateArray().Single();
+        Assert.Contains("Onset medio: " + row.GetProperty("onset").GetString() + "ms", ScreenText);
+        Assert.InRange(int.Parse(row.GetProperty("tr").GetString()), (confirmed - shown) * 1000, 1e6);
     }
 
     [Fact]
