@@ -266,12 +266,14 @@ public partial class GestoreScribis : MonoBehaviour
                         contenitoreParole.GetChild(0).GetChild(2).GetComponent<Button>().interactable = false;
                     }
 
-                    // The stored list is not trimmed here, so the other controls are re-enabled
-                    // whenever more than one generated word remains.
+                    // The other controls are re-enabled whenever more than one generated word
+                    // remained; the stored list then keeps only the word still shown, so a later
+                    // increase shows the words it adds.
                     if (listaNonParole.Count > 1)
                     {
                         contenitoreParole.GetChild(0).GetChild(1).GetComponent<Button>().interactable = true;
                         listaDiParole.parent.GetChild(2).GetComponent<Button>().interactable = true;
+                        listaNonParole.RemoveRange(1, listaNonParole.Count - 1);
                     }
                 }
                 else
@@ -280,9 +282,12 @@ public partial class GestoreScribis : MonoBehaviour
                     eventi.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text = (int.Parse(eventi.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text) + -quantità).ToString();
 
                     // Buttons are removed only when the stored words outnumber the new count.
-                    // Children are removed from the end until the count remains.
-                    if (listaNonParole.Count > int.Parse(numeroDiNonParole.GetChild(1).GetChild(1).GetComponentInChildren<InputField>().text))
+                    // Children are removed from the end until the count remains, and the stored
+                    // words with them.
+                    int numeroDiNonParoleRimaste = int.Parse(numeroDiNonParole.GetChild(1).GetChild(1).GetComponentInChildren<InputField>().text);
+                    if (listaNonParole.Count > numeroDiNonParoleRimaste)
                     {
+                        listaNonParole.RemoveRange(numeroDiNonParoleRimaste, listaNonParole.Count - numeroDiNonParoleRimaste);
                         if (quantità == 1)
                         {
                             Destroy(contenitoreParole.GetChild(contenitoreParole.childCount - 1).gameObject);
@@ -401,8 +406,10 @@ public partial class GestoreScribis : MonoBehaviour
                         }
 
                         // Unlike the step paths, a word found in the real-word list is rebuilt
-                        // from scratch with a fresh length until it is not a real word.
-                        while (ListaParole.Contains(NonParola))
+                        // from scratch with a fresh length until it is not a real word. As there,
+                        // a single syllable is not checked: with a one-syllable length and a start
+                        // that only real words have, no rebuild could ever end.
+                        while (lunghezza > 1 && ListaParole.Contains(NonParola))
                         {
                             NonParola = "";
 

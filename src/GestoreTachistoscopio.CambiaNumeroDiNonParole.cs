@@ -265,10 +265,13 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                         contenitoreParole.GetChild(0).GetChild(2).GetComponent<Button>().interactable = false;
                     }
                     
+                    // The stored list keeps only the word still shown, so a later increase shows
+                    // the words it adds.
                     if(listaNonParole.Count > 1)
                     {
                         contenitoreParole.GetChild(0).GetChild(1).GetComponent<Button>().interactable = true;
                         listaDiParole.parent.GetChild(2).GetComponent<Button>().interactable = true;
+                        listaNonParole.RemoveRange(1, listaNonParole.Count - 1);
                     }
                     
                 }
@@ -276,10 +279,12 @@ public partial class GestoreTachistoscopio : MonoBehaviour
                 {
                     eventi.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text = (int.Parse(eventi.currentSelectedGameObject.transform.parent.GetChild(1).GetComponent<InputField>().text) + -quantità).ToString();
                     // Buttons are trimmed only when the list holds more entries than the new
-                    // count. listaNonParole itself is never shortened here, so re-increasing
-                    // appends after the old entries.
-                    if(listaNonParole.Count > int.Parse(numeroDiNonParole.GetChild(1).GetChild(1).GetComponentInChildren<InputField>().text))
+                    // count. listaNonParole is shortened with them, so re-increasing shows the
+                    // entries it appends.
+                    int numeroDiNonParoleRimaste = int.Parse(numeroDiNonParole.GetChild(1).GetChild(1).GetComponentInChildren<InputField>().text);
+                    if(listaNonParole.Count > numeroDiNonParoleRimaste)
                     {
+                        listaNonParole.RemoveRange(numeroDiNonParoleRimaste, listaNonParole.Count - numeroDiNonParoleRimaste);
                         if(quantità == 1)
                         {
                             GameObject.Destroy(contenitoreParole.GetChild(contenitoreParole.childCount-1).gameObject);

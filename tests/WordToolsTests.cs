@@ -77,6 +77,11 @@ public class WordToolsTests
         Do("pick contenutoDellaLista/1 \"Non parole\"", "click PiùDa", "click MenoA", "click MenoA");
         Assert.Equal(10, Items.Count);
         Assert.DoesNotContain(Items, Parole.Contains);
+        // one fewer, then ten more twice: the list saved is the one shown
+        Do("click Meno", "call PointerDownPiù Più", "call PointerUpPiù Più");
+        List<string> nonWords = Items;
+        Do("click ButtonSalva", "type PopUpSalvaLista/3 Non parole", "click salva", "click chiudi");
+        Assert.Equal(string.Join(" ", nonWords), (string)Saved().Single()["elenco"]);
         // a changed non-word begins with the typed start, which is longer than some syllables
         Do("type campoInizialeDelleParole bra", "click contenitoreParole/#0/cambia");
         Assert.StartsWith("bra", Items[0]);
@@ -244,6 +249,20 @@ public class WordToolsTests
         Assert.Equal("2", (string)Stored("scribis").Single()["dati"][0]["numSillabe"]);
         Do("click chiudi", "click buttonEliminaLista", "click elimina");
         Assert.Empty(Saved());
+    }
+
+    [Fact]
+    public void ScribisSavesTheNonWordsItShowsAndMakesThemOfOneSyllable()
+    {
+        Open("scribisButton");
+        Do("click nuovaListaButton", "pick contenutoDellaLista/1 \"Non parole\"", "click Meno", "call PointerDownPiù Più", "call PointerUpPiù Più");
+        List<string> shown = Items;
+        Do("click ButtonSalva", "type PopUpSalvaLista/3 Non parole", "click salva", "click chiudi");
+        Assert.Equal(string.Join(" ", shown), (string)Saved().Single()["elenco"]);
+        // one syllable, and a start that only a real word of the table has (the list was rebuilt
+        // for ever)
+        Do("click MenoA", "click MenoA", "click MenoA", "type campoInizialeDelleParole la");
+        Assert.Equal(shown.Count, Items.Count(x => x.StartsWith("la")));
     }
 
     [Fact]
